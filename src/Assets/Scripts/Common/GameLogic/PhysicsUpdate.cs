@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class PhysicsUpdate : MonoBehaviour
+{
+    void Update()
+    {
+        Time.fixedDeltaTime = Time.deltaTime;
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class PlaySoundWhenVisible : MonoBehaviour
+{	
+	void OnBecameVisible()
+	{
+		if(audio != null)
+		{
+			audio.PlayOneShot(audio.clip);
+		}
+	}
+}

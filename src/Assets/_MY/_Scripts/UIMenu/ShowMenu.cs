@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class ShowMenu : MonoBehaviour
+{
+	public TransitionToMenuParameters options = new TransitionToMenuParameters();
+	
+	public void Show()
+	{
+		gameObject.SendMessage("TransitionToMenu", options);
+	}
+}

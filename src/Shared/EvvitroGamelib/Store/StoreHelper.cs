@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class StoreHelper : MonoBehaviour 
+{
+	void RestoreCompletedTransactions()
+	{
+		Store.RestoreCompletedTransactions();
+	}
+}
