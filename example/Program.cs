@@ -1,0 +1,18 @@
+using System;
+using UnityEngine;
+
+// The start: loads the first scene as Unity would, runs its frames, and quits (OnApplicationQuit).
+public static class Program
+{
+	public static int Main(string[] args)
+	{
+		int frames = args.Length > 0 ? int.Parse(args[0]) : 300;
+		FirstScene.Install();
+		EngineHost.BuildScene(() => FirstScene.Build(0));
+		Debug.Log("Major Mayhem: scene " + Application.loadedLevelName + " loaded, data in " + Application.persistentDataPath);
+		EngineHost.RunFrames(frames);
+		Debug.Log("Major Mayhem: ran " + Time.frameCount + " frames, " + Time.time.ToString("0.00") + " s of game time");
+		EngineHost.Quit();
+		return EngineHost.Errors.Count == 0 ? 0 : 1;
+	}
+}
