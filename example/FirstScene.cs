@@ -1,7 +1,7 @@
 using UnityEngine;
 
 // The objects the game's first scene holds, with the field values the editor would set (Unity keeps them in the scene file).
-public static class FirstScene
+public static partial class FirstScene
 {
 	public static readonly string[] SceneNames = { "Title", "BaseCamp", "Level01", "Level02", "Level03" };
 
@@ -14,13 +14,21 @@ public static class FirstScene
 
 	public static void Build(int sceneIndex)
 	{
-		if(sceneIndex == 0) BuildPersistentCore();
+		if(sceneIndex == 0)
+		{
+			BuildPersistentCore();
+			BuildMenus();
+		}
 	}
 
 	static void BuildPersistentCore()
 	{
 		GameObject sceneTransferData = new GameObject("SceneTransferData");
 		sceneTransferData.AddComponent<PersistantDataSingleton>();
+
+		GameObject realtime = new GameObject("DeltaRealtimeUpdater");
+		realtime.AddComponent<DeltaRealtimeUpdater>();
+		realtime.AddComponent<DontDestroyOnLoad>();
 
 		GameObject audioController = new GameObject("AudioController");
 		audioController.AddComponent<AudioControllerSingleton>();
@@ -35,5 +43,20 @@ public static class FirstScene
 		mainCamera.tag = "MainCamera";
 		mainCamera.AddComponent<Camera>();
 		mainCamera.AddComponent<PhysicsUpdate>();
+	}
+
+	// An animation clip as the editor would hold it (no art: only its name and length).
+	public static AnimationClip Clip(Animation animation, string name, float length)
+	{
+		AnimationClip clip = new AnimationClip { name = name, length = length };
+		animation.AddClip(clip, name);
+		return clip;
+	}
+
+	public static T Child<T>(GameObject parent, string name) where T : Component
+	{
+		GameObject child = new GameObject(name);
+		child.transform.parent = parent.transform;
+		return child.AddComponent<T>();
 	}
 }

@@ -1,11 +1,14 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Each test starts the game as the start does, on a fresh engine and a fresh data folder.
+// Each test starts the game as the start does, as a new process would: fresh statics, a fresh engine, a fresh data folder.
 public abstract class GameTest : IDisposable
 {
 	protected readonly string dataFolder = Path.Combine(Path.GetTempPath(), "majormayhem-test-" + Guid.NewGuid().ToString("N"));
@@ -13,6 +16,7 @@ public abstract class GameTest : IDisposable
 	protected GameTest()
 	{
 		EngineHost.Reset();
+		StaticState.Restore();
 		EngineHost.DataPath = dataFolder;
 		FirstScene.Install();
 	}
@@ -23,9 +27,29 @@ public abstract class GameTest : IDisposable
 		EngineHost.RunFrames(2);
 	}
 
+	// Ends the run as the start does and starts the game again on the same data folder, as a second run of the program.
+	protected void RestartGame()
+	{
+		EngineHost.Quit();
+		EngineHost.Reset();
+		StaticState.Restore();
+		EngineHost.DataPath = dataFolder;
+		FirstScene.Install();
+		StartGame();
+	}
+
 	protected void LoadLevel(int index)
 	{
 		Application.LoadLevel(index);
+		EngineHost.RunFrames(2);
+	}
+
+	// A tap as the player makes it: pressed for a frame, then released.
+	protected void Tap(Vector3 screenPosition)
+	{
+		Input.SetMouse(screenPosition, true);
+		EngineHost.RunFrames(1);
+		Input.SetMouse(screenPosition, false);
 		EngineHost.RunFrames(2);
 	}
 
@@ -33,5 +57,62 @@ public abstract class GameTest : IDisposable
 	{
 		EngineHost.Reset();
 		if(Directory.Exists(dataFolder)) Directory.Delete(dataFolder, true);
+	}
+
+	// The static fields of the game, the stand-ins and the start as a new process has them.
+	static class StaticState
+	{
+		static List<KeyValuePair<FieldInfo, object>> initial;
+
+		public static void Restore()
+		{
+			if(initial == null)
+			{
+				initial = new List<KeyValuePair<FieldInfo, object>>();
+				foreach(Assembly assembly in new Assembly[] { typeof(CRCCheckManager).Assembly, typeof(FirstScene).Assembly })
+					foreach(Type type in assembly.GetTypes())
+					{
+						if(type.IsGenericTypeDefinition) continue;
+						foreach(FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+							if(!field.IsLiteral && (!field.IsInitOnly || field.GetValue(null) is ICollection)) initial.Add(new KeyValuePair<FieldInfo, object>(field, Copy(field.GetValue(null))));
+					}
+			}
+			foreach(KeyValuePair<FieldInfo, object> pair in initial)
+			{
+				if(!pair.Key.IsInitOnly) pair.Key.SetValue(null, Copy(pair.Value));
+				else if(!(pair.Value is Array))
+				{
+					// A readonly collection keeps its object: it is emptied and given back its first items.
+					object current = pair.Key.GetValue(null);
+					current.GetType().GetMethod("Clear").Invoke(current, null);
+					Refill(current, pair.Value);
+				}
+			}
+		}
+
+		static object Copy(object value)
+		{
+			if(value is Array) return ((Array)value).Clone();
+			if(value is ICollection && value.GetType().IsGenericType)
+			{
+				Type type = value.GetType();
+				object copy = Activator.CreateInstance(type);
+				Refill(copy, value);
+				return copy;
+			}
+			return value;
+		}
+
+		static void Refill(object collection, object items)
+		{
+			Type type = collection.GetType();
+			MethodInfo add = type.GetMethod("Add") ?? type.GetMethod("Enqueue") ?? type.GetMethod("Push");
+			foreach(object item in (IEnumerable)items)
+			{
+				if(item != null && item.GetType().IsGenericType && item.GetType().GetGenericTypeDefinition() == typeof(KeyValuePair<,>))
+					add.Invoke(collection, new object[] { item.GetType().GetProperty("Key").GetValue(item), item.GetType().GetProperty("Value").GetValue(item) });
+				else add.Invoke(collection, new object[] { item });
+			}
+		}
 	}
 }

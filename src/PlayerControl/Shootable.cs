@@ -88,7 +88,7 @@ public class Shootable : MonoBehaviour
 		public bool countAccuracy = true;
 		public bool countedAccuracy = false;
 		public int sprayID = -1;
-		public Health.DamageType damageType = Health.DamageType.None;
+		public Health.DamageType damageType = Health.DamageType.Bullet;
 		public PlayerGun.WeaponType weaponType = PlayerGun.WeaponType.None;
 		public int shotPower = 1;
 		public bool chainReaction = false;

@@ -16,7 +16,6 @@ namespace UnityEngine
 		static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		static readonly List<Object> destroyQueue = new List<Object>();
 		static readonly List<KeyValuePair<Object, float>> delayedDestroys = new List<KeyValuePair<Object, float>>();
-		static readonly Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
 		static readonly HashSet<GameObject> assets = new HashSet<GameObject>();
 		class InvokeEntry { public MonoBehaviour target; public string method; public float time, repeat; }
 		static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
@@ -222,24 +221,41 @@ namespace UnityEngine
 			c.destroyed = true;
 		}
 
-		internal static MethodInfo FindMethod(Type type, string name)
+		static readonly Dictionary<string, List<MethodInfo>> methodCache = new Dictionary<string, List<MethodInfo>>();
+
+		// The message method of that name taking no argument or one, chosen by the value sent, as Unity chooses.
+		internal static MethodInfo FindMethod(Type type, string name, object value = null)
 		{
 			string key = type.FullName + ":" + name;
-			MethodInfo found;
-			if(methodCache.TryGetValue(key, out found)) return found;
-			for(Type t = type; t != null && found == null; t = t.BaseType)
-				foreach(MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if(m.Name == name && m.GetParameters().Length <= 1 && !m.IsGenericMethodDefinition) { found = m; if(m.GetParameters().Length == 1) break; }
-			methodCache[key] = found;
-			return found;
+			List<MethodInfo> found;
+			if(!methodCache.TryGetValue(key, out found))
+			{
+				found = new List<MethodInfo>();
+				for(Type t = type; t != null; t = t.BaseType)
+					foreach(MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+						if(m.Name == name && m.GetParameters().Length <= 1 && !m.IsGenericMethodDefinition) found.Add(m);
+				methodCache[key] = found;
+			}
+			if(found.Count == 0) return null;
+			if(value != null)
+			{
+				foreach(MethodInfo m in found) if(m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType.IsInstanceOfType(value)) return m;
+			}
+			foreach(MethodInfo m in found) if(m.GetParameters().Length == 0) return m;
+			return found[0];
 		}
 
 		// Calls a message method by name at any access level; a method returning IEnumerator runs as a coroutine.
 		internal static bool CallMessage(Component c, string name, object value)
 		{
-			MethodInfo m = FindMethod(c.GetType(), name);
+			MethodInfo m = FindMethod(c.GetType(), name, value);
 			if(m == null) return false;
-			object[] args = m.GetParameters().Length == 1 ? new object[] { value } : null;
+			object[] args = null;
+			if(m.GetParameters().Length == 1)
+			{
+				Type p = m.GetParameters()[0].ParameterType;
+				args = new object[] { value != null || !p.IsValueType ? value : Activator.CreateInstance(p) };
+			}
 			try
 			{
 				object result = m.Invoke(c, args);
@@ -404,12 +420,38 @@ namespace UnityEngine
 			}
 			if(type.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(type))
 			{
-				object copy = Activator.CreateInstance(type, true);
+				object copy = NewSerialized(type);
 				CopyFields(v, copy, map);
 				result = copy;
 				return true;
 			}
 			return false;
+		}
+
+		static object NewSerialized(Type type)
+		{
+			return type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+				? Activator.CreateInstance(type, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+		}
+
+		// A scene's components come from the editor, where a serialized array, list or [Serializable] object is never null.
+		internal static void SerializedDefaults(object target, int depth)
+		{
+			if(buildDepth == 0 || depth > 5) return;
+			for(Type t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(object); t = t.BaseType)
+				foreach(FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if(f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(target) != null) continue;
+					Type ft = f.FieldType;
+					if(ft.IsArray) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
+					else if(ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(ft));
+					else if(ft.IsClass && !typeof(Object).IsAssignableFrom(ft) && ft != typeof(string) && ft.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(ft))
+					{
+						object value = NewSerialized(ft);
+						SerializedDefaults(value, depth + 1);
+						f.SetValue(target, value);
+					}
+				}
 		}
 
 		internal static Type FindType(string name)

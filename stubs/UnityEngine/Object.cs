@@ -102,6 +102,7 @@ namespace UnityEngine
 				if(GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
 			Component c = (Component)Activator.CreateInstance(type, true);
 			c.gameObject = this;
+			EngineHost.SerializedDefaults(c, 0);
 			components.Add(c);
 			EngineHost.ComponentAdded(c);
 			return c;
@@ -275,7 +276,7 @@ namespace UnityEngine
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 		public Coroutine StartCoroutine(string methodName, object value)
 		{
-			MethodInfo m = EngineHost.FindMethod(GetType(), methodName);
+			MethodInfo m = EngineHost.FindMethod(GetType(), methodName, value);
 			if(m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
 			object[] args = m.GetParameters().Length == 1 ? new object[] { value } : null;
 			return EngineHost.StartCoroutine(this, (IEnumerator)m.Invoke(this, args), methodName);

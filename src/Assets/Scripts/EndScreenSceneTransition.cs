@@ -57,7 +57,7 @@ public class EndScreenSceneTransition : MonoBehaviour
 		menuManager.ClearMenuStack(true);
 		float delay = menuManager.TransitionToMenu(loadingMenu, transition, UIMenuManager.StackOptions.Clear, UIMenuManager.TransitionOptions.TransitionBoth);
 		int level = -1;
-		if(GameModeManager.GetLevelsType() == GameModeManager.LevelsType.AuthoredLevels)
+		if(GameModeManager.GetLevelsType() == GameModeSettings.LevelsType.Standard)
 		{
 			level = missionControl.LaunchNextLevel(persist, delay);
 		}

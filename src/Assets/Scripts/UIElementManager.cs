@@ -98,7 +98,7 @@ public class UIElementManager : MonoBehaviour
 			uiManager.hoverElements.Remove(element);
 		}
 
-        if (element.State != UIElement.UIElementState.Unlocked)
+        if (element.State != UIElement.UIElementState.Disabled)
         {
 	        if(uiManager.disabledUILayer == 0)
 	        {

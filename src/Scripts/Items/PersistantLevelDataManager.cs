@@ -625,7 +625,7 @@ public class PersistantLevelDataManager : MonoBehaviour
 	{
 		int score							= 0;
 
-		if(GameModeManager.GetLevelsType() == LevelsType.Chapter)
+		if(GameModeManager.GetLevelsType() == GameModeSettings.LevelsType.Standard)
 		{
 			score							= GetChapterScoreForLevel(levelIndex, gameMode);
 		}
@@ -641,7 +641,7 @@ public class PersistantLevelDataManager : MonoBehaviour
 	{
 		int rank							= 0;
 		
-		if(GameModeManager.GetLevelsType() == LevelsType.Chapter)
+		if(GameModeManager.GetLevelsType() == GameModeSettings.LevelsType.Standard)
 		{
 			rank							= LeaderboardManager.GetChapterRankForLevel(levelIndex, gameMode, out rankingText);
 		}
@@ -1097,7 +1097,7 @@ public class PersistantLevelDataManager : MonoBehaviour
 
 	public string GetChapterNameByLevelIndex(int levelIndex)
 	{
-		if(GameModeManager.GetLevelsType() == LevelsType.Chapter)
+		if(GameModeManager.GetLevelsType() == GameModeSettings.LevelsType.Standard)
 		{
 			return GetChapterName(GetChapterIndex(levelIndex));
 		}

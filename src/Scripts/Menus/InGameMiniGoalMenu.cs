@@ -52,7 +52,7 @@ public class InGameMiniGoalMenu : MonoBehaviour
 		this.shuffleStartDelays = new float[shuffleTransforms.Length];
 	}
 	
-	public void OnAchievementsDataLoaded ()
+	public void OnAchievementDataLoaded ()
 	{
 		this.Initialise(GetActiveMiniGoals(), this.pauseGameControl.Paused);
 	}

@@ -98,7 +98,7 @@ public class ContinueScreen : MonoBehaviour
         AnalyticsGamePhase.SetNewPhaseStatic(AnalyticsGamePhase.GamePhase.End_Mission_Screens);
         switch(GameModeManager.GetTallyScreenType())
         {
-            case TallyScreenType.MissionFailed:
+            case GameModeSettings.TallyScreenType.Medal:
                 uiMenuManager.TransitionToMenu(missionFailedScreen, UIMenuManager.TransitionType.Forward, UIMenuManager.StackOptions.Clear, UIMenuManager.TransitionOptions.TransitionBoth);
                 break;
             default:

@@ -57,7 +57,7 @@ public class StoreMenu : MonoBehaviour
 		List<StoreItem> validStoreItems = new List<StoreItem>(storeItems.Length);
 		for (int i=0; i<storeItems.Length; i++)
 		{
-			if ((storeItems[i].category == StoreItem.Category.None) || (displayCategory == StoreItem.Category.None) || (storeItems[i].category == displayCategory))
+			if ((storeItems[i].category == StoreItem.Category.All) || (displayCategory == StoreItem.Category.All) || (storeItems[i].category == displayCategory))
 			{
 				validStoreItems.Add(storeItems[i]);
 			}

@@ -77,7 +77,7 @@ public class StoreMenuItem : MonoBehaviour
 
         bool prereqsSatisified = storeItem.ArePrerequisitesMet();
         
-        if ((storeItem.purchaseType == StoreItem.PurchaseType.Forever) ||
+        if ((storeItem.purchaseType == StoreItem.PurchaseType.OnceOff) ||
             (storeItem.purchaseType == StoreItem.PurchaseType.Owned))
         {
             if (quantity > 0)
@@ -109,7 +109,7 @@ public class StoreMenuItem : MonoBehaviour
             }
         }
         
-        if ((storeItem.purchaseType == StoreItem.PurchaseType.Forever) || (!storeItem.showConsumableQuantity))
+        if ((storeItem.purchaseType == StoreItem.PurchaseType.OnceOff) || (!storeItem.showConsumableQuantity))
         {
             quantityDisplay.renderer.enabled = false;
         }

@@ -266,7 +266,7 @@ public class LeaderboardManager : MonoBehaviour {
 	public void RetrieveOnlineScoresForPlayer(int levelIndex, GameModes gameMode) {
 		if(LeaderboardsAvailable()) {
 			
-			if(GameModeManager.GetLevelsType() == LevelsManager.LevelsType.Chapters) {
+			if(GameModeManager.GetLevelsType() == GameModeSettings.LevelsType.Standard) {
 				leaderboards.RetrieveOnlineScores(levelData.GetChapterScoreLeaderboardID(levelIndex, gameMode));
 			}else{
 				leaderboards.RetrieveOnlineScores(GameModeManager.GetModeLeaderboardID(gameMode));

@@ -28,7 +28,7 @@ public class PickupGrenade : PickupItem
     public override void PickedUp()
     {
         //Can't pick up if the player is running.
-        if (playerMovement.State != CharacterState.Idle)
+        if (playerMovement.State == PlayerMovement.MovementState.Run)
         {
             return;
         }

@@ -19,7 +19,7 @@ public class NotificationManager : MonoBehaviour
 
 	public void ShowNotification( InGameAchievement achievement )
 	{
-		if(achievement.achievementType == AchievementType.GAME_MODE)
+		if(achievement.achievementType == InGameAchievement.AchievementType.MiniGoal)
 		{
 			completedMiniGoals.Enqueue(achievement);
 		}

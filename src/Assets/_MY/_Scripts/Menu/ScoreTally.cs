@@ -120,7 +120,7 @@ public class ScoreTally : MonoBehaviour
 			levelData.SetHighscore(Application.loadedLevel, totalScore, gameMode);
 		}
 		
-		if (GameModeManager.GetLevelsType() == GameModeSettings.LevelsType.MasterList) // unlock the level if we're not playing user levels
+		if (GameModeManager.GetLevelsType() == GameModeSettings.LevelsType.Standard) // unlock the level if we're not playing user levels
         {
             levelData.UnlockLevel(Application.loadedLevel);
 		}

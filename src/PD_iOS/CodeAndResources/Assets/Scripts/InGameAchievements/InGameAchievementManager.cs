@@ -679,7 +679,7 @@ public class InGameAchievementManager : MonoBehaviour
 			bool saveWallet = false;
 			if ( achievements[i].IsComplete() )
 			{
-				if ( xp != null && achievements[i].achievementType == InGameAchievement.AchievementType.MiniAchievement )
+				if ( xp != null && achievements[i].achievementType == InGameAchievement.AchievementType.MiniGoal )
 				{
 					++miniCompleted;
 					ReportAchievement( "accomplished", miniCompleted );

@@ -1,0 +1,147 @@
+// Stands in for Apple GameCenter (player sign-in, leaderboards, achievements): one signed-in local player; the scores and achievement progress reported for that player are kept and handed back through the game's own callbacks.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+// The game reaches it through its own interfaces: LeaderboardManager holds it as its Leaderboards and Achievements
+// (`new GameCenter()`), SaveGameManager asks the static members who the player is.
+class GameCenter : Leaderboards, Achievements
+{
+	public const string DefaultPlayerID = "G:LocalPlayer";
+	public const string DefaultPlayerAlias = "Local Player";
+	public const string DefaultDeviceID = "LocalDevice";
+
+	// The local player and device. A host or test may sign the player out (or another player in) by setting these.
+	public static string localPlayerID = DefaultPlayerID;
+	public static string localPlayerAlias = DefaultPlayerAlias;
+	public static string localDeviceID = DefaultDeviceID;
+	public static bool localPlayerAuthenticated = true;
+
+	// What the service holds for the player: the best score on each leaderboard, the progress (percent) of each achievement.
+	static readonly Dictionary<string, LeaderboardScore> scores = new Dictionary<string, LeaderboardScore>();
+	static readonly Dictionary<string, float> achievementProgress = new Dictionary<string, float>();
+
+	public static string GetPlayerID() { return localPlayerAuthenticated ? localPlayerID : string.Empty; }
+	public static string GetDeviceID() { return localDeviceID; }
+	public static bool IsAuthenticated() { return localPlayerAuthenticated; }
+
+	// The service as new: the default player signed in, nothing reported (for a host that starts the game again).
+	public static void Reset()
+	{
+		localPlayerID = DefaultPlayerID;
+		localPlayerAlias = DefaultPlayerAlias;
+		localDeviceID = DefaultDeviceID;
+		localPlayerAuthenticated = true;
+		scores.Clear();
+		achievementProgress.Clear();
+	}
+
+	public static long GetReportedScore(string leaderboardID)
+	{
+		LeaderboardScore score;
+		return scores.TryGetValue(leaderboardID, out score) ? score.value : 0;
+	}
+
+	public static float GetReportedAchievementProgress(string achievementID)
+	{
+		float percentage;
+		return achievementProgress.TryGetValue(achievementID, out percentage) ? percentage : 0f;
+	}
+
+	public bool Available() { return true; }
+
+	public void OnEnable() {}
+
+	public void OnDisable() {}
+
+	#region Leaderboards
+
+	public void ReportScore(long score, string gameLeaderboardId)
+	{
+		if (!localPlayerAuthenticated)
+		{
+			Debug.Log("GameCenter.ReportScore(): no player signed in, score " + score + " for " + gameLeaderboardId + " not reported.");
+			return;
+		}
+
+		LeaderboardScore best;
+		if (scores.TryGetValue(gameLeaderboardId, out best) && best.value >= score) return;
+
+		LeaderboardScore entry = new LeaderboardScore();
+		entry.leaderboardId = gameLeaderboardId;
+		entry.value = (int)score;
+		entry.formattedValue = score.ToString();
+		entry.date = DateTime.Now;
+		entry.playerId = localPlayerID;
+		entry.alias = localPlayerAlias;
+		entry.rank = 1; // the local player is the only one on every board
+		entry.isFriend = false;
+		scores[gameLeaderboardId] = entry;
+	}
+
+	// Every report is kept as it is made, so none waits to be sent.
+	public void SaveScoreReports() {}
+
+	public void RetrieveOnlineScores(string gameLeaderboardID)
+	{
+		List<LeaderboardScore> loaded = new List<LeaderboardScore>();
+		LeaderboardScore score;
+		if (localPlayerAuthenticated && scores.TryGetValue(gameLeaderboardID, out score)) loaded.Add(score);
+		HandBackScores(loaded);
+	}
+
+	public void RetrieveOnlineScoresForPlayer()
+	{
+		List<LeaderboardScore> loaded = new List<LeaderboardScore>();
+		if (localPlayerAuthenticated) loaded.AddRange(scores.Values);
+		HandBackScores(loaded);
+	}
+
+	static void HandBackScores(List<LeaderboardScore> loaded)
+	{
+		LeaderboardManager manager = LeaderboardManager.GetInstance();
+		if (manager != null) manager.OnScoresForPlayerLoaded(loaded);
+	}
+
+	public void ViewLeaderboards() { Debug.Log("GameCenter.ViewLeaderboards()"); }
+
+	public void ViewLeaderboard(string gameLeaderboardID) { Debug.Log("GameCenter.ViewLeaderboard(): " + gameLeaderboardID); }
+
+	#endregion
+
+	#region Achievements
+
+	public void ReportAchievement(string achievementID, float percentage, bool notification)
+	{
+		if (!localPlayerAuthenticated)
+		{
+			InGameAchievementManager.SetAchievementReportSuccess(achievementID, false);
+			return;
+		}
+
+		float kept;
+		if (!achievementProgress.TryGetValue(achievementID, out kept) || percentage > kept) achievementProgress[achievementID] = percentage;
+
+		if (notification && percentage >= 100f) Debug.Log("GameCenter: achievement " + achievementID + " complete.");
+
+		InGameAchievementManager.SetAchievementReportSuccess(achievementID, true);
+	}
+
+	public void RetrieveOnlineAchievementsForPlayer()
+	{
+		if (!localPlayerAuthenticated) return;
+
+		foreach (KeyValuePair<string, float> progress in new List<KeyValuePair<string, float>>(achievementProgress))
+			InGameAchievementManager.SetAchievementProgress(progress.Key, progress.Value, progress.Value >= 100f);
+	}
+
+	public void ViewAchievements() { Debug.Log("GameCenter.ViewAchievements()"); }
+
+	public void ResetAll()
+	{
+		achievementProgress.Clear();
+		Debug.Log("GameCenter.ResetAll(): achievements reset.");
+	}
+
+	#endregion
+}
