@@ -41,7 +41,32 @@ public static partial class FirstScene
 		menuManager.defaultMenu = title;
 		menuManager.menus = new UIMenu[] { title, settings, hud, pauseMenu };
 
+		BuildInfoMessage();
 		new GameObject("UISpawner", typeof(UISpawner));
+	}
+
+	// The banner that slides in with a mission name or a pickup's name.
+	static void BuildInfoMessage()
+	{
+		InfoMessage info = Child<InfoMessage>(uiRoot, "InfoMessage");
+		info.tag = "InfoMessage";
+		Animation animation = info.gameObject.AddComponent<Animation>();
+		SlideOnOff slide = info.gameObject.AddComponent<SlideOnOff>();
+		slide.slideOn = Clip(animation, "InfoMessageOn", 0.5f, WrapMode.ClampForever);
+		slide.slideOff = Clip(animation, "InfoMessageOff", 0.5f);
+		slide.additionalOnTime = 1f;
+		info.slideOnOff = info.showHideSlideOnOff = slide;
+		info.textObject = Text(info.gameObject, "Text");
+		info.secondaryTextObject1 = Text(info.gameObject, "SecondaryText1");
+		info.secondaryTextObject2 = Text(info.gameObject, "SecondaryText2");
+		info.backgroundRenderer = Child<Renderer>(info.gameObject, "Background");
+	}
+
+	public static TextMesh Text(GameObject parent, string name)
+	{
+		TextMesh text = Child<TextMesh>(parent, name);
+		text.gameObject.AddComponent<Renderer>();
+		return text;
 	}
 
 	// A menu with its on and off transitions, forward and back.

@@ -18,6 +18,12 @@ public static partial class FirstScene
 		{
 			BuildPersistentCore();
 			BuildMenus();
+			BuildSaveSystem();
+			BuildMetaMenus();
+		}
+		else
+		{
+			LevelScene.Build(sceneIndex);
 		}
 	}
 
@@ -26,9 +32,10 @@ public static partial class FirstScene
 		GameObject sceneTransferData = new GameObject("SceneTransferData");
 		sceneTransferData.AddComponent<PersistantDataSingleton>();
 
-		GameObject realtime = new GameObject("DeltaRealtimeUpdater");
-		realtime.AddComponent<DeltaRealtimeUpdater>();
-		realtime.AddComponent<DontDestroyOnLoad>();
+		// Persistent objects in a DontDestroyOnLoad container, which goes when its children have gone.
+		GameObject persistent = new GameObject("Persistent");
+		persistent.AddComponent<DontDestroyOnLoad>();
+		Child<DeltaRealtimeUpdater>(persistent, "DeltaRealtimeUpdater");
 
 		GameObject audioController = new GameObject("AudioController");
 		audioController.AddComponent<AudioControllerSingleton>();
@@ -46,9 +53,9 @@ public static partial class FirstScene
 	}
 
 	// An animation clip as the editor would hold it (no art: only its name and length).
-	public static AnimationClip Clip(Animation animation, string name, float length)
+	public static AnimationClip Clip(Animation animation, string name, float length, WrapMode wrapMode = WrapMode.Default)
 	{
-		AnimationClip clip = new AnimationClip { name = name, length = length };
+		AnimationClip clip = new AnimationClip { name = name, length = length, wrapMode = wrapMode };
 		animation.AddClip(clip, name);
 		return clip;
 	}
