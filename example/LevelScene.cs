@@ -1,10 +1,457 @@
 using UnityEngine;
 
-// The level scenes that Application.LoadLevel asks for.
+// The level scenes that Application.LoadLevel asks for: the hero (tag "Player") with his movement, animation, armour,
+// gun and health; the level's camera rig; an enemy; a hostage held by two captors; an armour pickup and a super-ammo
+// pickup; a spike hazard; ground, a checkpoint, a speed zone and the chopper at the end; and the in-level HUD: the combo
+// counter and the four power-up buttons (tags AirStrikeButton, HeroTimeButton, RoboMayhemButton, SuperAmmoButton).
+// The HUD menu with its pause button, the score and accuracy counters live in the first scene (FirstScene.Menus/Meta).
+// Level colliders are off the Default layer, which the UI camera's taps test; the power-up buttons are on it.
 public static class LevelScene
 {
+	public const int ShootableLayer = 8, HeroLayer = 9, LevelLayer = 10;
+
+	// Where things stand (the camera looks along +z from (0, 0, -10)); their screen points are clear of the first scene's buttons.
+	public static readonly Vector3 HeroPosition = new Vector3(-10f, -6f, 10f);
+	public static readonly Vector3 EnemyPosition = new Vector3(9f, 3.5f, 10f);
+	public static readonly Vector3 ArmourPickupPosition = new Vector3(3f, 7f, 10f);
+	public static readonly Vector3 AmmoPickupPosition = new Vector3(-3f, 7f, 10f);
+	public static readonly Vector3 HostageZonePosition = new Vector3(12f, -3.5f, 10f);
+
+	// The consumable store items behind the HUD power-up buttons (the store's IDs, FirstScene.Save.cs).
+	public const string AirStrikeItem = "air_strike", HeroTimeItem = "hero_time", RoboMayhemItem = "robo_mayhem", SuperAmmoItem = "super_ammo";
+
 	public static void Build(int sceneIndex)
 	{
+		if(sceneIndex >= 2)
+		{
+			LayerMask.SetLayerName(ShootableLayer, "Shootable");
+			LayerMask.SetLayerName(HeroLayer, "Hero");
+			LayerMask.SetLayerName(LevelLayer, "Level");
+			// The bin for thrown-off things (a helmet knocked off) belongs to the persistent core: the first level makes it.
+			if(!DynamicBin.InstanceExists())
+			{
+				GameObject bin = new GameObject("DynamicBin", typeof(DynamicBin));
+				bin.tag = "DynamicBin";
+			}
+			FollowXYZ cameraFollow = BuildCamera();
+			cameraFollow.target = BuildHero().transform;
+			BuildHUD();
+			BuildEnemy("Charlie", null, EnemyPosition);
+			BuildHostageZone();
+			BuildPickups();
+			BuildLevel();
+		}
+		// Last, so that every object of the scene has registered for its post load message.
 		new GameObject("UISpawner", typeof(UISpawner));
+	}
+
+	// The camera rig: the container follows the hero along x, the respawn animations move the camera within it.
+	static FollowXYZ BuildCamera()
+	{
+		GameObject container = new GameObject("CameraContainer");
+		container.tag = "CameraFollowPlayer";
+		FollowXYZ follow = container.AddComponent<FollowXYZ>();
+		follow.followY = false;
+		follow.followZ = false;
+		follow.Offset = new Vector3(-HeroPosition.x, 0f, 0f);
+
+		GameObject movement = new GameObject("CameraMovement");
+		movement.tag = "CameraMovement";
+		movement.transform.parent = container.transform;
+		Animation animation = movement.AddComponent<Animation>();
+		AnimationPlayer player = movement.AddComponent<AnimationPlayer>();
+		player.addClips = true;
+		player.defaultLastPlayed = FirstScene.Clip(animation, "CameraDefault", 1f);
+
+		GameObject camera = new GameObject("Main Camera");
+		camera.tag = "MainCamera";
+		camera.transform.parent = movement.transform;
+		camera.transform.localPosition = new Vector3(0f, 0f, -10f);
+		camera.AddComponent<Camera>();
+		camera.AddComponent<PhysicsUpdate>();
+		return follow;
+	}
+
+	static GameObject BuildHero()
+	{
+		GameObject hero = new GameObject("Hero");
+		hero.tag = "Player";
+		hero.layer = HeroLayer;
+		hero.transform.position = HeroPosition;
+		hero.AddComponent<Rigidbody>();
+		BoxCollider body = hero.AddComponent<BoxCollider>();
+		body.center = new Vector3(0f, 1f, 0f);
+		body.size = new Vector3(1f, 2f, 1f);
+		hero.AddComponent<AudioSource>();
+
+		GameObject model = new GameObject("HeroModel");
+		model.tag = "HeroModel";
+		model.transform.parent = hero.transform;
+		model.transform.localPosition = Vector3.zero;
+		Animation animation = model.AddComponent<Animation>();
+		FirstScene.Clip(animation, "HeroIdle", 1f);
+		FirstScene.Clip(animation, "HeroShoot", 0.2f);
+		FirstScene.Clip(animation, "HeroCoverIdle", 1f);
+		FirstScene.Clip(animation, "HeroCoverBored", 2f);
+		FirstScene.Clip(animation, "HeroJump", 0.6f);
+		FirstScene.Clip(animation, "HeroRoll", 0.5f);
+		FirstScene.Clip(animation, "HeroNewWeapon", 0.4f);
+		FirstScene.Clip(animation, "HeroDeath", 1f);
+		FirstScene.Clip(animation, "HeroSpikeDeath", 1f);
+		Renderer bodyRenderer = FirstScene.Child<Renderer>(model, "Body");
+		Transform head = FirstScene.Child<Transform>(model, "Head");
+		head.localPosition = new Vector3(0f, 1.8f, 0f);
+		Transform gunNode = FirstScene.Child<Transform>(model, "GunNode");
+		gunNode.localPosition = new Vector3(0.5f, 1.2f, 0f);
+		Transform aimNode = FirstScene.Child<Transform>(hero, "CharlieAimNode");
+		aimNode.localPosition = new Vector3(0f, 1.5f, 0f);
+
+		Health health = hero.AddComponent<Health>();
+		health.maxHealth = 3f;
+		health.startingHealth = 1f;
+		health.deathOption = Health.DeathOptions.Nothing;
+		health.deathDelayAddition = 1f;
+
+		EquipmentKevlar looks = hero.AddComponent<EquipmentKevlar>();
+		looks.naked.material = Material("HeroNaked");
+		looks.dressed.material = Material("HeroKevlar");
+		looks.roboKevlar.material = Material("HeroRoboKevlar");
+
+		PlayerArmourController armour = hero.AddComponent<PlayerArmourController>();
+		armour.defaultHelmet = EngineHost.Prefab(HelmetPrefab);
+		armour.kevlarRenderers = new Renderer[] { bodyRenderer };
+		armour.kevlarParticlesSpawn = aimNode;
+		armour.helmetParticlesSpawn = head;
+
+		PlayerAnimation playerAnimation = hero.AddComponent<PlayerAnimation>();
+		playerAnimation.animationNode = animation;
+		playerAnimation.defaultAnimations = new PlayerAnimationSet();
+		playerAnimation.defaultAnimations.idle = "HeroIdle";
+		playerAnimation.defaultAnimations.shoot = "HeroShoot";
+		playerAnimation.defaultAnimations.jump = "HeroJump";
+		playerAnimation.defaultAnimations.roll = "HeroRoll";
+		playerAnimation.defaultAnimations.newWeapon = "HeroNewWeapon";
+		playerAnimation.defaultAnimations.death = "HeroDeath";
+
+		PlayerMovement movement = hero.AddComponent<PlayerMovement>();
+		movement.speedCurve = new AnimationCurve(new Keyframe(0f, 2f), new Keyframe(1f, 6f));
+		movement.stopCurve = new AnimationCurve(new Keyframe(0f, 6f), new Keyframe(0.3f, 0f));
+		movement.jumpVelocity = 8f;
+		movement.jumpSound = Sound("Jump", 0.3f);
+		movement.coverSound = Sound("Cover", 0.3f);
+		movement.charlieAimNode = aimNode;
+		movement.playerAnimation = playerAnimation;
+		movement.runAnimations = new PlayerAnimationSet();
+		movement.runAnimations.idle = "HeroIdle";
+		movement.cameraDefaultPosition = GameObject.FindWithTag("CameraMovement").GetComponent<AnimationPlayer>().defaultLastPlayed;
+
+		PlayerShooting shooting = hero.AddComponent<PlayerShooting>();
+		shooting.defaultGun = EngineHost.Prefab(PistolPrefab);
+		shooting.gunNode = gunNode;
+
+		PlayersGrenade grenade = hero.AddComponent<PlayersGrenade>();
+		grenade.grenadeSpawn = gunNode;
+		grenade.targetLayers = 1 << ShootableLayer;
+		grenade.enabled = false;
+
+		hero.AddComponent<PlayerRollLanding>();
+		return hero;
+	}
+
+	// The armory's equipment as the Resources the equipped store items load by prefab name (Equipment.prefabName):
+	// the hero takes the equipped gun, helmet and kevlar looks from them. Registered with the first scene, before the
+	// store's items equip themselves.
+	public static void RegisterEquipment()
+	{
+		Resources.Register("Pistol", EngineHost.Prefab(PistolPrefab));
+		Resources.Register("Shotgun", EngineHost.Prefab(() => Gun("Shotgun", PlayerGun.WeaponType.Shotgun, 0.6f, 5, 0.05f)));
+		Resources.Register("MachineGun", EngineHost.Prefab(() => Gun("MachineGun", PlayerGun.WeaponType.MachineGun, 0.08f, 1, 0.01f)));
+		Resources.Register("Cap", EngineHost.Prefab(() => HelmetOf("Cap")));
+		Resources.Register("Helmet", EngineHost.Prefab(() => HelmetOf("Helmet")));
+		Resources.Register("TankTop", EngineHost.Prefab(() => KevlarOf("TankTop")));
+		Resources.Register("Kevlar", EngineHost.Prefab(() => KevlarOf("Kevlar")));
+	}
+
+	static GameObject PistolPrefab()
+	{
+		return Gun("Pistol", PlayerGun.WeaponType.Pistol, 0.2f, 1, 0f);
+	}
+
+	static GameObject Gun(string name, PlayerGun.WeaponType type, float refireTime, int bulletsPerShot, float spread)
+	{
+		GameObject gun = new GameObject(name);
+		gun.AddComponent<AudioSource>();
+		PlayerGun playerGun = gun.AddComponent<PlayerGun>();
+		playerGun.weaponType = type;
+		playerGun.damage = 1f;
+		playerGun.refireTime = refireTime;
+		playerGun.bulletsPerShot = bulletsPerShot;
+		playerGun.spread = spread;
+		playerGun.hitLayers = 1 << ShootableLayer;
+		playerGun.fireSound = Sound(name + "Shot", 0.2f);
+		playerGun.muzzle = FirstScene.Child<Transform>(gun, "Muzzle");
+		return gun;
+	}
+
+	// The looks of a kevlar from the armory: what the hero's body wears without it, with it and as robo kevlar.
+	static GameObject KevlarOf(string name)
+	{
+		GameObject kevlar = new GameObject(name);
+		EquipmentKevlar looks = kevlar.AddComponent<EquipmentKevlar>();
+		looks.naked.material = Material("HeroNaked");
+		looks.dressed.material = Material(name);
+		looks.roboKevlar.material = Material("HeroRoboKevlar");
+		return kevlar;
+	}
+
+	static GameObject HelmetPrefab()
+	{
+		return HelmetOf("Helmet");
+	}
+
+	// A helmet the hero wears; when a hit knocks it off it flies away and blinks out.
+	static GameObject HelmetOf(string name)
+	{
+		GameObject helmet = new GameObject(name);
+		FirstScene.Child<Renderer>(helmet, "HelmetMesh");
+		helmet.AddComponent<Rigidbody>();
+		helmet.AddComponent<Helmet>().attachNodeName = "Head";
+		InitialVelocity velocity = helmet.AddComponent<InitialVelocity>();
+		velocity.setVelocityWhen = InitialVelocity.SetVelocityWhen.OnKill;
+		velocity.initialLinearVelocity = new Vector3(-2f, 6f, 0f);
+		BlinkerParameters blink = helmet.AddComponent<BlinkerParameters>();
+		blink.targets = helmet.GetComponentsInChildren<Renderer>();
+		blink.animationClip = new AnimationClip { name = "HelmetBlink", length = 1f };
+		blink.blinker = BlinkerPrefab(blink.animationClip);
+		blink.recycleAfterBlink = true;
+		blink.pooled = false;
+		return helmet;
+	}
+
+	static GameObject BlinkerPrefab(AnimationClip clip)
+	{
+		return EngineHost.Prefab(() =>
+		{
+			GameObject go = new GameObject("Blinker", typeof(Blinker));
+			go.AddComponent<Animation>().AddClip(clip, clip.name);
+			return go;
+		});
+	}
+
+	// An enemy: his Health on the root (tag "Charlie"), the shootable body on the Shootable layer.
+	static Health BuildEnemy(string name, Transform parent, Vector3 position)
+	{
+		GameObject enemy = new GameObject(name);
+		enemy.tag = "Charlie";
+		enemy.transform.parent = parent;
+		enemy.transform.position = position;
+		Animation animation = enemy.AddComponent<Animation>();
+		enemy.AddComponent<AudioSource>();
+		CharlieAnimation charlie = enemy.AddComponent<CharlieAnimation>();
+		charlie.animationNode = animation;
+		charlie.spawnAnimation = FirstScene.Clip(animation, "CharlieSpawn", 0.5f);
+		charlie.idleAnimation = FirstScene.Clip(animation, "CharlieIdle", 1f);
+		Health health = enemy.AddComponent<Health>();
+		health.maxHealth = 2f;
+		health.startingHealth = 2f;
+		health.deathAnimationNode = animation;
+		health.deathAnimation = FirstScene.Clip(animation, "CharlieDeath", 0.5f);
+		health.hurtAnimation = FirstScene.Clip(animation, "CharlieHurt", 0.2f);
+		health.deathSound = Sound("CharlieScream", 0.5f);
+		health.deathOption = Health.DeathOptions.Deactivate;
+		health.killComboOnDeath = false;
+
+		GameObject body = new GameObject("Body");
+		body.layer = ShootableLayer;
+		body.transform.parent = enemy.transform;
+		body.transform.localPosition = new Vector3(0f, 0f, 0f);
+		body.AddComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
+		Shootable shootable = body.AddComponent<Shootable>();
+		shootable.countInCombo = true;
+		shootable.countTowardsAccuracy = true;
+		body.AddComponent<AudioSource>();
+		body.AddComponent<PlaySingleRandomSound>().hitSounds = new AudioClip[] { Sound("BulletHit1", 0.2f), Sound("BulletHit2", 0.2f) };
+		return health;
+	}
+
+	// A hostage held by two captors: when both die he is freed and the hero runs on.
+	static void BuildHostageZone()
+	{
+		GameObject zone = new GameObject("HostageZone");
+		zone.transform.position = HostageZonePosition;
+		zone.AddComponent<HostageZone>();
+		BuildEnemy("Captor1", zone.transform, HostageZonePosition + new Vector3(-1.5f, 0f, 0f));
+		BuildEnemy("Captor2", zone.transform, HostageZonePosition + new Vector3(0f, 3f, 0f));
+
+		GameObject hostage = new GameObject("Hostage");
+		hostage.transform.parent = zone.transform;
+		hostage.transform.position = HostageZonePosition + new Vector3(2f, 0f, 0f);
+		Animation animation = hostage.AddComponent<Animation>();
+		hostage.AddComponent<AudioSource>();
+		CharlieAnimation charlie = hostage.AddComponent<CharlieAnimation>();
+		charlie.animationNode = animation;
+		charlie.idleAnimation = FirstScene.Clip(animation, "HostageIdle", 1f);
+		hostage.AddComponent<Health>();
+		HostageFree free = hostage.AddComponent<HostageFree>();
+		free.freeAnimation = FirstScene.Clip(animation, "HostageFreed", 1.5f);
+		free.freedSound = Sound("ThankYou", 1f);
+		free.enableParticles = false;
+	}
+
+	// An armour pickup (kevlar, then a helmet) and a super-ammo crate that uses the HUD's super ammo for free.
+	static void BuildPickups()
+	{
+		Pickup<PickupArmour>("ArmourPickup", ArmourPickupPosition);
+
+		PickupItem ammo = Pickup<PickupItem>("SuperAmmoPickup", AmmoPickupPosition);
+		ammo.pickupMessage = "Super Ammo";
+		ammo.gameObject.AddComponent<ConsumableItemTrigger>().childName = "SuperAmmoButton";
+	}
+
+	static T Pickup<T>(string name, Vector3 position) where T : PickupItem
+	{
+		GameObject pickup = new GameObject(name);
+		pickup.layer = ShootableLayer;
+		pickup.transform.position = position;
+		pickup.AddComponent<BoxCollider>();
+		pickup.AddComponent<Shootable>();
+		T item = pickup.AddComponent<T>();
+		item.renderers = new Renderer[] { FirstScene.Child<Renderer>(pickup, "Crate") };
+		return item;
+	}
+
+	// Ground under the hero, a checkpoint, a speed zone, the spikes and the chopper at the end.
+	static void BuildLevel()
+	{
+		Box("Ground", new Vector3(40f, HeroPosition.y - 0.5f, HeroPosition.z), new Vector3(120f, 1f, 4f), false).AddComponent<Ground>();
+		GameObject checkpoint = Box("Checkpoint", HeroPosition + new Vector3(15f, 1f, 0f), new Vector3(1f, 4f, 4f), true);
+		checkpoint.AddComponent<Spawn>();
+		checkpoint.AddComponent<PlaySoundOnEnter>().sound = Sound("CheckpointRadio", 1f);
+		Box("SpeedZone", HeroPosition + new Vector3(25f, 1f, 0f), new Vector3(1f, 4f, 4f), true).AddComponent<SpeedModifier>().speedModifier = 1.5f;
+
+		KillPlayerOnContact spikes = Box("Spikes", HeroPosition + new Vector3(30f, 0f, 0f), new Vector3(3f, 1f, 4f), true).AddComponent<KillPlayerOnContact>();
+		spikes.damageType = Health.DamageType.Spikes;
+		spikes.deathAnimation = new PlayerAnimationSet();
+		spikes.deathAnimation.death = "HeroSpikeDeath";
+
+		Box("Chopper", HeroPosition + new Vector3(100f, 1f, 0f), new Vector3(4f, 4f, 4f), true).AddComponent<ChopperReached>();
+	}
+
+	static GameObject Box(string name, Vector3 position, Vector3 size, bool trigger)
+	{
+		GameObject box = new GameObject(name);
+		box.layer = LevelLayer;
+		box.transform.position = position;
+		BoxCollider collider = box.AddComponent<BoxCollider>();
+		collider.size = size;
+		collider.isTrigger = trigger;
+		return box;
+	}
+
+	// The in-level HUD, in front of the UI camera: the combo counter and the power-up buttons along the bottom.
+	static void BuildHUD()
+	{
+		GameObject hud = new GameObject("LevelHUD");
+		ComboCounter combo = FirstScene.Child<ComboCounter>(hud, "ComboCounter");
+		combo.tag = "ComboCounter";
+
+		GameObject airStrike = PowerUpButton(hud, "AirStrikeButton", AirStrikeItem, -4.5f);
+		AirStrike strike = airStrike.AddComponent<AirStrike>();
+		strike.hudButton = airStrike.GetComponent<ConsumableItemHUDButton>();
+		strike.bombPrefab = EngineHost.Prefab(BombPrefab);
+		airStrike.audio.clip = Sound("AirStrikeJets", 3f);
+
+		GameObject heroTime = PowerUpButton(hud, "HeroTimeButton", HeroTimeItem, -1.5f);
+		HeroTime time = heroTime.AddComponent<HeroTime>();
+		time.hudButton = heroTime.GetComponent<ConsumableItemHUDButton>();
+		time.heroMusic = Sound("HeroTimeMusic", 20f);
+		time.comboCounter = combo;
+
+		GameObject robo = PowerUpButton(hud, "RoboMayhemButton", RoboMayhemItem, 1.5f);
+		RoboInvicibility invincibility = robo.AddComponent<RoboInvicibility>();
+		invincibility.hudButton = robo.GetComponent<ConsumableItemHUDButton>();
+		invincibility.roboMusic = Sound("RoboMusic", 20f);
+		invincibility.roboFlashOn = new AnimationClip { name = "RoboFlashOn", length = 1f };
+		invincibility.roboFlashTimeout = new AnimationClip { name = "RoboFlashTimeout", length = 3f };
+		BlinkerParameters blink = robo.AddComponent<BlinkerParameters>();
+		blink.multiBlink = true;
+		blink.pooled = false;
+		blink.animationClip = invincibility.roboFlashOn;
+		blink.blinker = EngineHost.Prefab(() =>
+		{
+			GameObject go = new GameObject("RoboBlinker", typeof(Blinker));
+			Animation animation = go.AddComponent<Animation>();
+			animation.AddClip(invincibility.roboFlashOn, invincibility.roboFlashOn.name);
+			animation.AddClip(invincibility.roboFlashTimeout, invincibility.roboFlashTimeout.name);
+			return go;
+		});
+		invincibility.invincibilityEffect = blink;
+
+		GameObject superAmmo = PowerUpButton(hud, "SuperAmmoButton", SuperAmmoItem, 4.5f);
+		superAmmo.AddComponent<BonusBullets>().hudButton = superAmmo.GetComponent<ConsumableItemHUDButton>();
+	}
+
+	// A HUD power-up button: its UIElement takes the tap, ConsumableItemHUDButton shows the count and uses an item.
+	static GameObject PowerUpButton(GameObject hud, string tag, string storeItemId, float x)
+	{
+		UIElement element = FirstScene.Child<UIElement>(hud, tag);
+		element.tag = tag;
+		element.transform.localPosition = new Vector3(x, -4.4f, 0f);
+		element.gameObject.AddComponent<BoxCollider>().size = new Vector3(1.5f, 0.8f, 1f);
+		element.gameObject.AddComponent<AudioSource>();
+		Animation animation = element.gameObject.AddComponent<Animation>();
+
+		ConsumableItemHUDButton button = element.gameObject.AddComponent<ConsumableItemHUDButton>();
+		button.storeItemId = storeItemId;
+		button.counterDisplay = FirstScene.Text(element.gameObject, "Counter");
+		button.timerDisplay = FirstScene.Text(element.gameObject, "Timer");
+		button.animationNode = animation;
+		button.inUseAnimation = FirstScene.Clip(animation, tag + "InUse", 0.5f);
+		button.notInUseAnimation = FirstScene.Clip(animation, tag + "NotInUse", 0.5f);
+		button.zeroQuantityAnimation = FirstScene.Clip(animation, tag + "ZeroQuantity", 0.5f);
+		button.audioSource = element.audio;
+		button.usePowerUp = Sound("PowerUpUse", 0.5f);
+		button.powerupOver = Sound("PowerUpOver", 0.5f);
+		button.timerTick = Sound("TimerTick", 0.1f);
+
+		InvokerComponent pressed = element.gameObject.AddComponent<InvokerComponent>();
+		pressed.invoker = new Invoker(tag, false);
+		pressed.invoker.listeners = new Invoker.Listener[] { FirstScene.Call(button, "Pressed") };
+		element.gameObject.AddComponent<UIButton>().onPressed = pressed;
+		return element.gameObject;
+	}
+
+	// An air-strike bomb: it falls on the enemies and blows up where it lands.
+	static GameObject BombPrefab()
+	{
+		GameObject explosion = EngineHost.Prefab(() =>
+		{
+			GameObject go = new GameObject("BombExplosion");
+			Explosion blast = go.AddComponent<Explosion>();
+			blast.explosionRadius = 4f;
+			blast.definateExplosionRadius = 2f;
+			blast.explosionForce = 10f;
+			blast.damage = 5;
+			blast.hitLayers = 1 << ShootableLayer;
+			return go;
+		});
+		GameObject bomb = new GameObject("Bomb");
+		bomb.layer = LevelLayer;
+		bomb.AddComponent<Rigidbody>();
+		bomb.AddComponent<SphereCollider>();
+		bomb.AddComponent<Bomb>().explosionEffect = explosion;
+		return bomb;
+	}
+
+	static Material Material(string name)
+	{
+		Material material = new Material(Shader.Find("Diffuse"));
+		material.name = name;
+		return material;
+	}
+
+	static AudioClip Sound(string name, float length)
+	{
+		return new AudioClip { name = name, length = length };
 	}
 }

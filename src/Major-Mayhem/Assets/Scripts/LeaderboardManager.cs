@@ -101,7 +101,8 @@ public class LeaderboardManager : MonoBehaviour {
 		if(instance != null) {
 			return;
 		}
-		leaderboards = null;
+		leaderboards = new GameCenter();
+		achievements = (Achievements)leaderboards;
 		instance = this;
 	}
 	
@@ -222,7 +223,7 @@ public class LeaderboardManager : MonoBehaviour {
 	}
 	
 	private string GetCurrentPlayerID() {
-		string playerIDService = string.Empty;
+		string playerIDService = GameCenter.GetPlayerID();
 		return playerIDService;
 	}
 	
