@@ -9,6 +9,8 @@ public static partial class FirstScene
 
 	static GameObject uiRoot;
 	static UIMenuManager menuManager;
+	// The editor-wired call that a level's InvokeOnStart fires to bring up the HUD.
+	public static Invoker.Listener showHud;
 
 	static void BuildMenus()
 	{
@@ -38,6 +40,7 @@ public static partial class FirstScene
 		Button(settings, "BackButton", new Vector3(-3f, -3f, 0f), Call(menuManager, "PopTransitionMenu"));
 		Button(hud, "PauseButton", new Vector3(4f, 3f, 0f), Call(pause, "Pause"), Show("PauseMenu", UIMenuManager.StackOptions.Push));
 		Button(pauseMenu, "ResumeButton", new Vector3(0f, 0f, 0f), Call(pause, "Unpause"), Call(menuManager, "PopTransitionMenu"));
+		showHud = Show("HUD", UIMenuManager.StackOptions.Clear);
 		menuManager.defaultMenu = title;
 		menuManager.menus = new UIMenu[] { title, settings, hud, pauseMenu };
 
@@ -78,7 +81,8 @@ public static partial class FirstScene
 		menu.transitions = new UIMenu.UIMenuTransition[]
 		{
 			new UIMenu.UIMenuTransition(UIMenuManager.TransitionType.Forward, new AnimationClip[] { on }, new AnimationClip[] { off }),
-			new UIMenu.UIMenuTransition(UIMenuManager.TransitionType.Back, new AnimationClip[] { on }, new AnimationClip[] { off })
+			new UIMenu.UIMenuTransition(UIMenuManager.TransitionType.Back, new AnimationClip[] { on }, new AnimationClip[] { off }),
+			new UIMenu.UIMenuTransition(UIMenuManager.TransitionType.ForwardAlternative, new AnimationClip[] { on }, new AnimationClip[] { off })
 		};
 		menu.analyticsEventDetailString = name;
 		return menu;

@@ -30,10 +30,6 @@ public static partial class FirstScene
 		UIMenu rateIt = Menu("RateItMenu");
 		UIMenu tweet = Menu("TweetMessageMenu");
 		UIMenu[] metaMenus = { background, loading, levelSelect, lockedMessage, store, achievements, miniGoals, tally, failed, continueMenu, rateIt, tweet };
-		foreach(UIMenu menu in metaMenus)
-		{
-			MetaAlternativeTransition(menu);
-		}
 		menuManager.menus = MetaAppend(menuManager.menus, metaMenus);
 
 		// The HUD's counters, which the tally reads and the scene transitions reset.
@@ -43,6 +39,7 @@ public static partial class FirstScene
 		ScoreCounter scoreController = score.gameObject.AddComponent<ScoreCounter>();
 		StatCounter accuracy = Child<StatCounter>(hud.gameObject, "AccuracyCounter");
 		accuracy.tag = "AccuracyCounter";
+		accuracy.gameObject.AddComponent<AccuracyCounter>();
 
 		// Scene flow: MissionControl with its EndScreenSceneTransition.
 		MissionControl missionControl = Child<MissionControl>(uiRoot, "MissionControl");
@@ -464,13 +461,6 @@ public static partial class FirstScene
 
 	// The ForwardAlternative transition (the in-game mini goals, the way to base camp and to the store use it), with the
 	// menu's forward clips: UIMenu sends OnTransitionOn only for a transition it has.
-	static void MetaAlternativeTransition(UIMenu menu)
-	{
-		UIMenu.UIMenuTransition forward = menu.transitions[0];
-		menu.transitions = MetaAppend(menu.transitions,
-			new UIMenu.UIMenuTransition(UIMenuManager.TransitionType.ForwardAlternative, forward.onAnimations, forward.offAnimations));
-	}
-
 	// A scrolling list under a menu.
 	static UIDragScroll MetaList(GameObject menu, string name)
 	{

@@ -18,6 +18,7 @@ public static partial class FirstScene
 		{
 			BuildPersistentCore();
 			BuildMenus();
+			LevelScene.RegisterEquipment();
 			BuildSaveSystem();
 			BuildMetaMenus();
 		}
@@ -36,6 +37,7 @@ public static partial class FirstScene
 		GameObject persistent = new GameObject("Persistent");
 		persistent.AddComponent<DontDestroyOnLoad>();
 		Child<DeltaRealtimeUpdater>(persistent, "DeltaRealtimeUpdater");
+		Child<DynamicBin>(persistent, "DynamicBin").tag = "DynamicBin";
 
 		GameObject audioController = new GameObject("AudioController");
 		audioController.AddComponent<AudioControllerSingleton>();

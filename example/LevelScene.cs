@@ -27,12 +27,6 @@ public static class LevelScene
 			LayerMask.SetLayerName(ShootableLayer, "Shootable");
 			LayerMask.SetLayerName(HeroLayer, "Hero");
 			LayerMask.SetLayerName(LevelLayer, "Level");
-			// The bin for thrown-off things (a helmet knocked off) belongs to the persistent core: the first level makes it.
-			if(!DynamicBin.InstanceExists())
-			{
-				GameObject bin = new GameObject("DynamicBin", typeof(DynamicBin));
-				bin.tag = "DynamicBin";
-			}
 			FollowXYZ cameraFollow = BuildCamera();
 			cameraFollow.target = BuildHero().transform;
 			BuildHUD();
@@ -352,6 +346,9 @@ public static class LevelScene
 	static void BuildHUD()
 	{
 		GameObject hud = new GameObject("LevelHUD");
+		InvokerComponent showHud = hud.AddComponent<InvokerComponent>();
+		showHud.invoker.listeners = new Invoker.Listener[] { FirstScene.showHud };
+		hud.AddComponent<InvokeOnStart>().startInvoker = showHud;
 		ComboCounter combo = FirstScene.Child<ComboCounter>(hud, "ComboCounter");
 		combo.tag = "ComboCounter";
 

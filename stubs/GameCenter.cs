@@ -25,23 +25,6 @@ class GameCenter : Leaderboards, Achievements
 	public static string GetDeviceID() { return localDeviceID; }
 	public static bool IsAuthenticated() { return localPlayerAuthenticated; }
 
-	// The service as new: the default player signed in, nothing reported (for a host that starts the game again).
-	public static void Reset()
-	{
-		localPlayerID = DefaultPlayerID;
-		localPlayerAlias = DefaultPlayerAlias;
-		localDeviceID = DefaultDeviceID;
-		localPlayerAuthenticated = true;
-		scores.Clear();
-		achievementProgress.Clear();
-	}
-
-	public static long GetReportedScore(string leaderboardID)
-	{
-		LeaderboardScore score;
-		return scores.TryGetValue(leaderboardID, out score) ? score.value : 0;
-	}
-
 	public static float GetReportedAchievementProgress(string achievementID)
 	{
 		float percentage;

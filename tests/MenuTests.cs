@@ -128,7 +128,7 @@ public class MenuTests : GameTest
 		LoadLevel(2);
 		Assert.Same(hud, Menus.GetCurrentMenu());
 		Menus.TransitionToMenu("PauseMenu", UIMenuManager.TransitionType.Forward, UIMenuManager.StackOptions.Push);
-		LoadLevel(3);
+		LoadLevel(1);
 		Assert.Equal("PauseMenu", Menus.GetCurrentMenu().name);
 	}
 }

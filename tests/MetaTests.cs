@@ -39,12 +39,6 @@ public class MetaTests : GameTest
 		EngineHost.RunSeconds(8f);
 	}
 
-	// The GameCenter stand-in is internal to the game's assembly: what it holds is read by name.
-	static object GameCenter(string method, string id)
-	{
-		return typeof(LeaderboardManager).Assembly.GetType("GameCenter").GetMethod(method).Invoke(null, new object[] { id });
-	}
-
 	static GameObject[] LevelButtons()
 	{
 		Transform list = GameObject.Find("LevelSelectMenu").transform.Find("Levels");
@@ -246,7 +240,7 @@ public class MetaTests : GameTest
 		EngineHost.RunSeconds(0.5f);
 
 		Assert.True(achievement.IsComplete());
-		Assert.Equal(100f, (float)GameCenter("GetReportedAchievementProgress", achievement.achievementID), 1);
+		Assert.Equal(100f, GameCenter.GetReportedAchievementProgress(achievement.achievementID), 1);
 	}
 
 	// J21: a published Facebook share of the score pays its coins once per tally.
