@@ -66,6 +66,6 @@ public static partial class FirstScene
 	{
 		GameObject child = new GameObject(name);
 		child.transform.parent = parent.transform;
-		return child.AddComponent<T>();
+		return child.GetComponent<T>() ?? child.AddComponent<T>();
 	}
 }

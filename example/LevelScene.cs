@@ -3,7 +3,9 @@ using UnityEngine;
 // The level scenes that Application.LoadLevel asks for: the hero (tag "Player") with his movement, animation, armour,
 // gun and health; the level's camera rig; an enemy; a hostage held by two captors; an armour pickup and a super-ammo
 // pickup; a spike hazard; ground, a checkpoint, a speed zone and the chopper at the end; and the in-level HUD: the combo
-// counter and the four power-up buttons (tags AirStrikeButton, HeroTimeButton, RoboMayhemButton, SuperAmmoButton).
+// counter, the four power-up buttons (tags AirStrikeButton, HeroTimeButton, RoboMayhemButton, SuperAmmoButton) and the
+// action button's label; the effects: pooled death effects and award call-outs, day/night lighting, tilt-shift focus,
+// the rescue's dramatic slow-mo camera, and the scenery (sun, clouds, parrot, chopper, background kept between levels).
 // The HUD menu with its pause button, the score and accuracy counters live in the first scene (FirstScene.Menus/Meta).
 // Level colliders are off the Default layer, which the UI camera's taps test; the power-up buttons are on it.
 public static class LevelScene
@@ -20,6 +22,10 @@ public static class LevelScene
 	// The consumable store items behind the HUD power-up buttons (the store's IDs, FirstScene.Save.cs).
 	public const string AirStrikeItem = "air_strike", HeroTimeItem = "hero_time", RoboMayhemItem = "robo_mayhem", SuperAmmoItem = "super_ammo";
 
+	// Made once a level: what every enemy spawns when he dies, and the call-outs for hits on a dead body (highest first).
+	static GameObject enemyDeathEffect;
+	static MultiHitCallout.MultiHitAwardMessage[] overkillAwards;
+
 	public static void Build(int sceneIndex)
 	{
 		if(sceneIndex >= 2)
@@ -30,10 +36,13 @@ public static class LevelScene
 			FollowXYZ cameraFollow = BuildCamera();
 			cameraFollow.target = BuildHero().transform;
 			BuildHUD();
+			enemyDeathEffect = EngineHost.Prefab(() => Effect("EnemyDeathEffect", 1f, null));
+			overkillAwards = new MultiHitCallout.MultiHitAwardMessage[] { Award("Double Overkill", 2), Award("Overkill", 1) };
 			BuildEnemy("Charlie", null, EnemyPosition);
 			BuildHostageZone();
 			BuildPickups();
 			BuildLevel();
+			BuildScenery(cameraFollow);
 		}
 		// Last, so that every object of the scene has registered for its post load message.
 		new GameObject("UISpawner", typeof(UISpawner));
@@ -52,17 +61,31 @@ public static class LevelScene
 		GameObject movement = new GameObject("CameraMovement");
 		movement.tag = "CameraMovement";
 		movement.transform.parent = container.transform;
+		movement.transform.localPosition = new Vector3(0f, 0f, -10f);
 		Animation animation = movement.AddComponent<Animation>();
 		AnimationPlayer player = movement.AddComponent<AnimationPlayer>();
 		player.addClips = true;
 		player.defaultLastPlayed = FirstScene.Clip(animation, "CameraDefault", 1f);
 
+		// A temporary focus (DramaticSlowTime) moves this node to frame a group, then blends it back.
+		GameObject focus = new GameObject("CameraFocus");
+		focus.tag = "TempFocus";
+		focus.transform.parent = movement.transform;
+		focus.transform.localPosition = Vector3.zero;
+		focus.AddComponent<FollowXYZs>();
+		focus.AddComponent<TempFocus>();
+
 		GameObject camera = new GameObject("Main Camera");
 		camera.tag = "MainCamera";
-		camera.transform.parent = movement.transform;
-		camera.transform.localPosition = new Vector3(0f, 0f, -10f);
+		camera.transform.parent = focus.transform;
+		camera.transform.localPosition = Vector3.zero;
 		camera.AddComponent<Camera>();
 		camera.AddComponent<PhysicsUpdate>();
+		camera.AddComponent<AspectToFOV>().aspectToFOV = new AnimationCurve(new Keyframe(4f / 3f, 60f), new Keyframe(16f / 9f, 50f));
+		camera.AddComponent<TiltShift>();
+		DynamicTiltShiftFarFocus tiltFocus = camera.AddComponent<DynamicTiltShiftFarFocus>();
+		tiltFocus.minFarFocus = 15f;
+		tiltFocus.runningBlur = 0.5f;
 		return follow;
 	}
 
@@ -99,6 +122,10 @@ public static class LevelScene
 		gunNode.localPosition = new Vector3(0.5f, 1.2f, 0f);
 		Transform aimNode = FirstScene.Child<Transform>(hero, "CharlieAimNode");
 		aimNode.localPosition = new Vector3(0f, 1.5f, 0f);
+		Node(model, "Hip", new Vector3(0f, 1f, 0f));
+		RayCastShadow shadow = FirstScene.Child<RayCastShadow>(hero, "BlobShadow");
+		shadow.shadowRenderer = shadow.gameObject.AddComponent<Renderer>();
+		shadow.shadowHitLayers = 1 << LevelLayer;
 
 		Health health = hero.AddComponent<Health>();
 		health.maxHealth = 3f;
@@ -253,7 +280,10 @@ public static class LevelScene
 		health.hurtAnimation = FirstScene.Clip(animation, "CharlieHurt", 0.2f);
 		health.deathSound = Sound("CharlieScream", 0.5f);
 		health.deathOption = Health.DeathOptions.Deactivate;
+		health.deathDelayAddition = 0.4f;
 		health.killComboOnDeath = false;
+		health.deathEffect = enemyDeathEffect;
+		enemy.AddComponent<MultiHitCallout>().awardMessages = overkillAwards;
 
 		GameObject body = new GameObject("Body");
 		body.layer = ShootableLayer;
@@ -290,6 +320,13 @@ public static class LevelScene
 		free.freeAnimation = FirstScene.Clip(animation, "HostageFreed", 1.5f);
 		free.freedSound = Sound("ThankYou", 1f);
 		free.enableParticles = false;
+		free.rescuedAwardMessage = EngineHost.Prefab(() => Callout("Rescued"));
+		// When freed his ropes go and the camera turns to him in slow motion.
+		free.hideObject = FirstScene.Child<Renderer>(hostage, "Ropes").gameObject;
+		DramaticSlowTime drama = FirstScene.Child<DramaticSlowTime>(hostage, "RescueDrama");
+		drama.focusObjects = new GameObject[] { hostage };
+		drama.gameObject.SetActive(false);
+		free.showObject = drama.gameObject;
 	}
 
 	// An armour pickup (kevlar, then a helmet) and a super-ammo crate that uses the HUD's super ammo for free.
@@ -317,7 +354,9 @@ public static class LevelScene
 	// Ground under the hero, a checkpoint, a speed zone, the spikes and the chopper at the end.
 	static void BuildLevel()
 	{
-		Box("Ground", new Vector3(40f, HeroPosition.y - 0.5f, HeroPosition.z), new Vector3(120f, 1f, 4f), false).AddComponent<Ground>();
+		GameObject ground = Box("Ground", new Vector3(40f, HeroPosition.y - 0.5f, HeroPosition.z), new Vector3(120f, 1f, 4f), false);
+		ground.AddComponent<Ground>();
+		ground.AddComponent<Renderer>().sharedMaterial = DayNightMaterial();
 		GameObject checkpoint = Box("Checkpoint", HeroPosition + new Vector3(15f, 1f, 0f), new Vector3(1f, 4f, 4f), true);
 		checkpoint.AddComponent<Spawn>();
 		checkpoint.AddComponent<PlaySoundOnEnter>().sound = Sound("CheckpointRadio", 1f);
@@ -328,7 +367,16 @@ public static class LevelScene
 		spikes.deathAnimation = new PlayerAnimationSet();
 		spikes.deathAnimation.death = "HeroSpikeDeath";
 
-		Box("Chopper", HeroPosition + new Vector3(100f, 1f, 0f), new Vector3(4f, 4f, 4f), true).AddComponent<ChopperReached>();
+		GameObject chopper = Box("Chopper", HeroPosition + new Vector3(100f, 1f, 0f), new Vector3(4f, 4f, 4f), true);
+		chopper.AddComponent<ChopperReached>();
+		// The chopper's model starts on one of its hover animations.
+		GameObject model = new GameObject("DropOffChopper");
+		model.tag = "DropOffChopper";
+		model.transform.parent = chopper.transform;
+		Animation hover = model.AddComponent<Animation>();
+		PlayRandomAnimation startHover = chopper.AddComponent<PlayRandomAnimation>();
+		startHover.targetTag = "DropOffChopper";
+		startHover.startAnimations = new AnimationClip[] { FirstScene.Clip(hover, "ChopperHover1", 2f, WrapMode.Loop), FirstScene.Clip(hover, "ChopperHover2", 2f, WrapMode.Loop) };
 	}
 
 	static GameObject Box(string name, Vector3 position, Vector3 size, bool trigger)
@@ -386,6 +434,14 @@ public static class LevelScene
 
 		GameObject superAmmo = PowerUpButton(hud, "SuperAmmoButton", SuperAmmoItem, 4.5f);
 		superAmmo.AddComponent<BonusBullets>().hudButton = superAmmo.GetComponent<ConsumableItemHUDButton>();
+
+		// The action button's label says what the hero's next action is; his movement tells it when his state changes.
+		TextMesh action = FirstScene.Text(hud, "ActionButton");
+		action.tag = "ActionButton";
+		action.text = "Jump";
+		action.transform.localPosition = new Vector3(7.5f, -4.4f, 0f);
+		ActionButtonText label = action.gameObject.AddComponent<ActionButtonText>();
+		GameObject.FindWithTag("Player").GetComponent<PlayerMovement>().stateChanged.invoker.listeners = new Invoker.Listener[] { FirstScene.Call(label, "OnPlayerMovementStateChange") };
 	}
 
 	// A HUD power-up button: its UIElement takes the tap, ConsumableItemHUDButton shows the count and uses an item.
@@ -397,6 +453,7 @@ public static class LevelScene
 		element.gameObject.AddComponent<BoxCollider>().size = new Vector3(1.5f, 0.8f, 1f);
 		element.gameObject.AddComponent<AudioSource>();
 		Animation animation = element.gameObject.AddComponent<Animation>();
+		element.gameObject.AddComponent<RealtimeAnimation>().realTimeOnlyWhenSlow = true;
 
 		ConsumableItemHUDButton button = element.gameObject.AddComponent<ConsumableItemHUDButton>();
 		button.storeItemId = storeItemId;
@@ -437,7 +494,132 @@ public static class LevelScene
 		bomb.AddComponent<Rigidbody>();
 		bomb.AddComponent<SphereCollider>();
 		bomb.AddComponent<Bomb>().explosionEffect = explosion;
+		InterpolateMovement smoothing = FirstScene.Child<InterpolateMovement>(bomb, "BombModel");
+		smoothing.rigidbodyNode = bomb.rigidbody;
 		return bomb;
+	}
+
+	// The level's look: day/night lighting, the sun, background battle effects, scrolling clouds kept between levels, a parrot.
+	static void BuildScenery(FollowXYZ cameraFollow)
+	{
+		GameObject lighting = new GameObject("DayNightCycle");
+		lighting.tag = "DayNightCycle";
+		Animation lightingAnimation = lighting.AddComponent<Animation>();
+		DayNightCycle cycle = lighting.AddComponent<DayNightCycle>();
+		cycle.defaultLightingAnimation = FirstScene.Clip(lightingAnimation, "DayNightLighting", 1f, WrapMode.Loop);
+		cycle.clycleLength = 120f;
+		cycle.normalisedStartTime = 0.25f;
+		cycle.fogColor = new Color(0.8f, 0.7f, 0.5f, 1f);
+		cycle.ambientLightColor = new Color(0.9f, 0.8f, 0.6f, 1f);
+
+		// The sun's flare, hidden behind level geometry, and its arc across the sky kept with the time of day.
+		GameObject sun = new GameObject("Sun");
+		sun.transform.position = new Vector3(30f, 40f, 150f);
+		cycle.sunFlare = sun.AddComponent<LensFlare>();
+		LensFlareFastFade fade = sun.AddComponent<LensFlareFastFade>();
+		fade.lensFlareTransform = sun.transform;
+		fade.rayMask = 1 << LevelLayer;
+		Animation arc = sun.AddComponent<Animation>();
+		SyncAnimations sync = sun.AddComponent<SyncAnimations>();
+		sync.leaderAnimation = lightingAnimation;
+		sync.leaderAnimationClip = cycle.defaultLightingAnimation;
+		SyncAnimations.FollowerAnimation follower = new SyncAnimations.FollowerAnimation();
+		follower.animationNode = arc;
+		follower.animationsToSync = new AnimationClip[] { FirstScene.Clip(arc, "SunArc", 1f, WrapMode.Loop) };
+		sync.followerAnimations = new SyncAnimations.FollowerAnimation[] { follower };
+
+		GameObject scenery = new GameObject("Scenery");
+		scenery.AddComponent<StaticBatch>();
+		scenery.AddComponent<WarmShaders>();
+		GameObject distantExplosion = EngineHost.Prefab(() => Effect("DistantExplosion", 0f, Sound("DistantBoom", 2f)));
+		EffectsChoreograph battle = scenery.AddComponent<EffectsChoreograph>();
+		battle.choreographedEffects = new EffectsChoreograph.ChoreographedEffect[] { Choreographed(scenery, 4f, distantExplosion, 60f), Choreographed(scenery, 1f, distantExplosion, 80f) };
+
+		GameObject parrot = new GameObject("Parrot");
+		parrot.transform.parent = scenery.transform;
+		parrot.transform.position = new Vector3(-6f, 2f, 14f);
+		Animation parrotAnimation = parrot.AddComponent<Animation>();
+		parrotAnimation.clip = FirstScene.Clip(parrotAnimation, "ParrotIdle", 1f);
+		PlayAnimationsRandomly squawks = parrot.AddComponent<PlayAnimationsRandomly>();
+		squawks.randomAnimations = new AnimationClip[] { FirstScene.Clip(parrotAnimation, "ParrotSquawk", 0.8f), FirstScene.Clip(parrotAnimation, "ParrotPreen", 1.2f) };
+		squawks.minWait = 2f;
+		squawks.MaxWait = 5f;
+		squawks.mainRenderer = FirstScene.Child<Renderer>(parrot, "ParrotMesh");
+
+		GameObject background = new GameObject("Background");
+		background.AddComponent<BackgroundLevelTransition>().cameraFollow = cameraFollow;
+		Renderer clouds = FirstScene.Child<Renderer>(background, "Clouds");
+		clouds.sharedMaterial = Material("Clouds");
+		DriveUVWithTime drift = clouds.gameObject.AddComponent<DriveUVWithTime>();
+		drift.xTimeScale = 0.02f;
+		drift.yTimeScale = 0f;
+	}
+
+	// An empty child node.
+	static Transform Node(GameObject parent, string name, Vector3 localPosition)
+	{
+		Transform node = FirstScene.Child<Transform>(parent, name);
+		node.localPosition = localPosition;
+		return node;
+	}
+
+	static EffectsChoreograph.ChoreographedEffect Choreographed(GameObject parent, float delay, GameObject effect, float x)
+	{
+		EffectsChoreograph.ChoreographedEffect choreographed = new EffectsChoreograph.ChoreographedEffect();
+		choreographed.spawn = Node(parent, "BattleSpawn" + x, new Vector3(x, 0f, 60f));
+		choreographed.delay = delay;
+		choreographed.effect = effect;
+		return choreographed;
+	}
+
+	// A pooled effect: a burst of the shared ember particles, back to the pool after its time or its sound.
+	static GameObject Effect(string name, float time, AudioClip sound)
+	{
+		GameObject effect = new GameObject(name);
+		EmitOnce emit = effect.AddComponent<EmitOnce>();
+		emit.emitterTag = "ParticlesExplosionEmber";
+		emit.emitOnStart = false;
+		RecycleAfter recycle = effect.AddComponent<RecycleAfter>();
+		recycle.onTimeout = sound == null;
+		recycle.timeout = time;
+		if(sound != null) effect.AddComponent<AudioSource>().clip = sound;
+		return effect;
+	}
+
+	// A pooled award call-out: upper-case text placed in front of the camera, back to the pool after a second and a half.
+	static GameObject Callout(string text)
+	{
+		GameObject callout = new GameObject(text + "Callout");
+		callout.AddComponent<TextMesh>().text = text.ToUpper();
+		callout.AddComponent<Renderer>();
+		callout.AddComponent<CalloutPlacement>().lookAtComponent = callout.AddComponent<LookAtXYZ>();
+		RecycleAfter recycle = callout.AddComponent<RecycleAfter>();
+		recycle.onTimeout = true;
+		recycle.timeout = 1.5f;
+		return callout;
+	}
+
+	static MultiHitCallout.MultiHitAwardMessage Award(string text, int hits)
+	{
+		MultiHitCallout.MultiHitAwardMessage award = new MultiHitCallout.MultiHitAwardMessage();
+		award.awardMessage = EngineHost.Prefab(() => Callout(text));
+		award.hitThreshold = hits;
+		return award;
+	}
+
+	// The material the day/night cycle lights, as the editor keeps it in the Resources folders it loads from.
+	static Material DayNightMaterial()
+	{
+		Material lit = (Material)Resources.Load("DayNightDeluxeMaterials/LevelLit", typeof(Material));
+		if(lit == null)
+		{
+			lit = Material("LevelLit");
+			lit.declaredProperties.Add("_AmbientColour");
+			lit.declaredProperties.Add("_GradeColour");
+			Resources.Register("DayNightDeluxeMaterials/LevelLit", lit);
+			Resources.Register("DayNightMaterials/LevelLit", lit);
+		}
+		return lit;
 	}
 
 	static Material Material(string name)

@@ -98,6 +98,7 @@ namespace UnityEngine
 
 		public Component AddComponent(Type type)
 		{
+			if(type == typeof(Transform) && transformComponent != null) { Debug.LogError("Can't add component 'Transform' to " + name + " because such a component is already added to the game object!"); return null; }
 			foreach(RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
 				if(GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
 			Component c = (Component)Activator.CreateInstance(type, true);
