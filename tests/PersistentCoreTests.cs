@@ -41,4 +41,37 @@ public class PersistentCoreTests : GameTest
 		reader = new BinaryReader(new MemoryStream(saved));
 		Assert.False(CRCCheckManager.CheckCRCValid(ref reader, saved, ref readCrc));
 	}
+
+	// J38: the developer's asset viewer shows one model at a time and steps through them with the arrow keys.
+	[Fact]
+	public void TheAssetViewerStepsThroughItsModelsWithTheArrowKeys()
+	{
+		GameObject[] models = new GameObject[3];
+		EngineHost.BuildScene(() =>
+		{
+			GameObject viewer = new GameObject("AssetViewer", typeof(AssetViewer));
+			for(int i = 0; i < models.Length; i++)
+			{
+				models[i] = FirstScene.Child<Transform>(viewer, "Model" + i).gameObject;
+				models[i].SetActive(i == 1);
+			}
+		});
+		EngineHost.RunFrames(1);
+		Assert.Equal(new bool[] { false, true, false }, System.Array.ConvertAll(models, m => m.activeSelf));
+
+		Press(KeyCode.RightArrow);
+		Assert.Equal(new bool[] { false, false, true }, System.Array.ConvertAll(models, m => m.activeSelf));
+		Press(KeyCode.RightArrow);
+		Press(KeyCode.LeftArrow);
+		Press(KeyCode.LeftArrow);
+		Assert.Equal(new bool[] { false, true, false }, System.Array.ConvertAll(models, m => m.activeSelf));
+	}
+
+	static void Press(KeyCode key)
+	{
+		Input.SetKey(key, true);
+		EngineHost.RunFrames(1);
+		Input.SetKey(key, false);
+		EngineHost.RunFrames(2);
+	}
 }
