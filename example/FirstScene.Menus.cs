@@ -91,7 +91,12 @@ public static partial class FirstScene
 	// A button of the menu at a place on the UI camera's screen: its UIElement's collider takes the tap, its UIButton fires the calls.
 	public static GameObject Button(UIMenu menu, string name, Vector3 position, params Invoker.Listener[] calls)
 	{
-		UIElement element = Child<UIElement>(menu.gameObject, name);
+		return Button(menu.gameObject, name, position, calls);
+	}
+
+	public static GameObject Button(GameObject parent, string name, Vector3 position, params Invoker.Listener[] calls)
+	{
+		UIElement element = Child<UIElement>(parent, name);
 		element.transform.localPosition = position;
 		BoxCollider box = element.gameObject.AddComponent<BoxCollider>();
 		box.size = new Vector3(2f, 1f, 1f);

@@ -30,7 +30,7 @@ public static partial class FirstScene
 		UIMenu rateIt = Menu("RateItMenu");
 		UIMenu tweet = Menu("TweetMessageMenu");
 		UIMenu[] metaMenus = { background, loading, levelSelect, lockedMessage, store, achievements, miniGoals, tally, failed, continueMenu, rateIt, tweet };
-		menuManager.menus = MetaAppend(menuManager.menus, metaMenus);
+		menuManager.menus = Append(menuManager.menus, metaMenus);
 
 		// The HUD's counters, which the tally reads and the scene transitions reset.
 		StatCounter score = Child<StatCounter>(hud.gameObject, "ScoreCounter");
@@ -93,7 +93,7 @@ public static partial class FirstScene
 		Button(levelSelect, "BackButton", new Vector3(-3f, -3f, 0f), Call(menuManager, "PopTransitionMenu"));
 		if(levelData != null)
 		{
-			levelData.levelDataLoadedListeners = MetaAppend(levelData.levelDataLoadedListeners, levelButtons.gameObject);
+			levelData.levelDataLoadedListeners = Append(levelData.levelDataLoadedListeners, levelButtons.gameObject);
 		}
 
 		// Achievements list, made when the menu first opens and refreshed by the achievement manager's messages.
@@ -292,9 +292,9 @@ public static partial class FirstScene
 		LevelLauncher launcher = root.AddComponent<LevelLauncher>();
 		GameObject position = new GameObject("Position");
 		position.transform.parent = root.transform;
-		GameObject button = MetaTappable(position, "LevelButton", Vector3.zero, Call(launcher, "LaunchLevel"));
+		GameObject button = Button(position, "LevelButton", Vector3.zero, Call(launcher, "LaunchLevel"));
 		Text(button, "LevelButtonText");
-		GameObject locked = MetaTappable(position, "LockedButton", Vector3.zero, Call(launcher, "PressedLocked"));
+		GameObject locked = Button(position, "LockedButton", Vector3.zero, Call(launcher, "PressedLocked"));
 		MetaQuad(locked, "Padlock");
 		launcher.uiElement = button.GetComponent<UIElement>();
 		launcher.lockedUIElement = locked.GetComponent<UIElement>();
@@ -307,7 +307,7 @@ public static partial class FirstScene
 		GameObject root = new GameObject("StoreMenuItem");
 		StoreMenuItem item = root.AddComponent<StoreMenuItem>();
 		item.positionNode = Child<Transform>(root, "Position");
-		GameObject element = MetaTappable(item.positionNode.gameObject, "Button", Vector3.zero, Call(item, "Pressed"));
+		GameObject element = Button(item.positionNode.gameObject, "Button", Vector3.zero, Call(item, "Pressed"));
 		item.uiElement = element.GetComponent<UIElement>();
 		item.heading = Text(element, "Heading");
 		item.description1 = Text(element, "Description1");
@@ -469,19 +469,6 @@ public static partial class FirstScene
 		return scroll;
 	}
 
-	// A tappable element anywhere (FirstScene.Button makes one under a menu).
-	static GameObject MetaTappable(GameObject parent, string name, Vector3 position, params Invoker.Listener[] calls)
-	{
-		UIElement element = Child<UIElement>(parent, name);
-		element.transform.localPosition = position;
-		element.gameObject.AddComponent<BoxCollider>().size = new Vector3(2f, 1f, 1f);
-		InvokerComponent pressed = element.gameObject.AddComponent<InvokerComponent>();
-		pressed.invoker = new Invoker(name, false);
-		pressed.invoker.listeners = calls;
-		element.gameObject.AddComponent<UIButton>().onPressed = pressed;
-		return element.gameObject;
-	}
-
 	static InvokerComponent MetaInvoker(GameObject target, string name, params Invoker.Listener[] calls)
 	{
 		InvokerComponent invoker = target.AddComponent<InvokerComponent>();
@@ -526,13 +513,5 @@ public static partial class FirstScene
 	static T MetaFind<T>() where T : UnityEngine.Object
 	{
 		return (T)UnityEngine.Object.FindObjectOfType(typeof(T));
-	}
-
-	static T[] MetaAppend<T>(T[] items, params T[] more)
-	{
-		T[] all = new T[(items == null ? 0 : items.Length) + more.Length];
-		if(items != null) items.CopyTo(all, 0);
-		more.CopyTo(all, all.Length - more.Length);
-		return all;
 	}
 }

@@ -387,7 +387,7 @@ public static partial class FirstScene
 		Text(noConnection.gameObject, "Message").text = "Cannot connect to the store.";
 		Button(noConnection, "OKButton", new Vector3(0f, -1.5f, 0f), Call(menuManager, "PopTransitionMenu"));
 
-		menuManager.menus = SaveAppend(menuManager.menus, notEnoughCoins, purchaseFailed, noConnection);
+		menuManager.menus = Append(menuManager.menus, notEnoughCoins, purchaseFailed, noConnection);
 
 		GameObject darken = new GameObject("IAPDarken");
 		darken.transform.parent = uiRoot.transform;
@@ -416,7 +416,7 @@ public static partial class FirstScene
 			ModeUnlock(modeSelect, "Survival", ModeSelectUnlockItem.UnlockModeKills.Survival, 3, new Vector3(0f, -2.25f, 0f), bodyCounter)
 		};
 		Button(modeSelect, "BackButton", new Vector3(-3f, -3f, 0f), Call(menuManager, "PopTransitionMenu"));
-		menuManager.menus = SaveAppend(menuManager.menus, modeSelect);
+		menuManager.menus = Append(menuManager.menus, modeSelect);
 
 		Button(SaveMenu("TitleMenu"), "ModesButton", new Vector3(0f, -0.75f, 0f), Show("ModeSelectMenu", UIMenuManager.StackOptions.Push));
 	}
@@ -428,8 +428,8 @@ public static partial class FirstScene
 		item.unlockKills = kills;
 		item.achievementValue = achievementValue;
 		item.bodyCounter = bodyCounter;
-		item.uiElement = SaveTappable(item.gameObject, mode + "Button", Vector3.zero, Show("LevelSelectMenu", UIMenuManager.StackOptions.Push)).GetComponent<UIElement>();
-		item.lockedUIIElement = SaveTappable(item.gameObject, mode + "LockedButton", Vector3.zero, Call(item, "PressedLocked")).GetComponent<UIElement>();
+		item.uiElement = Button(item.gameObject, mode + "Button", Vector3.zero, Show("LevelSelectMenu", UIMenuManager.StackOptions.Push)).GetComponent<UIElement>();
+		item.lockedUIIElement = Button(item.gameObject, mode + "LockedButton", Vector3.zero, Call(item, "PressedLocked")).GetComponent<UIElement>();
 		item.unlockText = Text(item.gameObject, "UnlockText");
 		item.scoreText = Child<Renderer>(item.gameObject, "Score");
 		return item;
@@ -462,32 +462,11 @@ public static partial class FirstScene
 		prompt.promptMenu = legacy;
 		Text(legacy.gameObject, "Message").text = "Thanks for playing before! Have r20000.";
 		Button(legacy, "AcceptButton", new Vector3(0f, -1.5f, 0f), Call(prompt, "AwardCoins"), Call(prompt, "ReturnToMenu"));
-		menuManager.menus = SaveAppend(menuManager.menus, legacy);
+		menuManager.menus = Append(menuManager.menus, legacy);
 	}
 
 	static UIMenu SaveMenu(string name)
 	{
 		return Array.Find(menuManager.menus, m => m.name == name);
-	}
-
-	static T[] SaveAppend<T>(T[] items, params T[] more)
-	{
-		T[] all = new T[items.Length + more.Length];
-		items.CopyTo(all, 0);
-		more.CopyTo(all, items.Length);
-		return all;
-	}
-
-	// A tappable element under any object (FirstScene.Button makes one under a menu).
-	static GameObject SaveTappable(GameObject parent, string name, Vector3 position, params Invoker.Listener[] calls)
-	{
-		UIElement element = Child<UIElement>(parent, name);
-		element.transform.localPosition = position;
-		element.gameObject.AddComponent<BoxCollider>().size = new Vector3(2f, 1f, 1f);
-		InvokerComponent pressed = element.gameObject.AddComponent<InvokerComponent>();
-		pressed.invoker = new Invoker(name, false);
-		pressed.invoker.listeners = calls;
-		element.gameObject.AddComponent<UIButton>().onPressed = pressed;
-		return element.gameObject;
 	}
 }

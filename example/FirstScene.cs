@@ -68,4 +68,12 @@ public static partial class FirstScene
 		child.transform.parent = parent.transform;
 		return child.GetComponent<T>() ?? child.AddComponent<T>();
 	}
+
+	public static T[] Append<T>(T[] items, params T[] more)
+	{
+		T[] all = new T[items.Length + more.Length];
+		items.CopyTo(all, 0);
+		more.CopyTo(all, items.Length);
+		return all;
+	}
 }
