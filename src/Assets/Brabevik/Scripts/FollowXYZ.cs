@@ -24,7 +24,7 @@ public class FollowXYZ : MonoBehaviour {
 	/// Jump straight to the target on the given axes.
 	/// </summary>
 	public void ResetPosition(bool x, bool y, bool z) {
-		if(target == null) {
+		if(!HasTarget()) {
 			return;
 		}
 		
@@ -42,7 +42,12 @@ public class FollowXYZ : MonoBehaviour {
 		transform.position = position;
 	}
 	
-	private Vector3 GetTargetPosition() {
+	// FollowXYZs follows a group instead of one target.
+	protected virtual bool HasTarget() {
+		return target != null;
+	}
+	
+	protected virtual Vector3 GetTargetPosition() {
 		if(useOffset) {
 			return target.position + Offset;
 		}
@@ -50,7 +55,7 @@ public class FollowXYZ : MonoBehaviour {
 	}
 	
 	void LateUpdate() {
-		if(target == null) {
+		if(!HasTarget()) {
 			return;
 		}
 		
