@@ -144,8 +144,8 @@ public static partial class FirstScene
 		continueScreen.hud = hud;
 		continueScreen.scoreTally = tally;
 		continueScreen.missionFailedScreen = failed;
-		continueScreen.heartBeat = MetaSound("HeartBeat", 0.3f);
-		continueScreen.continueSound = MetaSound("Continue", 1f);
+		continueScreen.heartBeat = Sound("HeartBeat", 0.3f);
+		continueScreen.continueSound = Sound("Continue", 1f);
 		GameObject continueButton = Button(continueMenu, "ContinueButton", new Vector3(0f, -1f, 0f), Call(continueScreen, "ContinuePressed"));
 		continueScreen.continueButtonText = Text(continueButton, "Text");
 		continueMenu.OnActivate = MetaInvoker(continueMenu.gameObject, "OnActivate", Call(continueScreen, "ResetScreen"));
@@ -199,7 +199,7 @@ public static partial class FirstScene
 		NotificationManager notifications, SocialNetworkSharing sharing, ReviewApp reviewApp, EndScreenSceneTransition transition)
 	{
 		ScoreTally scoreTally = tally.gameObject.AddComponent<ScoreTally>();
-		tally.gameObject.AddComponent<AudioSource>().clip = MetaSound("Tick", 0.05f);
+		tally.gameObject.AddComponent<AudioSource>().clip = Sound("Tick", 0.05f);
 		scoreTally.scoreCounter = score;
 		scoreTally.accuracyCounter = accuracy;
 		scoreTally.scoreCounterController = scoreController;
@@ -214,14 +214,14 @@ public static partial class FirstScene
 		scoreTally.aggregateScoreBlinkerParameters = MetaBlinker(scoreTally.aggregateScoreGUI);
 		scoreTally.aggregateRankingGUI = Text(tally.gameObject, "AggregateRanking");
 		scoreTally.aggregateRankingBlinkerParameters = MetaBlinker(scoreTally.aggregateRankingGUI);
-		scoreTally.newHighScoreSound = MetaSound("NewHighScore", 1f);
+		scoreTally.newHighScoreSound = Sound("NewHighScore", 1f);
 		scoreTally.notificationManager = notifications;
 		scoreTally.socialNetworkSharing = sharing;
 		scoreTally.reviewApp = reviewApp;
 		scoreTally.mayhemCoinsBonus = EngineHost.Prefab(CoinsBonusPrefab);
 		scoreTally.mayhenCoinBonusSpawn = Child<Transform>(tally.gameObject, "CoinBonusSpawn");
 		scoreTally.mayhenCoinsSpawn = Child<Transform>(tally.gameObject, "CoinsSpawn");
-		scoreTally.coinsManySound = MetaSound("CoinsMany", 1f);
+		scoreTally.coinsManySound = Sound("CoinsMany", 1f);
 
 		GameObject next = Button(tally, "NextButton", new Vector3(3f, -3f, 0f), Call(transition, "StartTransitionToNextLevelWithMiniGoals"));
 		GameObject retry = Button(tally, "RetryButton", new Vector3(0f, -3f, 0f), Call(transition, "StartTransitionToRetryWithMiniGoals"));
@@ -243,10 +243,10 @@ public static partial class FirstScene
 		menu.pauseGameControl = pause;
 		menu.notificationManager = notifications;
 		menu.audioNode = miniGoals.gameObject.AddComponent<AudioSource>();
-		menu.slideOnSound = MetaSound("GoalSlideOn", 0.3f);
-		menu.slideOffSound = MetaSound("GoalSlideOff", 0.3f);
-		menu.shuffleSound = MetaSound("GoalShuffle", 0.3f);
-		menu.goalsCompleteSound = MetaSound("GoalsComplete", 1f);
+		menu.slideOnSound = Sound("GoalSlideOn", 0.3f);
+		menu.slideOffSound = Sound("GoalSlideOff", 0.3f);
+		menu.shuffleSound = Sound("GoalShuffle", 0.3f);
+		menu.goalsCompleteSound = Sound("GoalsComplete", 1f);
 		menu.itemPositions = new Transform[3];
 		for(int i = 0; i < 3; i++)
 		{
@@ -365,7 +365,7 @@ public static partial class FirstScene
 		item.icon = MetaQuad(root, "Icon");
 		item.background = MetaQuad(root, "Background");
 		item.defaultBackgroundTexture = new Texture { name = "MiniGoalBackground" };
-		item.medalAwardedSound = MetaSound("MedalStamp", 0.5f);
+		item.medalAwardedSound = Sound("MedalStamp", 0.5f);
 		item.medalAwardedAnimation = Clip(animation, "MedalAwarded", 0.5f);
 		item.medalOffAnimation = Clip(animation, "MedalOff", 0.1f);
 		GameObject slide = new GameObject("Slide");
@@ -498,11 +498,6 @@ public static partial class FirstScene
 		Material material = new Material(Shader.Find("Unlit/Transparent"));
 		material.name = name;
 		return material;
-	}
-
-	static AudioClip MetaSound(string name, float length)
-	{
-		return new AudioClip { name = name, length = length };
 	}
 
 	static UIMenu MetaMenu(string name)

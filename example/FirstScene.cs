@@ -62,6 +62,12 @@ public static partial class FirstScene
 		return clip;
 	}
 
+	// A sound as the editor would hold it (no audio: its name and length).
+	public static AudioClip Sound(string name, float length)
+	{
+		return new AudioClip { name = name, length = length };
+	}
+
 	public static T Child<T>(GameObject parent, string name) where T : Component
 	{
 		GameObject child = new GameObject(name);

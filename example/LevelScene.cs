@@ -158,8 +158,8 @@ public static class LevelScene
 		movement.speedCurve = new AnimationCurve(new Keyframe(0f, 2f), new Keyframe(1f, 6f));
 		movement.stopCurve = new AnimationCurve(new Keyframe(0f, 6f), new Keyframe(0.3f, 0f));
 		movement.jumpVelocity = 8f;
-		movement.jumpSound = Sound("Jump", 0.3f);
-		movement.coverSound = Sound("Cover", 0.3f);
+		movement.jumpSound = FirstScene.Sound("Jump", 0.3f);
+		movement.coverSound = FirstScene.Sound("Cover", 0.3f);
 		movement.charlieAimNode = aimNode;
 		movement.playerAnimation = playerAnimation;
 		movement.runAnimations = new PlayerAnimationSet();
@@ -209,7 +209,7 @@ public static class LevelScene
 		playerGun.bulletsPerShot = bulletsPerShot;
 		playerGun.spread = spread;
 		playerGun.hitLayers = 1 << ShootableLayer;
-		playerGun.fireSound = Sound(name + "Shot", 0.2f);
+		playerGun.fireSound = FirstScene.Sound(name + "Shot", 0.2f);
 		playerGun.muzzle = FirstScene.Child<Transform>(gun, "Muzzle");
 		return gun;
 	}
@@ -278,7 +278,7 @@ public static class LevelScene
 		health.deathAnimationNode = animation;
 		health.deathAnimation = FirstScene.Clip(animation, "CharlieDeath", 0.5f);
 		health.hurtAnimation = FirstScene.Clip(animation, "CharlieHurt", 0.2f);
-		health.deathSound = Sound("CharlieScream", 0.5f);
+		health.deathSound = FirstScene.Sound("CharlieScream", 0.5f);
 		health.deathOption = Health.DeathOptions.Deactivate;
 		health.deathDelayAddition = 0.4f;
 		health.killComboOnDeath = false;
@@ -294,7 +294,7 @@ public static class LevelScene
 		shootable.countInCombo = true;
 		shootable.countTowardsAccuracy = true;
 		body.AddComponent<AudioSource>();
-		body.AddComponent<PlaySingleRandomSound>().hitSounds = new AudioClip[] { Sound("BulletHit1", 0.2f), Sound("BulletHit2", 0.2f) };
+		body.AddComponent<PlaySingleRandomSound>().hitSounds = new AudioClip[] { FirstScene.Sound("BulletHit1", 0.2f), FirstScene.Sound("BulletHit2", 0.2f) };
 		return health;
 	}
 
@@ -318,7 +318,7 @@ public static class LevelScene
 		hostage.AddComponent<Health>();
 		HostageFree free = hostage.AddComponent<HostageFree>();
 		free.freeAnimation = FirstScene.Clip(animation, "HostageFreed", 1.5f);
-		free.freedSound = Sound("ThankYou", 1f);
+		free.freedSound = FirstScene.Sound("ThankYou", 1f);
 		free.enableParticles = false;
 		free.rescuedAwardMessage = EngineHost.Prefab(() => Callout("Rescued"));
 		// When freed his ropes go and the camera turns to him in slow motion.
@@ -359,7 +359,7 @@ public static class LevelScene
 		ground.AddComponent<Renderer>().sharedMaterial = DayNightMaterial();
 		GameObject checkpoint = Box("Checkpoint", HeroPosition + new Vector3(15f, 1f, 0f), new Vector3(1f, 4f, 4f), true);
 		checkpoint.AddComponent<Spawn>();
-		checkpoint.AddComponent<PlaySoundOnEnter>().sound = Sound("CheckpointRadio", 1f);
+		checkpoint.AddComponent<PlaySoundOnEnter>().sound = FirstScene.Sound("CheckpointRadio", 1f);
 		Box("SpeedZone", HeroPosition + new Vector3(25f, 1f, 0f), new Vector3(1f, 4f, 4f), true).AddComponent<SpeedModifier>().speedModifier = 1.5f;
 
 		KillPlayerOnContact spikes = Box("Spikes", HeroPosition + new Vector3(30f, 0f, 0f), new Vector3(3f, 1f, 4f), true).AddComponent<KillPlayerOnContact>();
@@ -404,18 +404,18 @@ public static class LevelScene
 		AirStrike strike = airStrike.AddComponent<AirStrike>();
 		strike.hudButton = airStrike.GetComponent<ConsumableItemHUDButton>();
 		strike.bombPrefab = EngineHost.Prefab(BombPrefab);
-		airStrike.audio.clip = Sound("AirStrikeJets", 3f);
+		airStrike.audio.clip = FirstScene.Sound("AirStrikeJets", 3f);
 
 		GameObject heroTime = PowerUpButton(hud, "HeroTimeButton", HeroTimeItem, -1.5f);
 		HeroTime time = heroTime.AddComponent<HeroTime>();
 		time.hudButton = heroTime.GetComponent<ConsumableItemHUDButton>();
-		time.heroMusic = Sound("HeroTimeMusic", 20f);
+		time.heroMusic = FirstScene.Sound("HeroTimeMusic", 20f);
 		time.comboCounter = combo;
 
 		GameObject robo = PowerUpButton(hud, "RoboMayhemButton", RoboMayhemItem, 1.5f);
 		RoboInvicibility invincibility = robo.AddComponent<RoboInvicibility>();
 		invincibility.hudButton = robo.GetComponent<ConsumableItemHUDButton>();
-		invincibility.roboMusic = Sound("RoboMusic", 20f);
+		invincibility.roboMusic = FirstScene.Sound("RoboMusic", 20f);
 		invincibility.roboFlashOn = new AnimationClip { name = "RoboFlashOn", length = 1f };
 		invincibility.roboFlashTimeout = new AnimationClip { name = "RoboFlashTimeout", length = 3f };
 		BlinkerParameters blink = robo.AddComponent<BlinkerParameters>();
@@ -464,9 +464,9 @@ public static class LevelScene
 		button.notInUseAnimation = FirstScene.Clip(animation, tag + "NotInUse", 0.5f);
 		button.zeroQuantityAnimation = FirstScene.Clip(animation, tag + "ZeroQuantity", 0.5f);
 		button.audioSource = element.audio;
-		button.usePowerUp = Sound("PowerUpUse", 0.5f);
-		button.powerupOver = Sound("PowerUpOver", 0.5f);
-		button.timerTick = Sound("TimerTick", 0.1f);
+		button.usePowerUp = FirstScene.Sound("PowerUpUse", 0.5f);
+		button.powerupOver = FirstScene.Sound("PowerUpOver", 0.5f);
+		button.timerTick = FirstScene.Sound("TimerTick", 0.1f);
 
 		InvokerComponent pressed = element.gameObject.AddComponent<InvokerComponent>();
 		pressed.invoker = new Invoker(tag, false);
@@ -531,7 +531,7 @@ public static class LevelScene
 		GameObject scenery = new GameObject("Scenery");
 		scenery.AddComponent<StaticBatch>();
 		scenery.AddComponent<WarmShaders>();
-		GameObject distantExplosion = EngineHost.Prefab(() => Effect("DistantExplosion", 0f, Sound("DistantBoom", 2f)));
+		GameObject distantExplosion = EngineHost.Prefab(() => Effect("DistantExplosion", 0f, FirstScene.Sound("DistantBoom", 2f)));
 		EffectsChoreograph battle = scenery.AddComponent<EffectsChoreograph>();
 		battle.choreographedEffects = new EffectsChoreograph.ChoreographedEffect[] { Choreographed(scenery, 4f, distantExplosion, 60f), Choreographed(scenery, 1f, distantExplosion, 80f) };
 
@@ -627,10 +627,5 @@ public static class LevelScene
 		Material material = new Material(Shader.Find("Diffuse"));
 		material.name = name;
 		return material;
-	}
-
-	static AudioClip Sound(string name, float length)
-	{
-		return new AudioClip { name = name, length = length };
 	}
 }
