@@ -8,7 +8,7 @@ using UnityEngine;
 // the rescue's dramatic slow-mo camera, and the scenery (sun, clouds, parrot, chopper, background kept between levels).
 // The HUD menu with its pause button, the score and accuracy counters live in the first scene (FirstScene.Menus/Meta).
 // Level colliders are off the Default layer, which the UI camera's taps test; the power-up buttons are on it.
-public static class LevelScene
+public static partial class LevelScene
 {
 	public const int ShootableLayer = 8, HeroLayer = 9, LevelLayer = 10;
 
@@ -43,6 +43,7 @@ public static class LevelScene
 			BuildPickups();
 			BuildLevel();
 			BuildScenery(cameraFollow);
+			BuildSetPieces(sceneIndex);
 		}
 		// Last, so that every object of the scene has registered for its post load message.
 		new GameObject("UISpawner", typeof(UISpawner));
