@@ -39,7 +39,10 @@ public static partial class FirstScene
 		ScoreCounter scoreController = score.gameObject.AddComponent<ScoreCounter>();
 		StatCounter accuracy = Child<StatCounter>(hud.gameObject, "AccuracyCounter");
 		accuracy.tag = "AccuracyCounter";
-		accuracy.gameObject.AddComponent<AccuracyCounter>();
+		AccuracyCounter accuracyController = accuracy.gameObject.AddComponent<AccuracyCounter>();
+		Transform statistics = MetaFind<StatisticsManager>().transform;
+		accuracyController.totalShotsCounter = statistics.Find("TotalShotsCounter").GetComponent<StatCounter>();
+		accuracyController.totalHitsCounter = statistics.Find("TotalHitsCounter").GetComponent<StatCounter>();
 
 		// Scene flow: MissionControl with its EndScreenSceneTransition.
 		MissionControl missionControl = Child<MissionControl>(uiRoot, "MissionControl");
@@ -95,6 +98,7 @@ public static partial class FirstScene
 		{
 			levelData.levelDataLoadedListeners = Append(levelData.levelDataLoadedListeners, levelButtons.gameObject);
 		}
+		TieModeSelect(background, store, storeMenu);
 
 		// Achievements list, made when the menu first opens and refreshed by the achievement manager's messages.
 		InGameAchievementMenu achievementMenu = achievements.gameObject.AddComponent<InGameAchievementMenu>();
@@ -231,7 +235,8 @@ public static partial class FirstScene
 		scoreTally.restartButton = retry;
 		scoreTally.enableElements = new UIElement[] { next.GetComponent<UIElement>(), retry.GetComponent<UIElement>(),
 			baseCamp.GetComponent<UIElement>(), facebook.GetComponent<UIElement>(), twitter.GetComponent<UIElement>() };
-		tally.OnActivate = MetaInvoker(tally.gameObject, "OnActivate", Call(scoreTally, "TallyScore"));
+		// Tallies as the menu comes on forward (the level's end, the continue screen's give up), not on the way back from the tweet menu.
+		tally.transitions[0].OnTransitionOn = MetaInvoker(tally.gameObject, "OnTransitionOn", Call(scoreTally, "TallyScore"));
 		return scoreTally;
 	}
 
@@ -475,6 +480,15 @@ public static partial class FirstScene
 		invoker.invoker = new Invoker(name, false);
 		invoker.invoker.listeners = calls;
 		return invoker;
+	}
+
+	// An editor-wired call with a string argument.
+	public static Invoker.Listener CallWith(Component target, string methodName, string argument)
+	{
+		Invoker.Listener call = Call(target, methodName);
+		call.argumentType = Invoker.Listener.ArgumentType.String;
+		call.stringArgument = argument;
+		return call;
 	}
 
 	// An editor-wired call with a bool argument.

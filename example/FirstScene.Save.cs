@@ -404,16 +404,18 @@ public static partial class FirstScene
 		blockInput.gameObject.layer = DisabledUILayer;
 	}
 
-	// Story is always open; the other modes open at their kill counts or with the "unlock_modes" item.
+	// Story is always open; the other modes open at their kill counts or with the "unlock_modes" item. A mode's button sets
+	// the mode, then opens level select.
 	static void BuildModeSelect(StatCounter bodyCounter)
 	{
 		UIMenu modeSelect = Menu("ModeSelectMenu");
-		Button(modeSelect, "StoryButton", new Vector3(0f, 2.25f, 0f), Show("LevelSelectMenu", UIMenuManager.StackOptions.Push));
+		GameModeManager modes = MetaFind<GameModeManager>();
+		Button(modeSelect, "StoryButton", new Vector3(0f, 2.25f, 0f), CallWith(modes, "SelectGameMode", "Story"), Show("LevelSelectMenu", UIMenuManager.StackOptions.Push));
 		modeUnlockItems = new ModeSelectUnlockItem[]
 		{
-			ModeUnlock(modeSelect, "Timebomb", ModeSelectUnlockItem.UnlockModeKills.Timebomb, 1, new Vector3(0f, 0.75f, 0f), bodyCounter),
-			ModeUnlock(modeSelect, "Arcade", ModeSelectUnlockItem.UnlockModeKills.Arcade, 2, new Vector3(0f, -0.75f, 0f), bodyCounter),
-			ModeUnlock(modeSelect, "Survival", ModeSelectUnlockItem.UnlockModeKills.Survival, 3, new Vector3(0f, -2.25f, 0f), bodyCounter)
+			ModeUnlock(modeSelect, "Timebomb", ModeSelectUnlockItem.UnlockModeKills.Timebomb, 1, new Vector3(0f, 0.75f, 0f), bodyCounter, modes),
+			ModeUnlock(modeSelect, "Arcade", ModeSelectUnlockItem.UnlockModeKills.Arcade, 2, new Vector3(0f, -0.75f, 0f), bodyCounter, modes),
+			ModeUnlock(modeSelect, "Survival", ModeSelectUnlockItem.UnlockModeKills.Survival, 3, new Vector3(0f, -2.25f, 0f), bodyCounter, modes)
 		};
 		Button(modeSelect, "BackButton", new Vector3(-3f, -3f, 0f), Call(menuManager, "PopTransitionMenu"));
 		menuManager.menus = Append(menuManager.menus, modeSelect);
@@ -421,18 +423,34 @@ public static partial class FirstScene
 		Button(SaveMenu("TitleMenu"), "ModesButton", new Vector3(0f, -0.75f, 0f), Show("ModeSelectMenu", UIMenuManager.StackOptions.Push));
 	}
 
-	static ModeSelectUnlockItem ModeUnlock(UIMenu menu, string mode, ModeSelectUnlockItem.UnlockModeKills kills, int achievementValue, Vector3 position, StatCounter bodyCounter)
+	static ModeSelectUnlockItem ModeUnlock(UIMenu menu, string mode, ModeSelectUnlockItem.UnlockModeKills kills, int achievementValue, Vector3 position, StatCounter bodyCounter, GameModeManager modes)
 	{
 		ModeSelectUnlockItem item = Child<ModeSelectUnlockItem>(menu.gameObject, mode + "Mode");
 		item.transform.localPosition = position;
 		item.unlockKills = kills;
 		item.achievementValue = achievementValue;
 		item.bodyCounter = bodyCounter;
-		item.uiElement = Button(item.gameObject, mode + "Button", Vector3.zero, Show("LevelSelectMenu", UIMenuManager.StackOptions.Push)).GetComponent<UIElement>();
+		item.uiElement = Button(item.gameObject, mode + "Button", Vector3.zero, CallWith(modes, "SelectGameMode", mode), Show("LevelSelectMenu", UIMenuManager.StackOptions.Push)).GetComponent<UIElement>();
 		item.lockedUIIElement = Button(item.gameObject, mode + "LockedButton", Vector3.zero, Call(item, "PressedLocked")).GetComponent<UIElement>();
 		item.unlockText = Text(item.gameObject, "UnlockText");
 		item.scoreText = Child<Renderer>(item.gameObject, "Score");
 		return item;
+	}
+
+	// A locked mode leads, through its locked message, to the store's "unlock_modes" item.
+	static void TieModeSelect(UIMenu background, UIMenu store, StoreMenu storeMenu)
+	{
+		UIMenu lockedMessage = Menu("ModeLockedMessageMenu");
+		Button(lockedMessage, "ProceedButton", new Vector3(1.5f, -1f, 0f), Call(modeUnlockItems[0], "ProceedToStore"));
+		Button(lockedMessage, "CancelButton", new Vector3(-1.5f, -1f, 0f), Call(menuManager, "PopTransitionMenu"));
+		menuManager.menus = Append(menuManager.menus, lockedMessage);
+		foreach(ModeSelectUnlockItem item in modeUnlockItems)
+		{
+			item.startScreenBackgroundMenu = background;
+			item.storeMainMenu = item.storeUnlockMenu = store;
+			item.lockedMessage = lockedMessage;
+			item.storeMenuGenerator = storeMenu;
+		}
 	}
 
 	// The coins the player has: on the title menu, and on the HUD where it slides on when coins come in.

@@ -133,6 +133,8 @@ public static partial class LevelScene
 		health.startingHealth = 1f;
 		health.deathOption = Health.DeathOptions.Nothing;
 		health.deathDelayAddition = 1f;
+		health.finishComboOnDamage = true;
+		health.killComboOnDeath = true;
 
 		EquipmentKevlar looks = hero.AddComponent<EquipmentKevlar>();
 		looks.naked.material = Material("HeroNaked");
@@ -400,6 +402,7 @@ public static partial class LevelScene
 		hud.AddComponent<InvokeOnStart>().startInvoker = showHud;
 		ComboCounter combo = FirstScene.Child<ComboCounter>(hud, "ComboCounter");
 		combo.tag = "ComboCounter";
+		combo.pointsPerHit = 500;
 
 		GameObject airStrike = PowerUpButton(hud, "AirStrikeButton", AirStrikeItem, -4.5f);
 		AirStrike strike = airStrike.AddComponent<AirStrike>();

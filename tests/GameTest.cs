@@ -53,6 +53,58 @@ public abstract class GameTest : IDisposable
 		EngineHost.RunFrames(2);
 	}
 
+	// A tap on the level's camera at a world point, as the player taps what he shoots.
+	protected void Shoot(Vector3 worldPoint)
+	{
+		Tap(Camera.main.WorldToScreenPoint(worldPoint));
+		EngineHost.RunFrames(15);
+	}
+
+	// A tap on a button of an open menu once its transition is over (input waits for it), then time for the next.
+	protected void TapButton(string parentName, string buttonName)
+	{
+		EngineHost.RunSeconds(0.3f);
+		Tap(FirstScene.ScreenPosition(GameObject.Find(parentName).transform.Find(buttonName).gameObject));
+		EngineHost.RunSeconds(0.5f);
+	}
+
+	// From the title menu: Play, then the first level's button on level select; the hero of the level that loads.
+	protected GameObject PlayFirstLevel()
+	{
+		TapButton("TitleMenu", "PlayButton");
+		Tap(FirstScene.ScreenPosition(GameObject.Find("LevelSelectMenu").GetComponentInChildren<LevelLauncher>().uiElement.gameObject));
+		EngineHost.RunSeconds(3f);
+		return GameObject.FindWithTag("Player");
+	}
+
+	// What physics sends when the hero's body enters a trigger.
+	protected void Enter(string trigger)
+	{
+		GameObject.Find(trigger).SendMessage("OnTriggerEnter", GameObject.FindWithTag("Player").collider);
+	}
+
+	// The level played through: each enemy shot twice, then the chopper reached and time for what comes after.
+	protected void ShootTheEnemiesAndReachTheChopper()
+	{
+		foreach(string enemy in new string[] { "Charlie", "Captor1", "Captor2" })
+		{
+			Vector3 position = GameObject.Find(enemy).transform.position;
+			Shoot(position);
+			Shoot(position);
+		}
+		Enter("Chopper");
+		EngineHost.RunSeconds(8f);
+	}
+
+	// A tally button goes by way of the mini goals menu, whose Next carries on; then time for the scene to load.
+	protected void TapTallyButton(string buttonName)
+	{
+		TapButton("ScoreTallyMenu", buttonName);
+		EngineHost.RunSeconds(3f);
+		TapButton("MiniGoalsMenu", "NextButton");
+		EngineHost.RunSeconds(3f);
+	}
+
 	public void Dispose()
 	{
 		EngineHost.Reset();

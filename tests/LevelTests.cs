@@ -12,23 +12,10 @@ public class LevelTests : GameTest
 		hero = GameObject.FindWithTag("Player");
 	}
 
-	// The first level, reached as the player reaches it: Play on the title menu, then its button on level select.
 	void StartLevelFromLevelSelect()
 	{
 		StartGame();
-		EngineHost.RunSeconds(0.3f);
-		Tap(FirstScene.ScreenPosition(GameObject.Find("TitleMenu").transform.Find("PlayButton").gameObject));
-		EngineHost.RunSeconds(0.5f);
-		Tap(FirstScene.ScreenPosition(GameObject.Find("LevelSelectMenu").GetComponentInChildren<LevelLauncher>().uiElement.gameObject));
-		EngineHost.RunSeconds(3f);
-		hero = GameObject.FindWithTag("Player");
-	}
-
-	// A tap on the level's camera at a world point, as the player taps what he shoots.
-	void Shoot(Vector3 worldPoint)
-	{
-		Tap(Camera.main.WorldToScreenPoint(worldPoint));
-		EngineHost.RunFrames(15);
+		hero = PlayFirstLevel();
 	}
 
 	// The level begun with that many of a store item in the player's inventory.
@@ -47,12 +34,6 @@ public class LevelTests : GameTest
 	{
 		EngineHost.RunSeconds(1f);
 		Tap(FirstScene.ScreenPosition(GameObject.FindWithTag(tag)));
-	}
-
-	// What physics sends when the hero's body enters a trigger.
-	void Enter(string trigger)
-	{
-		GameObject.Find(trigger).SendMessage("OnTriggerEnter", hero.collider);
 	}
 
 	Health Enemy(string name)
@@ -138,17 +119,18 @@ public class LevelTests : GameTest
 		Assert.False(armour.HasKevlar());
 		Assert.True(hero.GetComponent<Health>().Alive());
 		Assert.True(hero.GetComponent<PlayerMovement>().AliveAndAble());
+		Assert.Equal("HUD", UIMenuManager.GetInstance().GetCurrentMenu().name);
 	}
 
-	// J06: the armour he has is carried into the next level.
+	// J05, J06: the armour he has is carried through the tally's Next into the next level.
 	[Fact]
-	public void ArmourIsCarriedIntoTheNextLevel()
+	public void ArmourIsCarriedThroughTheTallysNextIntoTheNextLevel()
 	{
-		StartLevel();
+		StartLevelFromLevelSelect();
 		Shoot(LevelScene.ArmourPickupPosition);
+		ShootTheEnemiesAndReachTheChopper();
 
-		MissionControl.GetInstance().LaunchNextLevel(true);
-		EngineHost.RunSeconds(5f);
+		TapTallyButton("NextButton");
 
 		Assert.Equal(3, Application.loadedLevel);
 		GameObject nextHero = GameObject.FindWithTag("Player");
@@ -156,13 +138,19 @@ public class LevelTests : GameTest
 		Assert.Equal(2f, nextHero.GetComponent<Health>().HealthPoints);
 	}
 
-	// J06, J32: a retry gives full armour; a hit knocks the helmet off first, into the dynamic bin.
+	// J15, J06, J32: with no continue the count down ends in mission failed, whose retry gives full armour; a hit then
+	// knocks the helmet off first, into the dynamic bin.
 	[Fact]
-	public void ARetryGivesFullArmourAndAHitKnocksTheHelmetOffFirst()
+	public void WithNoContinueTheMissionFailsAndItsRetryGivesFullArmour()
 	{
 		StartLevel();
+		Enter("Spikes");
+		EngineHost.RunSeconds(3f);
+		Assert.Equal("ContinueMenu", UIMenuManager.GetInstance().GetCurrentMenu().name);
+		EngineHost.RunSeconds(11f);
+		Assert.Equal("MissionFailedMenu", UIMenuManager.GetInstance().GetCurrentMenu().name);
 
-		MissionControl.GetInstance().Retry(false);
+		TapButton("MissionFailedMenu", "RetryButton");
 		EngineHost.RunSeconds(5f);
 		hero = GameObject.FindWithTag("Player");
 		PlayerArmourController armour = hero.GetComponent<PlayerArmourController>();
@@ -263,7 +251,7 @@ public class LevelTests : GameTest
 		Assert.Equal(1f, Time.timeScale);
 	}
 
-	// J15, J30, J32: spikes kill the bare hero; the continue screen spends a continue and respawns him at the checkpoint.
+	// J15, J30, J32: spikes kill the bare hero; the continue screen opens, spends a continue and respawns him at the checkpoint.
 	[Fact]
 	public void TheContinueScreenRespawnsTheHeroKilledOnTheSpikes()
 	{
@@ -272,11 +260,9 @@ public class LevelTests : GameTest
 		Enter("Spikes");
 		Assert.False(hero.GetComponent<Health>().Alive());
 
-		// The death screen the game opens when the hero dies.
-		UIMenuManager.GetInstance().TransitionToMenu("ContinueMenu", UIMenuManager.TransitionType.Forward, UIMenuManager.StackOptions.Clear);
-		EngineHost.RunSeconds(1f);
-		Tap(FirstScene.ScreenPosition(GameObject.Find("ContinueButton")));
-		EngineHost.RunFrames(5);
+		EngineHost.RunSeconds(3f);
+		Assert.Equal("ContinueMenu", UIMenuManager.GetInstance().GetCurrentMenu().name);
+		TapButton("ContinueMenu", "ContinueButton");
 
 		Assert.True(hero.GetComponent<PlayerMovement>().AliveAndAble());
 		Assert.Equal(LevelScene.HeroPosition.x + 15f, hero.transform.position.x);

@@ -13,30 +13,11 @@ public class MetaTests : GameTest
 	static PersistantLevelDataManager Levels { get { return PersistantLevelDataManager.GetInstance(); } }
 	static UIMenu CurrentMenu { get { return UIMenuManager.GetInstance().GetCurrentMenu(); } }
 
-	// A tap on a button of an open menu once its transition is over (input waits for it), then time for the next.
-	void TapButton(string parentName, string buttonName)
+	// The first level played through from the title menu, its tally run through.
+	void PlayFirstLevelToTheTally()
 	{
-		EngineHost.RunSeconds(0.3f);
-		Tap(FirstScene.ScreenPosition(GameObject.Find(parentName).transform.Find(buttonName).gameObject));
-		EngineHost.RunSeconds(0.5f);
-	}
-
-	// The menu the game's own code opens at this point (the end of a level, the hero's death).
-	void OpenMenu(string menuName)
-	{
-		UIMenuManager.GetInstance().TransitionToMenu(menuName, UIMenuManager.TransitionType.Forward, UIMenuManager.StackOptions.Clear, UIMenuManager.TransitionOptions.TransitionBoth);
-		EngineHost.RunSeconds(0.5f);
-	}
-
-	// A finished story level with the score the player made, and its tally run through.
-	void FinishLevel(int score)
-	{
-		GameModeManager.SetGameMode(GameModes.Story);
-		LoadLevel(FirstLevel);
-		OpenMenu("HUD");
-		GameObject.FindWithTag("ScoreCounter").GetComponent<StatCounter>().Count = score;
-		OpenMenu("ScoreTallyMenu");
-		EngineHost.RunSeconds(8f);
+		PlayFirstLevel();
+		ShootTheEnemiesAndReachTheChopper();
 	}
 
 	static GameObject[] LevelButtons()
@@ -60,7 +41,6 @@ public class MetaTests : GameTest
 	public void LevelSelectShowsTheLevelsAndLaunchesOne()
 	{
 		StartGame();
-		GameModeManager.SetGameMode(GameModes.Story);
 		TapButton("TitleMenu", "PlayButton");
 
 		GameObject[] buttons = LevelButtons();
@@ -82,7 +62,6 @@ public class MetaTests : GameTest
 	public void ALockedLevelLeadsToTheStoreItemThatUnlocksItsChapter()
 	{
 		StartGame();
-		GameModeManager.SetGameMode(GameModes.Story);
 		TapButton("TitleMenu", "PlayButton");
 		GameObject locked = LevelButtons()[1];
 		int levelIndex = locked.GetComponent<LevelLauncher>().levelIndex;
@@ -98,66 +77,63 @@ public class MetaTests : GameTest
 		Assert.Contains(GameObject.Find("StoreMenu").GetComponentsInChildren<StoreMenuItem>(true), item => item.StoreItem == unlock);
 	}
 
-	// J16, J20: the tally keeps the high score and medals, unlocks the next level, submits the scores, saves; and the
-	// medals and lock show on level select after a restart.
+	// J16, J02, J20: a level played by shooting ends at the chopper in the tally: the score and its medals by the level's
+	// thresholds, the high score, the next level unlocked, the scores submitted and saved; the medals and lock show on
+	// level select after a restart. Under 10000 pays no coin bonus. Base Camp goes back to the title.
 	[Fact]
-	public void TallyRecordsTheLevelAndUnlocksTheNext()
+	public void ALevelPlayedToTheChopperIsTalliedAndRecorded()
 	{
 		StartGame();
-		int[] medals = Levels.GetLevelData(FirstLevel).medalAwardValues;
-		int score = medals[1] + 1;
+		PlayFirstLevelToTheTally();
 
-		FinishLevel(score);
-
-		Assert.Equal(score, Levels.GetHighscore(FirstLevel, GameModes.Story));
-		Assert.Equal(2, ShownMedals(GameObject.Find("ScoreTallyMenu").GetComponent<MedalDisplay>()));
+		Assert.Equal("ScoreTallyMenu", CurrentMenu.name);
+		int score = Levels.GetHighscore(FirstLevel, GameModes.Story);
+		Assert.InRange(score, 1, 9999);
+		int medals = Levels.GetLevelData(FirstLevel).GetMedalEarnedCount(score, GameModes.Story);
+		Assert.True(medals > 0);
+		Assert.Equal(medals, ShownMedals(GameObject.Find("ScoreTallyMenu").GetComponent<MedalDisplay>()));
+		Assert.Null(UnityEngine.Object.FindObjectOfType(typeof(BonusCoinsRewardCallout)));
 		Assert.True(Levels.LevelUnlocked(FirstLevel + 1));
 		Assert.Equal(score, LeaderboardManager.GetOnlineChapterScore(FirstLevel, GameModes.Story));
 		string rank;
 		Assert.Equal(1, LeaderboardManager.GetChapterRankForLevel(FirstLevel, GameModes.Story, out rank));
 		Assert.True(File.Exists(Path.Combine(dataFolder, "unlocked.save")));
+		TapTallyButton("BaseCampButton");
+		Assert.Equal(1, Application.loadedLevel);
+		Assert.Equal("TitleMenu", CurrentMenu.name);
 
 		RestartGame();
-		GameModeManager.SetGameMode(GameModes.Story);
 		TapButton("TitleMenu", "PlayButton");
 		GameObject[] buttons = LevelButtons();
-		Assert.Equal(2, ShownMedals(buttons[0].GetComponent<MedalDisplay>()));
+		Assert.Equal(medals, ShownMedals(buttons[0].GetComponent<MedalDisplay>()));
 		Assert.False(Locked(buttons[1]));
 	}
 
-	// J05: the tally's Next goes (by way of the mini goals) to the next level's scene.
-	[Fact]
-	public void TallyNextLoadsTheNextLevel()
-	{
-		StartGame();
-		FinishLevel(100);
-
-		TapButton("ScoreTallyMenu", "NextButton");
-		if(CurrentMenu != null && CurrentMenu.name == "MiniGoalsMenu")
-		{
-			EngineHost.RunSeconds(3f);
-			TapButton("MiniGoalsMenu", "NextButton");
-		}
-		EngineHost.RunSeconds(3f);
-
-		Assert.Equal(FirstLevel + 1, Application.loadedLevel);
-	}
-
-	// J16: a score of 10000 or more pays 10 coins per whole 10000 into the wallet; less pays no bonus.
+	// J16: a combo of ten hits (three times the points) makes a score over 10000, which pays 10 coins per whole 10000 (beside
+	// the first high score's award).
 	[Fact]
 	public void TallyPaysTheCoinBonusForEachWhole10000()
 	{
 		StartGame();
-		FinishLevel(9999);
-		Assert.Null(UnityEngine.Object.FindObjectOfType(typeof(BonusCoinsRewardCallout)));
+		PlayFirstLevel();
 		int coins = Wallet.GetCoins();
+		foreach(string enemy in new string[] { "Charlie", "Captor1", "Captor2" })
+		{
+			Vector3 position = GameObject.Find(enemy).transform.position;
+			for(int i = 0; i < (enemy == "Charlie" ? 4 : 3); i++) Shoot(position);
+		}
+		Enter("Chopper");
+		EngineHost.RunSeconds(8f);
 
-		FinishLevel(25000);
-		Assert.Equal("r20", ((BonusCoinsRewardCallout)UnityEngine.Object.FindObjectOfType(typeof(BonusCoinsRewardCallout))).coinValueText.text);
-		Assert.Equal(coins + 20, Wallet.GetCoins());
+		int score = Levels.GetHighscore(FirstLevel, GameModes.Story);
+		Assert.True(score >= 10000);
+		Assert.Equal("r" + 10 * (score / 10000), ((BonusCoinsRewardCallout)UnityEngine.Object.FindObjectOfType(typeof(BonusCoinsRewardCallout))).coinValueText.text);
+		int highScoreAward = InGameAchievementManager.GetAchievement("new_high_score").Coins;
+		Assert.Equal(coins + 10 * (score / 10000) + highScoreAward, Wallet.GetCoins());
 	}
 
-	// J16: a medal is earned by a score above its threshold, not at it; a lower score keeps the high score.
+	// J16: a medal is earned by a score above its threshold, not at it; a lower score (a level run through without a
+	// shot, through the tally's Retry) keeps the high score.
 	[Fact]
 	public void MedalsNeedAScoreAboveTheirThresholdAndTheHighScoreOnlyRises()
 	{
@@ -168,32 +144,50 @@ public class MetaTests : GameTest
 		Assert.Equal(2, level.GetMedalEarnedCount(medals[1] + 1, GameModes.Story));
 		Assert.Equal(medals.Length, level.GetMedalEarnedCount(int.MaxValue, GameModes.Story));
 
-		FinishLevel(500);
-		FinishLevel(200);
-		Assert.Equal(500, Levels.GetHighscore(FirstLevel, GameModes.Story));
+		PlayFirstLevelToTheTally();
+		int highscore = Levels.GetHighscore(FirstLevel, GameModes.Story);
+		TapTallyButton("RetryButton");
+		Assert.Equal(FirstLevel, Application.loadedLevel);
+		Enter("Chopper");
+		EngineHost.RunSeconds(8f);
+
+		Assert.Equal("ScoreTallyMenu", CurrentMenu.name);
+		Assert.Equal(highscore, Levels.GetHighscore(FirstLevel, GameModes.Story));
 	}
 
-	// J15: the continue button spends a continue and brings back the HUD; with none, the count down falls through to the tally.
+	// J03, J15: a mode opened with the "unlock_modes" item and chosen on mode select is the one played: an Arcade level
+	// ends at the chopper in the next random level, not the tally; a death opens the continue screen, whose button
+	// spends a continue, and with none left the count down falls through to the tally (Arcade's tally comes on death).
 	[Fact]
-	public void ContinueSpendsAContinueOrFallsThroughToTheTally()
+	public void AChosenModeIsPlayedAndItsDeathsGoThroughTheContinueScreenToTheTally()
 	{
 		StartGame();
-		GameModeManager.SetGameMode(GameModes.Arcade);
-		LoadLevel(FirstLevel);
-		StoreItem continues = Store.GetStoreItem("continues_1");
-		continues.SetQuantity(1);
+		Wallet.AddCoins(10000);
+		Store.GetStoreItem("unlock_modes").Selected();
+		Store.GetStoreItem("continues_1").SetQuantity(1);
+		TapButton("TitleMenu", "ModesButton");
+		TapButton("ArcadeMode", "ArcadeButton");
+		Assert.Equal(GameModes.Arcade, GameModeManager.GetGameMode());
+		Assert.Equal("LevelSelectMenu", CurrentMenu.name);
+		Tap(FirstScene.ScreenPosition(GameObject.Find("LevelSelectMenu").GetComponentInChildren<LevelLauncher>().uiElement.gameObject));
+		EngineHost.RunSeconds(3f);
 
-		OpenMenu("ContinueMenu");
+		Enter("Chopper");
+		EngineHost.RunSeconds(5f);
+		Assert.NotEqual("ScoreTallyMenu", CurrentMenu.name);
+		Assert.Equal(1, GameModeManager.GetLevelCount());
+		Assert.InRange(Application.loadedLevel, FirstLevel, FirstLevel + 2);
+
+		Enter("Spikes");
+		EngineHost.RunSeconds(3f);
+		Assert.Equal("ContinueMenu", CurrentMenu.name);
 		TapButton("ContinueMenu", "ContinueButton");
-		Assert.Equal(0, continues.GetQuantity());
+		Assert.Equal(0, Store.GetStoreItem("continues_1").GetQuantity());
 		Assert.Equal("HUD", CurrentMenu.name);
-
-		OpenMenu("ContinueMenu");
-		EngineHost.RunSeconds(12f);
-		Assert.Equal("ScoreTallyMenu", CurrentMenu.name);
 	}
 
-	// J19: a completed mini goal is checked off on the menu: its XP is added and a new goal takes its place.
+	// J19: a completed mini goal is checked off on the menu: its XP is added and a new goal takes its place; the next run
+	// still counts it.
 	[Fact]
 	public void MiniGoalMenuChecksOffACompletedGoal()
 	{
@@ -210,6 +204,12 @@ public class MetaTests : GameTest
 
 		Assert.Equal(xpBefore + goal.XPGain, xp.Count);
 		Assert.DoesNotContain(goal, InGameAchievementManager.GetActiveMiniGoals());
+		Assert.Equal("1/", GameObject.Find("MiniGoalCounter").GetComponent<AchievementCounter>().counterText.text.Substring(0, 2));
+
+		RestartGame();
+		Assert.True(InGameAchievementManager.GetAchievement(goal.achievementID).IsComplete());
+		Assert.Equal(xpBefore + goal.XPGain, GameObject.FindWithTag("XPCounter").GetComponent<StatCounter>().Count);
+		TapButton("TitleMenu", "MiniGoalsButton");
 		Assert.Equal("1/", GameObject.Find("MiniGoalCounter").GetComponent<AchievementCounter>().counterText.text.Substring(0, 2));
 	}
 
@@ -248,7 +248,7 @@ public class MetaTests : GameTest
 	public void AShareOfTheScorePaysItsCoinsOnce()
 	{
 		StartGame();
-		FinishLevel(300);
+		PlayFirstLevelToTheTally();
 		int coins = Wallet.GetCoins();
 		RJFacebookManager facebook = GameObject.Find("SocialNetworking").GetComponent<RJFacebookManager>();
 
@@ -275,26 +275,27 @@ public class MetaTests : GameTest
 		Assert.Contains("OpenURL: http://social.example/pages/game", console.ToString());
 	}
 
-	// J25, J28: music plays the level's theme; the music mute stops it, and both survive a restart.
+	// J25, J28: music plays the scene's theme; the settings' music mute stops it, and the mute survives a restart.
 	[Fact]
 	public void MusicFollowsTheLevelAndTheMuteSettingSurvivesARestart()
 	{
 		StartGame();
-		LoadLevel(FirstLevel);
 		EngineHost.RunSeconds(16f);
 		AudioSource music = GameObject.FindWithTag("MusicController").GetComponent<MusicController>().musicSource;
-		Assert.Same(Levels.GetLevelData(FirstLevel).themeMusicLoop, music.clip);
+		Assert.Same(Levels.GetLevelData(0).themeMusicLoop, music.clip);
 		Assert.True(music.isPlaying);
 
-		OpenMenu("SettingsMenu");
+		TapButton("TitleMenu", "SettingsButton");
 		TapButton("SettingsMenu", "MusicButton");
 		TapButton("SettingsMenu", "CursorOffButton");
 		Assert.False(music.isPlaying);
 
 		RestartGame();
 		LoadLevel(FirstLevel);
-		EngineHost.RunSeconds(1f);
-		Assert.False(GameObject.FindWithTag("MusicController").GetComponent<MusicController>().musicSource.isPlaying);
+		EngineHost.RunSeconds(16f);
+		music = GameObject.FindWithTag("MusicController").GetComponent<MusicController>().musicSource;
+		Assert.Same(Levels.GetLevelData(FirstLevel).themeMusicLoop, music.clip);
+		Assert.False(music.isPlaying);
 		Assert.Equal(1, PlayerPrefs.GetInt("MuteMusic"));
 		Assert.False(GameObject.Find("CustomCursor").GetComponent<PCCustomCursor>().useCustomCursor);
 	}

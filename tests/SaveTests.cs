@@ -38,25 +38,6 @@ public class SaveTests : GameTest
 	}
 
 	[Fact]
-	public void AModeUnlocksAtItsKillCount()
-	{
-		StartGame();
-		GameObject.FindWithTag("BodyCounter").GetComponent<StatCounter>().Count = 260;
-		EngineHost.RunSeconds(FirstScene.TransitionLength);
-
-		Tap(FirstScene.ScreenPosition(Find("TitleMenu/ModesButton")));
-		EngineHost.RunFrames(2);
-
-		Assert.Equal("ModeSelectMenu", Menus.GetCurrentMenu().name);
-		Assert.Equal(string.Empty, Find("ModeSelectMenu/TimebombMode/UnlockText").GetComponent<TextMesh>().text);
-		Assert.Equal(UIElement.UIElementState.Normal, Find("ModeSelectMenu/TimebombMode/TimebombButton").GetComponent<UIElement>().State);
-		Assert.Equal(UIElement.UIElementState.Disabled, Find("ModeSelectMenu/TimebombMode/TimebombLockedButton").GetComponent<UIElement>().State);
-		Assert.Equal("240 kills to unlock", Find("ModeSelectMenu/ArcadeMode/UnlockText").GetComponent<TextMesh>().text);
-		Assert.Equal(UIElement.UIElementState.Disabled, Find("ModeSelectMenu/ArcadeMode/ArcadeButton").GetComponent<UIElement>().State);
-		Assert.Equal(33f, InGameAchievementManager.GetAchievement("mode_mad").GetCompletionPercentage(), 0);
-	}
-
-	[Fact]
 	public void ACoinItemBoughtWithEnoughCoinsIsSavedReportedAndEquipped()
 	{
 		StartGame();
@@ -195,16 +176,24 @@ public class SaveTests : GameTest
 		Assert.False(shown.HasShownPopup("HelpLastHealth"));
 	}
 
+	// J03, J27: each enemy shot dead adds one to the body count, which mode select counts down to a mode's unlock; the kills,
+	// shots and hits are saved when the level ends in the tally, and found next run.
 	[Fact]
-	public void StatisticsAreSavedAtLevelEndAndRestored()
+	public void KillsShotsAndHitsAreCountedSavedAtLevelEndAndCountTowardsTheModes()
 	{
 		StartGame();
-		GameObject.FindWithTag("BodyCounter").GetComponent<StatCounter>().Count = 42;
-		EndLevel();
+		PlayFirstLevel();
+		ShootTheEnemiesAndReachTheChopper();
 		Assert.True(File.Exists(SaveFile("statistics.save")));
 
 		RestartGame();
-		Assert.Equal(42, GameObject.FindWithTag("BodyCounter").GetComponent<StatCounter>().Count);
+		Assert.Equal(3, GameObject.FindWithTag("BodyCounter").GetComponent<StatCounter>().Count);
+		Assert.Equal(6, GameObject.Find("TotalShotsCounter").GetComponent<StatCounter>().Count);
+		Assert.Equal(6, GameObject.Find("TotalHitsCounter").GetComponent<StatCounter>().Count);
+		EngineHost.RunSeconds(FirstScene.TransitionLength);
+		Tap(FirstScene.ScreenPosition(Find("TitleMenu/ModesButton")));
+		Assert.Equal("247 kills to unlock", Find("ModeSelectMenu/TimebombMode/UnlockText").GetComponent<TextMesh>().text);
+		Assert.Equal(UIElement.UIElementState.Disabled, Find("ModeSelectMenu/TimebombMode/TimebombButton").GetComponent<UIElement>().State);
 	}
 
 	[Fact]

@@ -142,6 +142,8 @@ public class InGameAchievementMiniGoalManager : MonoBehaviour
 
 	public void Read(ref BinaryReader reader)
 	{
+		//The goals picked before the load go back before the saved states are read, so that resetting them loses none of those
+		DeactivateActiveMiniGoals(false);
 		loadedMiniGoalIDs.Clear();
 
 		bool reading = true;

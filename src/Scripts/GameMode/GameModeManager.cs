@@ -232,6 +232,12 @@ public class GameModeManager : MonoBehaviour
 		gameModeManagerInstance.gameMode = newGameMode;
 		ResetMode();
 	}
+
+	// For the mode select buttons: editor wiring calls instance methods only
+	public void SelectGameMode(string modeName)
+	{
+		SetGameMode((GameModes)System.Enum.Parse(typeof(GameModes), modeName));
+	}
 	
 	public static int GetInitialLevel()
 	{

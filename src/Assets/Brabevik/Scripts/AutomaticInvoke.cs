@@ -22,13 +22,13 @@ public class AutomaticInvoke : MonoBehaviour {
 		}
 	}
 	
-	void OnEnabled() {
+	void OnEnable() {
 		if(onEnabled != null) {
 			onEnabled.Fire();
 		}
 	}
 	
-	void OnDisabled() {
+	void OnDisable() {
 		if(onDisabled != null) {
 			onDisabled.Fire();
 		}

@@ -97,8 +97,13 @@ public class CharlieAnimation : MonoBehaviour
 		gameObject.SetActiveRecursivelyNoAlloc(false);
 	}
 
+	// One more for the body count (the StatCounter tagged "BodyCounter")
 	void OnKill(bool gameOver)
 	{
 		enabled = false;
+		if (tag == "Charlie")
+		{
+			CachedUniqueTagObjectMap.GetObject("BodyCounter").GetComponent<StatCounter>().Count++;
+		}
 	}
 }

@@ -24,6 +24,7 @@ public class PlayerMovement : MonoBehaviour
 	private FollowXYZ cameraFollow;
 	private AnimationPlayer cameraMovement;
 	public AnimationClip cameraDefaultPosition;
+	public string continueMenu = "ContinueMenu";
 	
 	// for kicking Charlie into a cover animation
 	public float coverBoredAnimationTime = 5.0f;
@@ -509,6 +510,18 @@ public class PlayerMovement : MonoBehaviour
 	{
 		speedModifier = 0;
 		tempDeath = true;
+	}
+
+	// Dead: the continue screen, or its give up where the game mode allows no continues
+	void
+	OnDeath()
+	{
+		UIMenuManager menuManager = UIMenuManager.GetInstance();
+		menuManager.TransitionToMenu(continueMenu, UIMenuManager.TransitionType.Forward, UIMenuManager.StackOptions.Clear, UIMenuManager.TransitionOptions.TransitionBoth);
+		if (!GameModeManager.GetEnableContinues())
+		{
+			menuManager.GetCurrentMenu().SendMessage("GiveUp");
+		}
 	}
 
 	public void
