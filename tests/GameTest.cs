@@ -72,6 +72,11 @@ public abstract class GameTest : IDisposable
 	protected GameObject PlayFirstLevel()
 	{
 		TapButton("TitleMenu", "PlayButton");
+		return LaunchFirstLevel();
+	}
+
+	protected GameObject LaunchFirstLevel()
+	{
 		Tap(FirstScene.ScreenPosition(GameObject.Find("LevelSelectMenu").GetComponentInChildren<LevelLauncher>().uiElement.gameObject));
 		EngineHost.RunSeconds(3f);
 		return GameObject.FindWithTag("Player");

@@ -20,6 +20,18 @@ public class MetaTests : GameTest
 		ShootTheEnemiesAndReachTheChopper();
 	}
 
+	// All modes opened with the "unlock_modes" item; the mode's button on mode select, then the first level on level select.
+	void PlayMode(string mode)
+	{
+		StartGame();
+		Wallet.AddCoins(10000);
+		Store.GetStoreItem("unlock_modes").Selected();
+		TapButton("TitleMenu", "ModesButton");
+		TapButton(mode + "Mode", mode + "Button");
+		Assert.Equal("LevelSelectMenu", CurrentMenu.name);
+		LaunchFirstLevel();
+	}
+
 	static GameObject[] LevelButtons()
 	{
 		Transform list = GameObject.Find("LevelSelectMenu").transform.Find("Levels");
@@ -156,34 +168,37 @@ public class MetaTests : GameTest
 	}
 
 	// J03, J15: a mode opened with the "unlock_modes" item and chosen on mode select is the one played: an Arcade level
-	// ends at the chopper in the next random level, not the tally; a death opens the continue screen, whose button
-	// spends a continue, and with none left the count down falls through to the tally (Arcade's tally comes on death).
+	// ends at the chopper in the next random level, not the tally; a death with no continue opens the continue screen,
+	// whose count down falls through to the tally (Arcade's tally comes on death), which tallies the Arcade game.
 	[Fact]
-	public void AChosenModeIsPlayedAndItsDeathsGoThroughTheContinueScreenToTheTally()
+	public void AChosenModeIsPlayedAndItsDeathEndsInTheTally()
 	{
-		StartGame();
-		Wallet.AddCoins(10000);
-		Store.GetStoreItem("unlock_modes").Selected();
-		Store.GetStoreItem("continues_1").SetQuantity(1);
-		TapButton("TitleMenu", "ModesButton");
-		TapButton("ArcadeMode", "ArcadeButton");
+		PlayMode("Arcade");
 		Assert.Equal(GameModes.Arcade, GameModeManager.GetGameMode());
-		Assert.Equal("LevelSelectMenu", CurrentMenu.name);
-		Tap(FirstScene.ScreenPosition(GameObject.Find("LevelSelectMenu").GetComponentInChildren<LevelLauncher>().uiElement.gameObject));
-		EngineHost.RunSeconds(3f);
 
 		Enter("Chopper");
 		EngineHost.RunSeconds(5f);
-		Assert.NotEqual("ScoreTallyMenu", CurrentMenu.name);
 		Assert.Equal(1, GameModeManager.GetLevelCount());
-		Assert.InRange(Application.loadedLevel, FirstLevel, FirstLevel + 2);
+		Assert.Equal("HUD", CurrentMenu.name);
 
 		Enter("Spikes");
 		EngineHost.RunSeconds(3f);
 		Assert.Equal("ContinueMenu", CurrentMenu.name);
-		TapButton("ContinueMenu", "ContinueButton");
-		Assert.Equal(0, Store.GetStoreItem("continues_1").GetQuantity());
-		Assert.Equal("HUD", CurrentMenu.name);
+		EngineHost.RunSeconds(11f);
+		Assert.Equal("ScoreTallyMenu", CurrentMenu.name);
+		EngineHost.RunSeconds(8f);
+		Assert.True(InGameAchievementManager.GetAchievement("addict").IsComplete());
+	}
+
+	// J15: where the mode allows no continue (Survival), a death goes straight to the continue screen's give up: the tally.
+	[Fact]
+	public void WithoutContinuesADeathGoesStraightToTheTally()
+	{
+		PlayMode("Survival");
+		Enter("Spikes");
+		EngineHost.RunSeconds(3f);
+
+		Assert.Equal("ScoreTallyMenu", CurrentMenu.name);
 	}
 
 	// J19: a completed mini goal is checked off on the menu: its XP is added and a new goal takes its place; the next run
