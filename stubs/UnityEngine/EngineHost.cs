@@ -88,6 +88,8 @@ namespace UnityEngine
 				if(!go.destroyed && go.activeInHierarchy)
 					foreach(Component c in go.components.ToArray()) if(!c.destroyed) c.EngineFrame(Time.deltaTime, realDeltaTime);
 			Each("LateUpdate");
+			Camera view = Camera.main;
+			foreach(GameObject go in objects.ToArray()) foreach(Component c in go.components.ToArray()) if(c is Renderer) ((Renderer)c).Cull(view);
 			StepCoroutines(true);
 			for(int i = delayedDestroys.Count - 1; i >= 0; i--)
 				if(delayedDestroys[i].Value <= Time.time) { destroyQueue.Add(delayedDestroys[i].Key); delayedDestroys.RemoveAt(i); }
@@ -434,10 +436,11 @@ namespace UnityEngine
 				? Activator.CreateInstance(type, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
 		}
 
-		// A scene's components come from the editor, where a serialized array, list or [Serializable] object is never null.
+		// As Unity's serializer makes them, for a scene's components and for AddComponent: a serialized array, list or
+		// [Serializable] object is never null.
 		internal static void SerializedDefaults(object target, int depth)
 		{
-			if(buildDepth == 0 || depth > 5) return;
+			if(depth > 5) return;
 			for(Type t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(object); t = t.BaseType)
 				foreach(FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{

@@ -2,6 +2,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -12,8 +14,22 @@ namespace UnityEngine
 	// A host makes clips with `new AnimationClip { name = "Run", length = 1f }` (length is read-only in Unity).
 	public class AnimationClip : Object
 	{
+		List<AnimationEvent> clipEvents = new List<AnimationEvent>();
 		public float length { get; set; }
 		public WrapMode wrapMode { get; set; }
+		// Kept in time order, as Unity keeps them.
+		public AnimationEvent[] events { get { return clipEvents.ToArray(); } set { clipEvents = value.OrderBy(e => e.time).ToList(); } }
+		public void AddEvent(AnimationEvent evt) { clipEvents.Insert(clipEvents.FindLastIndex(e => e.time <= evt.time) + 1, evt); }
+	}
+
+	public sealed class AnimationEvent
+	{
+		public string functionName = "";
+		public float time, floatParameter;
+		public int intParameter;
+		public string stringParameter = "";
+		public Object objectReferenceParameter;
+		public SendMessageOptions messageOptions = SendMessageOptions.RequireReceiver;
 	}
 
 	public sealed class AnimationState
@@ -34,7 +50,8 @@ namespace UnityEngine
 	}
 
 	// No poses are computed: a state's time runs on game time (a timeScale of 0 freezes it, as in Unity); a Once clip stops
-	// and rewinds at its end. CrossFade and Blend switch at once. With playAutomatically the default clip plays each time
+	// and rewinds at its end. The clip's events whose time the state passes in a frame are sent to the object (each loop
+	// again for a looping clip). CrossFade and Blend switch at once. With playAutomatically the default clip plays each time
 	// the component becomes active, unless the game already played or stopped something on it before the engine's frame.
 	public class Animation : Behaviour, IEnumerable
 	{
@@ -142,8 +159,12 @@ namespace UnityEngine
 			foreach(AnimationState s in states.ToArray())
 			{
 				if(!s.enabled) continue;
+				float from = s.time;
 				s.time += deltaTime * s.speed;
-				if(Wrap(s) == WrapMode.Once && (s.speed >= 0f ? s.time >= s.length : s.time <= 0f)) StopState(s);
+				WrapMode w = Wrap(s);
+				bool ends = w == WrapMode.Once && (s.speed >= 0f ? s.time >= s.length : s.time <= 0f);
+				if(s.clip != null && from != s.time) FireEvents(s.clip, Math.Min(from, s.time), Math.Max(from, s.time), ends, w == WrapMode.Loop || w == WrapMode.PingPong);
+				if(ends) StopState(s);
 			}
 			while(queue.Count > 0 && !Busy(queue[0].Key, queue[0].Value))
 			{
@@ -152,6 +173,33 @@ namespace UnityEngine
 				Play(next.Key.name, next.Value);
 			}
 			controlled = false;
+		}
+
+		// Events in [from, to): every loop's turn for a looping clip; a clip that ends this frame also fires those at its end.
+		void FireEvents(AnimationClip clip, float from, float to, bool ends, bool loop)
+		{
+			foreach(AnimationEvent e in clip.events)
+			{
+				if(loop && clip.length > 0f)
+					for(float t = e.time + Mathf.Ceil((from - e.time) / clip.length) * clip.length; t < to; t += clip.length) Fire(e);
+				else if(e.time >= from && (e.time < to || ends)) Fire(e);
+			}
+		}
+
+		// As Unity does: to each script on the object with a method of that name, taking nothing, the parameter its type asks for, or the event.
+		void Fire(AnimationEvent e)
+		{
+			bool received = false;
+			foreach(Component c in gameObject.GetComponents(typeof(MonoBehaviour)))
+			{
+				MethodInfo m = EngineHost.FindMethod(c.GetType(), e.functionName);
+				if(m == null) continue;
+				received = true;
+				Type p = m.GetParameters().Length == 1 ? m.GetParameters()[0].ParameterType : null;
+				EngineHost.CallMessage(c, e.functionName, p == null ? null : p == typeof(float) ? e.floatParameter : p == typeof(int) ? e.intParameter
+					: p == typeof(string) ? e.stringParameter : p == typeof(AnimationEvent) ? e : (object)e.objectReferenceParameter);
+			}
+			if(!received && e.messageOptions == SendMessageOptions.RequireReceiver) Debug.LogError("AnimationEvent '" + e.functionName + "' has no receiver! Are you missing a component?");
 		}
 
 		// Instantiate copies the clip list (as Unity serializes it), not what plays.
@@ -178,6 +226,8 @@ namespace UnityEngine
 		public bool loop, mute, playOnAwake = true;
 		// Not Unity API: every clip given to PlayOneShot, in order, for a host or test to read.
 		[NonSerialized] public List<AudioClip> oneShots = new List<AudioClip>();
+		// Not Unity API: the volume scale the last PlayOneShot was given.
+		[NonSerialized] public float oneShotVolumeScale;
 		float position, delay, oneShotLeft;
 		bool playing, paused, controlled;
 		int lastFrame = -2;
@@ -205,6 +255,7 @@ namespace UnityEngine
 		{
 			if(clip == null) return;
 			oneShots.Add(clip);
+			oneShotVolumeScale = volumeScale;
 			oneShotLeft = Math.Max(oneShotLeft, clip.length / (pitch > 0f ? pitch : 1f));
 		}
 
@@ -331,14 +382,35 @@ namespace UnityEngine
 	}
 
 	// A renderer with no material gets a blank placeholder. As in Unity, reading material replaces the renderer's
-	// materials with copies of its own ("(Instance)"), which sharedMaterial then returns too.
+	// materials with copies of its own ("(Instance)"), which sharedMaterial then returns too. It is visible while its bounds
+	// are in the main camera's view; the engine checks that after LateUpdate and sends OnBecameVisible/OnBecameInvisible.
 	public class Renderer : Component
 	{
 		public bool enabled = true;
 		[SerializeField] Material[] shared = new Material[0];
-		bool instanced;
+		bool instanced, visible;
 
-		public bool isVisible { get { return enabled && gameObject != null && gameObject.activeInHierarchy; } }
+		public bool isVisible { get { return visible; } }
+		internal void Cull(Camera view)
+		{
+			bool now = enabled && !destroyed && gameObject.activeInHierarchy && view != null && InView(view, bounds);
+			if(now == visible) return;
+			visible = now;
+			gameObject.SendMessage(now ? "OnBecameVisible" : "OnBecameInvisible", SendMessageOptions.DontRequireReceiver);
+		}
+		// Some corner in front of the camera, and the corners' spread on the viewport overlapping 0..1.
+		static bool InView(Camera view, Bounds b)
+		{
+			Vector3 lo = new Vector3(float.MaxValue, float.MaxValue, 0f), hi = new Vector3(float.MinValue, float.MinValue, 0f);
+			for(int i = 0; i < 8; i++)
+			{
+				Vector3 v = view.WorldToViewportPoint(new Vector3((i & 1) == 0 ? b.min.x : b.max.x, (i & 2) == 0 ? b.min.y : b.max.y, (i & 4) == 0 ? b.min.z : b.max.z));
+				if(v.z <= 0f) continue;
+				lo = Vector3.Min(lo, v);
+				hi = Vector3.Max(hi, v);
+			}
+			return hi.z > 0f && lo.x <= 1f && hi.x >= 0f && lo.y <= 1f && hi.y >= 0f;
+		}
 		void EnsureMaterial() { if(shared.Length == 0) shared = new Material[] { new Material((Shader)null) { name = "Default-Diffuse" } }; }
 		public Material sharedMaterial
 		{
