@@ -1,6 +1,8 @@
-// Stands in for Apple GameCenter (player sign-in, leaderboards, achievements): one signed-in local player; the scores and achievement progress reported for that player are kept and handed back through the game's own callbacks.
+// Stands in for Apple GameCenter (player sign-in, leaderboards, achievements): one signed-in local player; the scores and achievement progress reported for that player are kept (in GameCenter.txt in the data folder, so a next run finds them) and handed back through the game's own callbacks.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 using UnityEngine;
 
 // The game reaches it through its own interfaces: LeaderboardManager holds it as its Leaderboards and Achievements
@@ -21,6 +23,31 @@ class GameCenter : Leaderboards, Achievements
 	static readonly Dictionary<string, LeaderboardScore> scores = new Dictionary<string, LeaderboardScore>();
 	static readonly Dictionary<string, float> achievementProgress = new Dictionary<string, float>();
 
+	static string FilePath { get { return Path.Combine(Application.persistentDataPath, "GameCenter.txt"); } }
+
+	// The game connects to the service (LeaderboardManager's `new GameCenter()`) and finds what it held from earlier runs:
+	// a line per best score (leaderboard, score, player, alias) and per achievement (id, percent).
+	public GameCenter()
+	{
+		scores.Clear();
+		achievementProgress.Clear();
+		if (!File.Exists(FilePath)) return;
+		foreach (string line in File.ReadAllLines(FilePath))
+		{
+			string[] parts = line.Split('\t');
+			if (parts.Length == 4) scores[parts[0]] = Score(parts[0], long.Parse(parts[1]), parts[2], parts[3]);
+			else achievementProgress[parts[0]] = float.Parse(parts[1], CultureInfo.InvariantCulture);
+		}
+	}
+
+	static void Save()
+	{
+		List<string> lines = new List<string>();
+		foreach (LeaderboardScore score in scores.Values) lines.Add(score.leaderboardId + "\t" + score.value + "\t" + score.playerId + "\t" + score.alias);
+		foreach (KeyValuePair<string, float> progress in achievementProgress) lines.Add(progress.Key + "\t" + progress.Value.ToString("R", CultureInfo.InvariantCulture));
+		File.WriteAllLines(FilePath, lines);
+	}
+
 	public static string GetPlayerID() { return localPlayerAuthenticated ? localPlayerID : string.Empty; }
 	public static string GetDeviceID() { return localDeviceID; }
 	public static bool IsAuthenticated() { return localPlayerAuthenticated; }
@@ -33,7 +60,11 @@ class GameCenter : Leaderboards, Achievements
 
 	public bool Available() { return true; }
 
-	public void OnEnable() {}
+	// The local player is signed in: the game is told, as the service tells it, and fetches what the service holds.
+	public void OnEnable()
+	{
+		if (localPlayerAuthenticated) LeaderboardManager.GetInstance().SendMessage("OnAuthenticationChanged", localPlayerID);
+	}
 
 	public void OnDisable() {}
 
@@ -50,16 +81,22 @@ class GameCenter : Leaderboards, Achievements
 		LeaderboardScore best;
 		if (scores.TryGetValue(gameLeaderboardId, out best) && best.value >= score) return;
 
+		scores[gameLeaderboardId] = Score(gameLeaderboardId, score, localPlayerID, localPlayerAlias);
+		Save();
+	}
+
+	static LeaderboardScore Score(string gameLeaderboardId, long score, string playerId, string alias)
+	{
 		LeaderboardScore entry = new LeaderboardScore();
 		entry.leaderboardId = gameLeaderboardId;
 		entry.value = (int)score;
 		entry.formattedValue = score.ToString();
 		entry.date = DateTime.Now;
-		entry.playerId = localPlayerID;
-		entry.alias = localPlayerAlias;
+		entry.playerId = playerId;
+		entry.alias = alias;
 		entry.rank = 1; // the local player is the only one on every board
 		entry.isFriend = false;
-		scores[gameLeaderboardId] = entry;
+		return entry;
 	}
 
 	// Every report is kept as it is made, so none waits to be sent.
@@ -103,7 +140,11 @@ class GameCenter : Leaderboards, Achievements
 		}
 
 		float kept;
-		if (!achievementProgress.TryGetValue(achievementID, out kept) || percentage > kept) achievementProgress[achievementID] = percentage;
+		if (!achievementProgress.TryGetValue(achievementID, out kept) || percentage > kept)
+		{
+			achievementProgress[achievementID] = percentage;
+			Save();
+		}
 
 		if (notification && percentage >= 100f) Debug.Log("GameCenter: achievement " + achievementID + " complete.");
 
@@ -123,6 +164,7 @@ class GameCenter : Leaderboards, Achievements
 	public void ResetAll()
 	{
 		achievementProgress.Clear();
+		Save();
 		Debug.Log("GameCenter.ResetAll(): achievements reset.");
 	}
 
