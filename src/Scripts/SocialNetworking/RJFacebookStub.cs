@@ -1,3 +1,4 @@
+// The game's stand-in for Facebook: the player is logged in at once, and a post is written to the Debug log and published.
 using UnityEngine;
 using System.Collections.Generic;
 
@@ -5,6 +6,7 @@ public class RJFacebookStub : RJFacebookPlatform
 {
 	private RJFacebookManager facebookManager = null;
     private bool loggedIn = false;
+    private int postCount = 0;
 
 	public RJFacebookStub(RJFacebookManager _manager, string appID)
     {
@@ -58,6 +60,8 @@ public class RJFacebookStub : RJFacebookPlatform
 	public void ShowPostMessageDialogWithOptions(string link, string linkName, string linkToImage, string caption)
     {
         facebookManager.OnFacebookPostCompleted();
+        Debug.Log(GetType().Name + ": post \"" + caption + "\" " + link);
+        facebookManager.OnFacebookPostCompletedWithURL("fbconnect://success?post_id=" + (++postCount));
     }
 	
     public void ShowDialog(string dialogType, Dictionary<string,string> parameters)

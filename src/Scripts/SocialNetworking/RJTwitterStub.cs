@@ -1,3 +1,4 @@
+// The game's stand-in for Twitter: the player is logged in at once, and a tweet is written to the Debug log and posted.
 using UnityEngine;
 using System.Collections.Generic;
 
@@ -29,7 +30,10 @@ public class RJTwitterStub : RJTwitterPlatform {
 		return string.Empty;
 	}
 	
-	public void PostUpdate(string update){}
+	public void PostUpdate(string update){
+		Debug.Log(GetType().Name + ": tweet \"" + update + "\"");
+		this.twitterManager.OnPostSuccessful();
+	}
 	public void PostUpdateWithImage(string update, byte[] image, string imagePath){}
 	public void GetHomeTimeline(){}
 	public void GetFollowers(){}
