@@ -110,6 +110,17 @@ public abstract class GameTest : IDisposable
 		EngineHost.RunSeconds(3f);
 	}
 
+	// What the game writes to the console (its Debug log) while the player does something.
+	protected static string ConsoleOutputOf(Action play)
+	{
+		StringWriter console = new StringWriter();
+		TextWriter previous = Console.Out;
+		Console.SetOut(console);
+		try { play(); }
+		finally { Console.SetOut(previous); }
+		return console.ToString();
+	}
+
 	public void Dispose()
 	{
 		EngineHost.Reset();

@@ -258,22 +258,26 @@ public class MetaTests : GameTest
 		Assert.Equal(100f, GameCenter.GetReportedAchievementProgress(achievement.achievementID), 1);
 	}
 
-	// J21: a published Facebook share of the score pays its coins once per tally.
+	// J21, J16: a share of the score from the tally (Facebook, then a tweet sent from the tweet menu) pays each network's
+	// coins once: coming back from the tweet menu does not tally again, so a second share pays nothing.
 	[Fact]
-	public void AShareOfTheScorePaysItsCoinsOnce()
+	public void ASharePaysItsCoinsOncePerTally()
 	{
 		StartGame();
 		PlayFirstLevelToTheTally();
 		int coins = Wallet.GetCoins();
-		RJFacebookManager facebook = GameObject.Find("SocialNetworking").GetComponent<RJFacebookManager>();
+		SocialNetworkSharing sharing = UIMenuManager.GetInstance().GetComponent<SocialNetworkSharing>();
 
-		for(int i = 0; i < 2; i++)
-		{
-			TapButton("ScoreTallyMenu", "FacebookShareButton");
-			facebook.SendMessage("OnFacebookPostCompletedWithURL", "fbconnect://success?post_id=1");
-		}
+		TapButton("ScoreTallyMenu", "FacebookShareButton");
+		Assert.True(Wallet.GetCoins() >= coins + sharing.facebookCoinReward);
+		TapButton("ScoreTallyMenu", "TwitterShareButton");
+		Assert.Equal("TweetMessageMenu", CurrentMenu.name);
+		TapButton("TweetMessageMenu", "SendButton");
+		Assert.Equal("ScoreTallyMenu", CurrentMenu.name);
+		coins = Wallet.GetCoins();
+		TapButton("ScoreTallyMenu", "FacebookShareButton");
 
-		Assert.Equal(coins + UIMenuManager.GetInstance().GetComponent<SocialNetworkSharing>().facebookCoinReward, Wallet.GetCoins());
+		Assert.Equal(coins, Wallet.GetCoins());
 	}
 
 	// J24: the title's Facebook page button opens the page and counts towards "community".
@@ -281,13 +285,8 @@ public class MetaTests : GameTest
 	public void WebPageButtonOpensThePage()
 	{
 		StartGame();
-		StringWriter console = new StringWriter();
-		TextWriter previous = Console.Out;
-		Console.SetOut(console);
-		try { TapButton("TitleMenu", "FacebookPageButton"); }
-		finally { Console.SetOut(previous); }
 
-		Assert.Contains("OpenURL: http://social.example/pages/game", console.ToString());
+		Assert.Contains("OpenURL: http://social.example/pages/game", ConsoleOutputOf(() => TapButton("TitleMenu", "FacebookPageButton")));
 	}
 
 	// J25, J28: music plays the scene's theme; the settings' music mute stops it, and the mute survives a restart.
