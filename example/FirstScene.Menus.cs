@@ -35,14 +35,18 @@ public static partial class FirstScene
 		UIMenu title = Menu("TitleMenu");
 		UIMenu settings = Menu("SettingsMenu");
 		UIMenu hud = Menu("HUD");
+		// The HUD a cut-scene switches to (CutSceneHudController): only its pause button.
+		UIMenu hudPauseOnly = Menu("HUDPauseOnly");
 		UIMenu pauseMenu = Menu("PauseMenu");
 		Button(title, "SettingsButton", new Vector3(0f, -2f, 0f), Show("SettingsMenu", UIMenuManager.StackOptions.Push));
 		Button(settings, "BackButton", new Vector3(-3f, -3f, 0f), Call(menuManager, "PopTransitionMenu"));
-		Button(hud, "PauseButton", new Vector3(4f, 3f, 0f), Call(pause, "Pause"), Show("PauseMenu", UIMenuManager.StackOptions.Push));
+		Invoker.Listener[] pauseCalls = { Call(pause, "Pause"), Show("PauseMenu", UIMenuManager.StackOptions.Push) };
+		Button(hud, "PauseButton", new Vector3(4f, 3f, 0f), pauseCalls);
+		Button(hudPauseOnly, "PauseButton", new Vector3(4f, 3f, 0f), pauseCalls);
 		Button(pauseMenu, "ResumeButton", new Vector3(0f, 0f, 0f), Call(pause, "Unpause"), Call(menuManager, "PopTransitionMenu"));
 		showHud = Show("HUD", UIMenuManager.StackOptions.Clear);
 		menuManager.defaultMenu = title;
-		menuManager.menus = new UIMenu[] { title, settings, hud, pauseMenu };
+		menuManager.menus = new UIMenu[] { title, settings, hud, hudPauseOnly, pauseMenu };
 
 		BuildInfoMessage();
 		new GameObject("UISpawner", typeof(UISpawner));

@@ -469,7 +469,7 @@ public static partial class FirstScene
 		return scroll;
 	}
 
-	static InvokerComponent MetaInvoker(GameObject target, string name, params Invoker.Listener[] calls)
+	public static InvokerComponent MetaInvoker(GameObject target, string name, params Invoker.Listener[] calls)
 	{
 		InvokerComponent invoker = target.AddComponent<InvokerComponent>();
 		invoker.invoker = new Invoker(name, false);
