@@ -60,6 +60,7 @@ public static partial class LevelScene
 		slide.automaticSlideOff = false;
 		HelpPopup helpPopup = popup.AddComponent<HelpPopup>();
 		helpPopup.slideOnOff = slide;
+		// The layer its colliders take while it is on: Default, which the UI camera's taps test.
 		helpPopup.collisionLayer = 1 << 0;
 		return popup;
 	}
@@ -129,6 +130,10 @@ public static partial class LevelScene
 		boss.AddComponent<Animation>();
 		MultiPhaseBossController controller = boss.AddComponent<MultiPhaseBossController>();
 		controller.mainAnimation = new AnimationClip { name = "BossFight", length = 4f };
+		controller.mainAnimation.AddEvent(new AnimationEvent { functionName = "TriggerMusicCue", time = 0.5f });
+		controller.mainAnimation.AddEvent(new AnimationEvent { functionName = "StartPhase", intParameter = 0, time = 1f });
+		controller.mainAnimation.AddEvent(new AnimationEvent { functionName = "EndPhase", time = 1.5f });
+		controller.mainAnimation.AddEvent(new AnimationEvent { functionName = "StartPhase", intParameter = 1, time = 2f });
 		controller.endLoopingAnimation = new AnimationClip { name = "BossDefeated", length = 2f, wrapMode = WrapMode.Loop };
 		MusicCue cue = boss.AddComponent<MusicCue>();
 		cue.musicIntro = FirstScene.Sound("BossIntro", 4f);

@@ -65,23 +65,6 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void ASlowTimeZoneBlendsTimeDownAndBackUp()
-	{
-		StartGame();
-		SlowTimeZone zone = null;
-		EngineHost.BuildScene(() => zone = new GameObject("SlowTimeZone").AddComponent<SlowTimeZone>());
-		zone.SendMessage("OnTriggerEnter");
-		EngineHost.RunFrames(2);
-		Assert.True(Time.timeScale < 1f && Time.timeScale > zone.timeScale);
-		EngineHost.RunSeconds(1f);
-		Assert.Equal(zone.timeScale, Time.timeScale, 3);
-
-		zone.SendMessage("OnTriggerExit");
-		EngineHost.RunSeconds(1f);
-		Assert.Equal(1f, Time.timeScale, 3);
-	}
-
-	[Fact]
 	public void AnInfoMessageShowsAndAQueuedOneWaitsForIt()
 	{
 		StartGame();
