@@ -388,7 +388,7 @@ public static partial class FirstScene
 	}
 
 	// The tally's coin bonus: a callout that sends out coins which pick themselves up and pay the wallet.
-	static GameObject CoinsBonusPrefab()
+	public static GameObject CoinsBonusPrefab()
 	{
 		GameObject effect = EngineHost.Prefab(() => new GameObject("CoinPickedUpEffect", typeof(CoinPickedUp)));
 		GameObject coin = EngineHost.Prefab(() =>

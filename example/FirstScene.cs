@@ -47,6 +47,10 @@ public static partial class FirstScene
 		GameObject ember = new GameObject("ParticlesExplosionEmber");
 		ember.AddComponent<ParticleEmitter>();
 		ember.transform.parent = sharedParticles.transform;
+		// The bullet tracers every gun draws (BulletTracer finds it by name).
+		SharedBulletTracer tracer = Child<SharedBulletTracer>(sharedParticles, "SharedBulletTracer");
+		tracer.scrollCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+		tracer.fadeCurve = AnimationCurve.Linear(0f, 1f, 1f, 0f);
 
 		GameObject mainCamera = new GameObject("Main Camera");
 		mainCamera.tag = "MainCamera";

@@ -3,9 +3,11 @@ using UnityEngine;
 // The level scenes that Application.LoadLevel asks for: the hero (tag "Player") with his movement, animation, armour,
 // gun and health; the level's camera rig; an enemy; a hostage held by two captors; an armour pickup and a super-ammo
 // pickup; a spike hazard; ground, a checkpoint, a speed zone and the chopper at the end; and the in-level HUD: the combo
-// counter, the four power-up buttons (tags AirStrikeButton, HeroTimeButton, RoboMayhemButton, SuperAmmoButton) and the
-// action button's label; the effects: pooled death effects and award call-outs, day/night lighting, tilt-shift focus,
-// the rescue's dramatic slow-mo camera, and the scenery (sun, clouds, parrot, chopper, background kept between levels).
+// counter, the four power-up buttons (tags AirStrikeButton, HeroTimeButton, RoboMayhemButton, SuperAmmoButton), the
+// action button's label and the run button that a cover's zone enables; the effects: pooled death effects and award
+// call-outs, day/night lighting, tilt-shift focus, the rescue's dramatic slow-mo camera, and the scenery (sun, clouds,
+// parrot, chopper, background kept between levels).
+// Each level's own gameplay parts are in LevelScene.Gameplay.cs.
 // The HUD menu with its pause button, the score and accuracy counters live in the first scene (FirstScene.Menus/Meta).
 // Level colliders are off the Default layer, which the UI camera's taps test; the power-up buttons are on it.
 public static partial class LevelScene
@@ -44,6 +46,7 @@ public static partial class LevelScene
 			BuildLevel();
 			BuildScenery(cameraFollow);
 			BuildSetPieces(sceneIndex);
+			BuildGameplay(sceneIndex);
 		}
 		// Last, so that every object of the scene has registered for its post load message.
 		new GameObject("UISpawner", typeof(UISpawner));
@@ -165,15 +168,31 @@ public static partial class LevelScene
 		movement.playerAnimation = playerAnimation;
 		movement.runAnimations = new PlayerAnimationSet();
 		movement.runAnimations.idle = "HeroIdle";
-		movement.cameraDefaultPosition = GameObject.FindWithTag("CameraMovement").GetComponent<AnimationPlayer>().defaultLastPlayed;
+		// The camera's respawn clip ends on an event that tells the hero, through the camera's invoker, that he may move again.
+		AnimationPlayer cameraMovement = GameObject.FindWithTag("CameraMovement").GetComponent<AnimationPlayer>();
+		movement.cameraDefaultPosition = cameraMovement.defaultLastPlayed;
+		InvokerComponent respawnOver = cameraMovement.gameObject.AddComponent<InvokerComponent>();
+		respawnOver.invoker.listeners = new Invoker.Listener[] { FirstScene.Call(movement, "OnRespawnAnimationOver") };
+		movement.cameraDefaultPosition.AddEvent(new AnimationEvent { functionName = "Fire", time = movement.cameraDefaultPosition.length });
 
 		PlayerShooting shooting = hero.AddComponent<PlayerShooting>();
 		shooting.defaultGun = EngineHost.Prefab(PistolPrefab);
 		shooting.gunNode = gunNode;
 
+		// The hand grenade a grenade crate gives him: held in his hand, thrown on the arc its trajectory line shows.
 		PlayersGrenade grenade = hero.AddComponent<PlayersGrenade>();
 		grenade.grenadeSpawn = gunNode;
 		grenade.targetLayers = 1 << ShootableLayer;
+		grenade.grenade.shell = EngineHost.Prefab(() =>
+		{
+			GameObject shell = new GameObject("GrenadeShell");
+			shell.layer = HeroLayer;
+			shell.AddComponent<Rigidbody>();
+			shell.AddComponent<PlayerGun>().weaponType = PlayerGun.WeaponType.Grenade;
+			return shell;
+		});
+		grenade.grenade.trajectoryLine = EngineHost.Prefab(() => new GameObject("GrenadeTrajectory", typeof(TrajectoryLine)));
+		grenade.explosionEffect = ExplosionPrefab("GrenadeExplosion", 3f, 3, PlayerGun.WeaponType.Grenade);
 		grenade.enabled = false;
 
 		hero.AddComponent<PlayerRollLanding>();
@@ -212,6 +231,8 @@ public static partial class LevelScene
 		playerGun.hitLayers = 1 << ShootableLayer;
 		playerGun.fireSound = FirstScene.Sound(name + "Shot", 0.2f);
 		playerGun.muzzle = FirstScene.Child<Transform>(gun, "Muzzle");
+		playerGun.bulletTracer = gun.AddComponent<BulletTracer>();
+		playerGun.bulletTracer.sharedTracerName = "SharedBulletTracer";
 		return gun;
 	}
 
@@ -333,11 +354,17 @@ public static partial class LevelScene
 	// An armour pickup (kevlar, then a helmet) and a super-ammo crate that uses the HUD's super ammo for free.
 	static void BuildPickups()
 	{
-		Pickup<PickupArmour>("ArmourPickup", ArmourPickupPosition);
+		Pickup<PickupArmour>("ArmourPickup", ArmourPickupPosition).pickupMessage = "Kevlar";
+		PowerUpCrate("SuperAmmoPickup", AmmoPickupPosition, "Super Ammo", "SuperAmmoButton");
+	}
 
-		PickupItem ammo = Pickup<PickupItem>("SuperAmmoPickup", AmmoPickupPosition);
-		ammo.pickupMessage = "Super Ammo";
-		ammo.gameObject.AddComponent<ConsumableItemTrigger>().childName = "SuperAmmoButton";
+	// A crate that uses one of the HUD's power-ups for free.
+	static PickupItem PowerUpCrate(string name, Vector3 position, string message, string buttonTag)
+	{
+		PickupItem crate = Pickup<PickupItem>(name, position);
+		crate.pickupMessage = message;
+		crate.gameObject.AddComponent<ConsumableItemTrigger>().childName = buttonTag;
+		return crate;
 	}
 
 	static T Pickup<T>(string name, Vector3 position) where T : PickupItem
@@ -442,7 +469,12 @@ public static partial class LevelScene
 		action.text = "Jump";
 		action.transform.localPosition = new Vector3(7.5f, -4.4f, 0f);
 		ActionButtonText label = action.gameObject.AddComponent<ActionButtonText>();
-		GameObject.FindWithTag("Player").GetComponent<PlayerMovement>().stateChanged.invoker.listeners = new Invoker.Listener[] { FirstScene.Call(label, "OnPlayerMovementStateChange") };
+		PlayerMovement movement = GameObject.FindWithTag("Player").GetComponent<PlayerMovement>();
+		movement.stateChanged.invoker.listeners = new Invoker.Listener[] { FirstScene.Call(label, "OnPlayerMovementStateChange") };
+		// The run button, off until a cover's zone enables it, sends him on from cover.
+		GameObject run = FirstScene.Button(hud, "RunButton", new Vector3(5.5f, -3.2f, 0f), FirstScene.Call(movement, "Run"));
+		run.tag = "RunButton";
+		run.GetComponent<UIElement>().startDisabled = true;
 	}
 
 	// A HUD power-up button: its UIElement takes the tap, ConsumableItemHUDButton shows the count and uses an item.
@@ -479,25 +511,31 @@ public static partial class LevelScene
 	// An air-strike bomb: it falls on the enemies and blows up where it lands.
 	static GameObject BombPrefab()
 	{
-		GameObject explosion = EngineHost.Prefab(() =>
-		{
-			GameObject go = new GameObject("BombExplosion");
-			Explosion blast = go.AddComponent<Explosion>();
-			blast.explosionRadius = 4f;
-			blast.definateExplosionRadius = 2f;
-			blast.explosionForce = 10f;
-			blast.damage = 5;
-			blast.hitLayers = 1 << ShootableLayer;
-			return go;
-		});
 		GameObject bomb = new GameObject("Bomb");
 		bomb.layer = LevelLayer;
 		bomb.AddComponent<Rigidbody>();
 		bomb.AddComponent<SphereCollider>();
-		bomb.AddComponent<Bomb>().explosionEffect = explosion;
+		bomb.AddComponent<Bomb>().explosionEffect = ExplosionPrefab("BombExplosion", 4f, 5, PlayerGun.WeaponType.None);
 		InterpolateMovement smoothing = FirstScene.Child<InterpolateMovement>(bomb, "BombModel");
 		smoothing.rigidbodyNode = bomb.rigidbody;
 		return bomb;
+	}
+
+	// A blast that hurts the shootables in its radius: all of them within half of it, beyond that those it can see.
+	static GameObject ExplosionPrefab(string name, float radius, int damage, PlayerGun.WeaponType weaponType)
+	{
+		return EngineHost.Prefab(() =>
+		{
+			GameObject go = new GameObject(name);
+			Explosion blast = go.AddComponent<Explosion>();
+			blast.explosionRadius = radius;
+			blast.definateExplosionRadius = radius / 2f;
+			blast.explosionForce = 10f;
+			blast.damage = damage;
+			blast.hitLayers = 1 << ShootableLayer;
+			blast.weaponType = weaponType;
+			return go;
+		});
 	}
 
 	// The level's look: day/night lighting, the sun, background battle effects, scrolling clouds kept between levels, a parrot.
