@@ -3,19 +3,6 @@ using Xunit;
 
 public class EffectsTests : GameTest
 {
-	void StartLevel(int index)
-	{
-		StartGame();
-		LoadLevel(index);
-	}
-
-	// A tap on the level's camera at a world point, as the player taps what he shoots.
-	void Shoot(Vector3 worldPoint)
-	{
-		Tap(Camera.main.WorldToScreenPoint(worldPoint));
-		EngineHost.RunFrames(15);
-	}
-
 	static Vector3 PositionOf(string name)
 	{
 		return GameObject.Find(name).transform.position;

@@ -38,6 +38,17 @@ public abstract class GameTest : IDisposable
 		StartGame();
 	}
 
+	// The hero of the level last started.
+	protected GameObject hero;
+
+	// The game started and the level with that scene index loaded.
+	protected void StartLevel(int index)
+	{
+		StartGame();
+		LoadLevel(index);
+		hero = GameObject.FindWithTag("Player");
+	}
+
 	protected void LoadLevel(int index)
 	{
 		Application.LoadLevel(index);

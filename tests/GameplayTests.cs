@@ -3,34 +3,12 @@ using Xunit;
 
 public class GameplayTests : GameTest
 {
-	GameObject hero;
-
-	void StartLevel(int index)
-	{
-		StartGame();
-		LoadLevel(index);
-		hero = GameObject.FindWithTag("Player");
-	}
-
-	// A tap on the level's camera at a world point, as the player taps what he shoots.
-	void Shoot(Vector3 worldPoint)
-	{
-		Tap(Camera.main.WorldToScreenPoint(worldPoint));
-		EngineHost.RunFrames(15);
-	}
-
 	// Two shots kill an enemy; a second later he is gone and what he dropped is there.
 	void Kill(Health enemy)
 	{
 		Shoot(enemy.transform.position);
 		Shoot(enemy.transform.position);
 		EngineHost.RunSeconds(1f);
-	}
-
-	// What physics sends when the hero's body enters a trigger.
-	void Enter(string trigger)
-	{
-		GameObject.Find(trigger).SendMessage("OnTriggerEnter", hero.collider);
 	}
 
 	static Health Enemy(string name)

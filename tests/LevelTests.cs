@@ -3,15 +3,6 @@ using Xunit;
 
 public class LevelTests : GameTest
 {
-	GameObject hero;
-
-	void StartLevel()
-	{
-		StartGame();
-		LoadLevel(2);
-		hero = GameObject.FindWithTag("Player");
-	}
-
 	void StartLevelFromLevelSelect()
 	{
 		StartGame();
@@ -61,7 +52,7 @@ public class LevelTests : GameTest
 	[Fact]
 	public void ShotsAndCheckpointsPlayTheirSounds()
 	{
-		StartLevel();
+		StartLevel(2);
 		AudioSource body = GameObject.Find("Charlie").transform.Find("Body").audio;
 
 		Shoot(LevelScene.EnemyPosition);
@@ -75,7 +66,7 @@ public class LevelTests : GameTest
 	[Fact]
 	public void TheHeroRunsJumpsOffTheGroundAndStopsAtTheChopper()
 	{
-		StartLevel();
+		StartLevel(2);
 		PlayerMovement movement = hero.GetComponent<PlayerMovement>();
 		Assert.True(hero.rigidbody.velocity.x > 0f);
 
@@ -94,7 +85,7 @@ public class LevelTests : GameTest
 	[Fact]
 	public void AShotPickupPutsOnArmourOnce()
 	{
-		StartLevel();
+		StartLevel(2);
 		PlayerArmourController armour = hero.GetComponent<PlayerArmourController>();
 
 		Shoot(LevelScene.ArmourPickupPosition);
@@ -109,7 +100,7 @@ public class LevelTests : GameTest
 	[Fact]
 	public void ArmourTakesAHazardsHitBeforeHealth()
 	{
-		StartLevel();
+		StartLevel(2);
 		PlayerArmourController armour = hero.GetComponent<PlayerArmourController>();
 		Shoot(LevelScene.ArmourPickupPosition);
 
@@ -143,7 +134,7 @@ public class LevelTests : GameTest
 	[Fact]
 	public void WithNoContinueTheMissionFailsAndItsRetryGivesFullArmour()
 	{
-		StartLevel();
+		StartLevel(2);
 		Enter("Spikes");
 		EngineHost.RunSeconds(3f);
 		Assert.Equal("ContinueMenu", UIMenuManager.GetInstance().GetCurrentMenu().name);
@@ -168,7 +159,7 @@ public class LevelTests : GameTest
 	[Fact]
 	public void TheHostageIsFreedWhenBothCaptorsDie()
 	{
-		StartLevel();
+		StartLevel(2);
 		Animation hostage = GameObject.Find("Hostage").animation;
 		Vector3 captor1 = GameObject.Find("Captor1").transform.position, captor2 = GameObject.Find("Captor2").transform.position;
 
@@ -185,7 +176,7 @@ public class LevelTests : GameTest
 	[Fact]
 	public void ASuperAmmoCrateRunsTheHUDsSuperAmmoForFree()
 	{
-		StartLevel();
+		StartLevel(2);
 		PlayerShooting shooting = hero.GetComponent<PlayerShooting>();
 
 		Shoot(LevelScene.AmmoPickupPosition);

@@ -4,22 +4,6 @@ using Xunit;
 // J26 tutorials, J28 music cues, J29 sounds, J34 bosses and set pieces, J09 slow-time zones, in the start's level scenes.
 public class SetPieceTests : GameTest
 {
-	GameObject hero;
-
-	void StartLevel(int index)
-	{
-		StartGame();
-		LoadLevel(index);
-		hero = GameObject.FindWithTag("Player");
-	}
-
-	// A tap on the level's camera at a world point, as the player taps what he shoots.
-	void Shoot(Vector3 worldPoint)
-	{
-		Tap(Camera.main.WorldToScreenPoint(worldPoint));
-		EngineHost.RunFrames(15);
-	}
-
 	static string CurrentMenu()
 	{
 		return UIMenuManager.GetInstance().GetCurrentMenu().name;
