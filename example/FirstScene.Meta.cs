@@ -21,6 +21,7 @@ public static partial class FirstScene
 		UIMenu loading = Menu("LoadingMenu");
 		UIMenu levelSelect = Menu("LevelSelectMenu");
 		UIMenu lockedMessage = Menu("LockedMessageMenu");
+		UIMenu storeMain = Menu("StoreMainMenu");
 		UIMenu store = Menu("StoreMenu");
 		UIMenu achievements = Menu("AchievementsMenu");
 		UIMenu miniGoals = Menu("MiniGoalsMenu");
@@ -29,7 +30,7 @@ public static partial class FirstScene
 		UIMenu continueMenu = Menu("ContinueMenu");
 		UIMenu rateIt = Menu("RateItMenu");
 		UIMenu tweet = Menu("TweetMessageMenu");
-		UIMenu[] metaMenus = { background, loading, levelSelect, lockedMessage, store, achievements, miniGoals, tally, failed, continueMenu, rateIt, tweet };
+		UIMenu[] metaMenus = { background, loading, levelSelect, lockedMessage, storeMain, store, achievements, miniGoals, tally, failed, continueMenu, rateIt, tweet };
 		menuManager.menus = Append(menuManager.menus, metaMenus);
 
 		// The HUD's counters, which the tally reads and the scene transitions reset.
@@ -54,6 +55,12 @@ public static partial class FirstScene
 		transition.loadingMenu = loading;
 		transition.missionControl = missionControl;
 		transition.scoreCounterController = scoreController;
+		UIMenu pauseMenu = MetaMenu("PauseMenu");
+		Button(pauseMenu, "RestartButton", new Vector3(0f, -1.5f, 0f), Call(pause, "Unpause"), CallWith(transition, "StartTransitionToRestart", loading));
+		Button(pauseMenu, "BaseCampButton", new Vector3(0f, -3f, 0f), Call(pause, "Unpause"), Call(transition, "StartTransitionToBaseCamp"));
+		AutoPauseOnFocusLost autoPause = menuManager.gameObject.AddComponent<AutoPauseOnFocusLost>();
+		autoPause.menuManager = menuManager;
+		autoPause.pauseMenu = pauseMenu;
 
 		// Store menu: its generator (on an object that stays active: its coroutines run while the menu is off) makes a
 		// StoreMenuItem per store item when the menu opens.
@@ -68,8 +75,22 @@ public static partial class FirstScene
 		storeMenu.storeItemParent = storeMenu.scroller.transform;
 		storeMenu.coinsDisplay = Text(store.gameObject, "Coins");
 		storeMenu.storeMenuItem = EngineHost.Prefab(StoreMenuItemPrefab);
+		// The store pop-up opens the item list at its item (every category is in the one list), or is dismissed.
+		storeItemNotification.storeMainMenu = storeMain;
+		storeItemNotification.menuMapDef = Array.ConvertAll(new StoreItem.Category[] { StoreItem.Category.Weapons, StoreItem.Category.Clothes, StoreItem.Category.Supplies, StoreItem.Category.Coins },
+			category => new StoreItemNotificationUI.CategoryMenuMap { category = category, menu = store, scroller = storeMenu });
+		Button(storeItemNotification.gameObject, "OpenButton", new Vector3(-1.5f, 0f, 0f), Call(storeItemNotification, "Pressed"));
+		Button(storeItemNotification.gameObject, "DismissButton", new Vector3(1.5f, 0f, 0f), Call(storeItemNotification, "Dismiss"));
 		store.OnActivate = MetaInvoker(store.gameObject, "OnActivate", Call(storeMenu, "UpdateStoreItems"));
 		Button(store, "BackButton", new Vector3(-3f, -3f, 0f), Call(menuManager, "PopTransitionMenu"));
+		// The store's main menu: the way to its items, and the restore of earlier purchases (its tap counted by analytics).
+		StoreHelper storeHelper = storeMain.gameObject.AddComponent<StoreHelper>();
+		Button(storeMain, "ArmoryButton", new Vector3(0f, 1f, 0f), Show("StoreMenu", UIMenuManager.StackOptions.Push));
+		AnalyticsEventTrigger restoreEvent = Button(storeMain, "RestorePurchasesButton", new Vector3(0f, -1f, 0f), Call(storeHelper, "RestoreCompletedTransactions")).AddComponent<AnalyticsEventTrigger>();
+		restoreEvent.eventName = "Store_Event";
+		restoreEvent.eventDetail = "Restore Purchases";
+		restoreEvent.eventTriggerWhen = AnalyticsEventTrigger.TriggerWhen.OnInputUp;
+		Button(storeMain, "BackButton", new Vector3(-3f, -3f, 0f), Call(menuManager, "PopTransitionMenu"));
 
 		// Level select: LevelSelectButtons makes a button per level of the chapter; a locked one leads to the store.
 		MessageCallback lockedCallback = lockedMessage.gameObject.AddComponent<MessageCallback>();
@@ -84,17 +105,23 @@ public static partial class FirstScene
 		levelButtons.levelButtonSpacing = LevelButtonSpacing;
 		levelButtons.uiMenuManager = menuManager;
 		levelButtons.startScreenBackgroundMenu = background;
-		levelButtons.storeMainMenu = store;
+		levelButtons.storeMainMenu = storeMain;
 		levelButtons.lockedMessage = lockedMessage;
 		levelButtons.lockedMessageCallBack = lockedCallback;
 		levelButtons.storeUnlockMenu = store;
 		levelButtons.storeMenuGenerator = storeMenu;
 		levelSelect.OnActivate = MetaInvoker(levelSelect.gameObject, "OnActivate", Call(levelButtons, "OnLevelDataLoaded"));
+		// The chapter's button, or (chapter locked) its way to the store item that unlocks it.
+		ChapterUnlock chapter = Button(levelSelect, "ChapterButton", new Vector3(0f, 3.5f, 0f)).AddComponent<ChapterUnlock>();
+		chapter.lockedUIElement = Button(levelSelect, "ChapterLockedButton", new Vector3(0f, 3.5f, 0f), Call(chapter, "PressedLocked")).GetComponent<UIElement>();
+		chapter.startScreenBackgroundMenu = background;
+		chapter.storeMainMenu = storeMain;
+		chapter.lockedMessage = lockedMessage;
+		chapter.lockedMessageCallBack = lockedCallback;
+		chapter.storeUnlockMenu = store;
+		chapter.storeMenuGenerator = storeMenu;
 		Button(levelSelect, "BackButton", new Vector3(-3f, -3f, 0f), Call(menuManager, "PopTransitionMenu"));
-		if(levelData != null)
-		{
-			levelData.levelDataLoadedListeners = Append(levelData.levelDataLoadedListeners, levelButtons.gameObject);
-		}
+		levelButtons.gameObject.AddComponent<LevelDataLoadedListener>();
 
 		// Achievements list, made when the menu first opens and refreshed by the achievement manager's messages.
 		InGameAchievementMenu achievementMenu = achievements.gameObject.AddComponent<InGameAchievementMenu>();
@@ -182,17 +209,31 @@ public static partial class FirstScene
 		Button(settings, "SoundButton", new Vector3(2f, 2f, 0f), Call(volume, "ToggleAllSoundMute"));
 		Button(settings, "CursorOnButton", new Vector3(-2f, 0.5f, 0f), CallWith(cursor, "TurnOnCursor", true));
 		Button(settings, "CursorOffButton", new Vector3(2f, 0.5f, 0f), CallWith(cursor, "TurnOffCursor", true));
+		// The volume, the crosshair toggle (state 0 on, 1 off), the tutorials reset; the frame rate and its one-time prompt.
+		Button(settings, "VolumeHalfButton", new Vector3(-2f, -1f, 0f), CallWith(volume, "SetVolume", 0.5f));
+		Button(settings, "VolumeFullButton", new Vector3(2f, -1f, 0f), CallWith(volume, "SetVolume", 1f));
+		cursor.crosshairToggles = new UIToggle[] { MetaToggle(Button(settings, "CrosshairToggle", new Vector3(0f, -2.25f, 0f)),
+			CallWith(cursor, "TurnOnCursor", true), CallWith(cursor, "TurnOffCursor", true)) };
+		ResetTutorials resetTutorials = settings.gameObject.AddComponent<ResetTutorials>();
+		Button(settings, "ResetTutorialsButton", new Vector3(3f, -3f, 0f), Call(resetTutorials, "ResetSaveData"));
+		Child<PlatformQualityControls>(uiRoot, "PlatformQualityControls");
+		BuildFrameRatePrompt(title);
 
 		// The title menu's ways in, and the web pages.
 		LaunchWebPages webPages = title.gameObject.AddComponent<LaunchWebPages>();
 		Button(title, "PlayButton", new Vector3(0f, 2f, 0f), Show("LevelSelectMenu", UIMenuManager.StackOptions.Push));
-		Button(title, "StoreButton", new Vector3(-3f, 0.5f, 0f), Show("StoreMenu", UIMenuManager.StackOptions.Push));
+		Button(title, "StoreButton", new Vector3(-3f, 0.5f, 0f), Show("StoreMainMenu", UIMenuManager.StackOptions.Push));
 		Button(title, "AchievementsButton", new Vector3(0f, 0.5f, 0f), Show("AchievementsMenu", UIMenuManager.StackOptions.Push));
 		Button(title, "MiniGoalsButton", new Vector3(3f, 0.5f, 0f), Call(miniGoalMenu, "ShowMiniGoalsMain"));
 		Button(title, "LeaderboardsButton", new Vector3(-3f, -0.75f, 0f), Call(leaderboardLauncher, "LaunchLeaderboards"));
 		Button(title, "GameCenterButton", new Vector3(3f, -0.75f, 0f), Call(leaderboardLauncher, "LaunchAchievements"));
 		Button(title, "FacebookPageButton", new Vector3(-3f, -3.25f, 0f), Call(webPages, "LaunchFacebookPage"));
 		Button(title, "TwitterFeedButton", new Vector3(3f, -3.25f, 0f), Call(webPages, "LaunchTwitterFeed"));
+		Button(title, "MoreGamesButton", new Vector3(-3f, -2f, 0f), Call(webPages, "LaunchLanriVikMoreGames"));
+		Button(title, "GreenlightButton", new Vector3(3f, -2f, 0f), Call(webPages, "LaunchSteamGreenlight"));
+		Button(title, "QuitButton", new Vector3(0f, -3.25f, 0f), Call(missionControl, "QuitGame"));
+
+		BuildHudParts(hud, cursor);
 	}
 
 	static ScoreTally BuildScoreTally(UIMenu tally, StatCounter score, StatCounter accuracy, ScoreCounter scoreController,
@@ -285,6 +326,53 @@ public static partial class FirstScene
 		return cursor;
 	}
 
+	// A toggle button of two states, each a label that the toggle greys out (the disabled UI layer) while the other is on.
+	static UIToggle MetaToggle(GameObject button, params Invoker.Listener[] stateCalls)
+	{
+		UIToggle toggle = button.AddComponent<UIToggle>();
+		toggle.toggleStates = new UIToggle.ToggleState[stateCalls.Length];
+		for(int i = 0; i < stateCalls.Length; i++)
+		{
+			UIToggle.ToggleState state = toggle.toggleStates[i] = new UIToggle.ToggleState();
+			state.name = "State" + i;
+			state.toggleStateObject = Text(button, state.name).gameObject;
+			state.deactivatedLayerMask = 1 << DisabledUILayer;
+			state.onActivatedEvent = MetaInvoker(button, state.name, stateCalls[i]);
+		}
+		return toggle;
+	}
+
+	// The one-time prompt that the frame-rate monitor brings up on the title after a slow stretch; the monitor starts
+	// with the title (EnableScripts) and the prompt's button takes taps a second after it shows (ActivateUIElement).
+	static void BuildFrameRatePrompt(UIMenu title)
+	{
+		UIMenu prompt = Menu("LowFrameRatePrompt");
+		Text(prompt.gameObject, "Message").text = "Low frame rate: try a smaller window.";
+		Button(prompt, "OKButton", new Vector3(0f, -1.5f, 0f), Call(menuManager, "PopTransitionMenu")).AddComponent<ActivateUIElement>();
+		menuManager.menus = Append(menuManager.menus, prompt);
+		PCFrameRateMonitor monitor = Child<PCFrameRateMonitor>(uiRoot, "PCFrameRateMonitor");
+		monitor.lowFrameRatePrompt = prompt;
+		monitor.proptMenus = new UIMenu[] { title };
+		monitor.enabled = false;
+		title.gameObject.AddComponent<EnableScripts>().enableScripts = new MonoBehaviour[] { monitor };
+	}
+
+	// The HUD's target score (the level's high score), its float counter, the screen kept awake while it shows, and
+	// the crosshair cursor while it is up (AutomaticInvoke).
+	static void BuildHudParts(UIMenu hud, PCCustomCursor cursor)
+	{
+		StatCounter target = Child<StatCounter>(hud.gameObject, "TargetScore");
+		target.transform.localPosition = new Vector3(0f, 4f, 0f);
+		target.hudElement = Text(target.gameObject, "TargetScoreText");
+		target.gameObject.AddComponent<TargetScoreDisplay>();
+		StatCounterFloat floatCounter = Child<StatCounterFloat>(hud.gameObject, "FloatCounter");
+		floatCounter.hudElement = Text(floatCounter.gameObject, "FloatCounterText");
+		hud.gameObject.AddComponent<SleepTimeoutOff>();
+		AutomaticInvoke crosshair = hud.gameObject.AddComponent<AutomaticInvoke>();
+		crosshair.onStart = crosshair.onEnabled = MetaInvoker(hud.gameObject, "Crosshair", CallWith(cursor, "SetCursorState", (int)PCCustomCursor.CursorState.Crosshair));
+		crosshair.onDisabled = MetaInvoker(hud.gameObject, "Pointer", CallWith(cursor, "SetCursorState", (int)PCCustomCursor.CursorState.Pointer));
+	}
+
 	// A level button: LevelLauncher launches its level, or (locked) leads to the store; MedalDisplay shows its medals.
 	static GameObject LevelButtonPrefab()
 	{
@@ -325,7 +413,7 @@ public static partial class FirstScene
 		confirm.transform.parent = element.transform;
 		Animation confirmAnimation = confirm.AddComponent<Animation>();
 		item.confirmOnOff = confirm.AddComponent<SlideOnOff>();
-		item.confirmOnOff.slideOn = Clip(confirmAnimation, "ConfirmOn", 0.2f);
+		item.confirmOnOff.slideOn = Clip(confirmAnimation, "ConfirmOn", 0.2f, WrapMode.ClampForever);
 		item.confirmOnOff.slideOff = Clip(confirmAnimation, "ConfirmOff", 0.2f);
 		item.confirmOnOff.automaticSlideOff = false;
 		item.confirmRenderers = new Renderer[] { MetaQuad(confirm, "ConfirmText") };
@@ -477,12 +565,30 @@ public static partial class FirstScene
 		return invoker;
 	}
 
-	// An editor-wired call with a bool argument.
-	public static Invoker.Listener CallWith(Component target, string methodName, bool argument)
+	// An editor-wired call with a bool, int, float or object argument.
+	public static Invoker.Listener CallWith(Component target, string methodName, object argument)
 	{
 		Invoker.Listener call = Call(target, methodName);
-		call.argumentType = Invoker.Listener.ArgumentType.Bool;
-		call.boolArgument = argument;
+		if(argument is bool)
+		{
+			call.argumentType = Invoker.Listener.ArgumentType.Bool;
+			call.boolArgument = (bool)argument;
+		}
+		else if(argument is int)
+		{
+			call.argumentType = Invoker.Listener.ArgumentType.Int;
+			call.intArgument = (int)argument;
+		}
+		else if(argument is float)
+		{
+			call.argumentType = Invoker.Listener.ArgumentType.Float;
+			call.floatArgument = (float)argument;
+		}
+		else
+		{
+			call.argumentType = Invoker.Listener.ArgumentType.Object;
+			call.objectArgument = (UnityEngine.Object)argument;
+		}
 		return call;
 	}
 

@@ -108,7 +108,8 @@ public static partial class FirstScene
 		Equip(Item(store, "shotgun", "Shotgun", StoreItem.Category.Weapons, StoreItem.PurchaseType.OnceOff, 1500, kaching), Equipment.EquipmentType.Weapon, "Shotgun", false);
 		Equip(Item(store, "machine_gun", "Machine Gun", StoreItem.Category.Weapons, StoreItem.PurchaseType.OnceOff, 4000, kaching), Equipment.EquipmentType.Weapon, "MachineGun", false);
 		Equip(Item(store, "cap", "Army Cap", StoreItem.Category.Clothes, StoreItem.PurchaseType.Owned, 0, kaching), Equipment.EquipmentType.Helmet, "Cap", true);
-		Equip(Item(store, "helmet", "Helmet", StoreItem.Category.Clothes, StoreItem.PurchaseType.OnceOff, 750, kaching), Equipment.EquipmentType.Helmet, "Helmet", false);
+		StoreItem helmet = Item(store, "helmet", "Helmet", StoreItem.Category.Clothes, StoreItem.PurchaseType.OnceOff, 750, kaching);
+		Equip(helmet, Equipment.EquipmentType.Helmet, "Helmet", false);
 		Equip(Item(store, "tank_top", "Tank Top", StoreItem.Category.Clothes, StoreItem.PurchaseType.Owned, 0, kaching), Equipment.EquipmentType.Kevlar, "TankTop", true);
 		Equip(Item(store, "kevlar", "Kevlar Vest", StoreItem.Category.Clothes, StoreItem.PurchaseType.OnceOff, 1000, kaching), Equipment.EquipmentType.Kevlar, "Kevlar", false);
 
@@ -119,6 +120,10 @@ public static partial class FirstScene
 		Item(store, "super_ammo", "Super Ammo", StoreItem.Category.Supplies, StoreItem.PurchaseType.Consumable, 400, kaching);
 		Item(store, "unlock_chapter_1", "Unlock Jungle", StoreItem.Category.Supplies, StoreItem.PurchaseType.OnceOff, 5000, kaching);
 		Item(store, "unlock_modes", "Unlock All Modes", StoreItem.Category.Supplies, StoreItem.PurchaseType.OnceOff, 10000, kaching);
+		// The helmet's upgrade: with it the helmet, when worn, collects the coins that kills drop.
+		Item(store, "coin_magnet", "Coin Magnet", StoreItem.Category.Clothes, StoreItem.PurchaseType.OnceOff, 2000, kaching).prerequisites = new StoreItem[] { helmet };
+		helmet.gameObject.AddComponent<EquipmentAutoCoinCollector>().autoCoinCollectorItemID = "coin_magnet";
+		helmet.gameObject.AddComponent<StoreItemDataLoadedListener>();
 
 		StoreItem coins = Item(store, "coins_10000", "10,000 Coins", StoreItem.Category.Coins, StoreItem.PurchaseType.Consumable, 0, kaching);
 		coins.currencyType = StoreItem.CurrencyType.RealWorld;
@@ -309,6 +314,39 @@ public static partial class FirstScene
 		InGameAchievement roboMayhem = Achievement(manager, "robo_mayhem", "Robo Major", "Use robo mayhem 3 times", big, bronze, weapon, counter, 3);
 		InGameAchievement superAmmo = Achievement(manager, "super_ammo", "Lead Rain", "Use super ammo 3 times", big, bronze, weapon, counter, 3);
 		Achievement(manager, "timebomber", "Timebomber", "Finish a timebomb level", big, bronze, gameMode, onceOff, 1);
+		Achievement(manager, "armour_pickup", "Tin Man", "Pick up 10 armour", big, bronze, armory, counter, 10);
+		Achievement(manager, "avid_gamer", "Avid Gamer", "Look at more games", big, bronze, InGameAchievement.AchievementCategory.All, onceOff, 1);
+		Achievement(manager, "blade_death", "Cut Short", "Die on a blade", big, bronze, gameMode, onceOff, 1);
+		Achievement(manager, "boulder_kill", "Flattened", "Die under a boulder", big, bronze, gameMode, onceOff, 1);
+		Achievement(manager, "bunny_hop", "Bunny Hop", "Jump 50 times", big, bronze, gameMode, counter, 50);
+		Achievement(manager, "city_slicker", "City Slicker", "Earn every medal in the city", big, gold, gameMode, overLimit, 9);
+		Achievement(manager, "community", "Community", "Visit our Facebook page or Twitter feed", big, bronze, InGameAchievement.AchievementCategory.All, onceOff, 1);
+		Achievement(manager, "fall_death", "Long Way Down", "Fall to your death", big, bronze, gameMode, onceOff, 1);
+		Achievement(manager, "golden_shower", "Golden Shower", "Earn every medal in the desert", big, gold, gameMode, overLimit, 9);
+		Achievement(manager, "greenlight", "Greenlight", "Visit the Greenlight page", big, bronze, InGameAchievement.AchievementCategory.All, onceOff, 1);
+		Achievement(manager, "impale", "Impaled", "Die on spikes", big, bronze, gameMode, onceOff, 1);
+		Achievement(manager, "mummy_touch", "Mummified", "Die to a mummy's touch", big, bronze, gameMode, onceOff, 1);
+		Achievement(manager, "repeating_offender", "Repeat Offender", "Play on 3 days in a row", big, silver, gameMode, InGameAchievement.CompletionType.CollectionConsecutiveRecordProgress, 3);
+		Achievement(manager, "rolly_poley", "Rolly Poley", "Roll 20 times", big, bronze, gameMode, counter, 20);
+		Achievement(manager, "running_man", "Running Man", "Run 100 m without stopping", big, bronze, gameMode, overLimit, 100);
+		Achievement(manager, "share", "Sharer", "Share 3 scores", big, bronze, InGameAchievement.AchievementCategory.All, counter, 3);
+		Achievement(manager, "splash_around", "Splash Around", "Splash through water 10 times", big, bronze, gameMode, counter, 10);
+		manager.gameObject.AddComponent<RepeatOffenderAchievement>();
+
+		// The armory's outfit: open while helmet, kevlar and machine gun are all worn, reported each second so that it
+		// completes as the outfit comes together.
+		InGameAchievement commando = Achievement(manager, "commando", "Commando", "Wear helmet and kevlar with the machine gun", big, silver, armory, onceOff, 1);
+		commando.defaultState = InGameAchievement.AchievementState.Dormant;
+		commando.gameObject.AddComponent<EquipmentListener>();
+		ArmoryAchievementTrigger outfit = commando.gameObject.AddComponent<ArmoryAchievementTrigger>();
+		outfit.requiredHelmet = "Helmet";
+		outfit.requiredKevlar = "Kevlar";
+		outfit.requireWeapon = "MachineGun";
+		outfit.achievementID = commando.achievementID;
+		InGameAchievementAwarder award = commando.gameObject.AddComponent<InGameAchievementAwarder>();
+		award.awardWhen = InGameAchievementAwarder.AwardWhen.Periodicly;
+		award.periodicInterval = 1;
+		award.achievementID = commando.achievementID;
 
 		MiniGoal(manager, "goal_air_strike", "Call in", "an air strike", airStrike, 1);
 		MiniGoal(manager, "goal_hero_time", "Use", "hero time", heroTime, 2);

@@ -3,7 +3,7 @@ using UnityEngine;
 // The objects the game's first scene holds, with the field values the editor would set (Unity keeps them in the scene file).
 public static partial class FirstScene
 {
-	public static readonly string[] SceneNames = { "Title", "BaseCamp", "Level01", "Level02", "Level03" };
+	public static readonly string[] SceneNames = { "Title", "BaseCamp", "Level01", "Level02", "Level03", DevScene.Name };
 
 	// Points the stand-in at the game's scenes; the start and the tests call this before building the first scene.
 	public static void Install()
@@ -21,6 +21,10 @@ public static partial class FirstScene
 			LevelScene.RegisterEquipment();
 			BuildSaveSystem();
 			BuildMetaMenus();
+		}
+		else if(SceneNames[sceneIndex] == DevScene.Name)
+		{
+			DevScene.Build();
 		}
 		else
 		{

@@ -10,6 +10,11 @@ public static class Program
 		FirstScene.Install();
 		EngineHost.BuildScene(() => FirstScene.Build(0));
 		Debug.Log("Major Mayhem: scene " + Application.loadedLevelName + " loaded, data in " + Application.persistentDataPath);
+		if(args.Length > 1)
+		{
+			// A scene asked for by name (the developer scene), loaded as Application.LoadLevel(name) loads it.
+			Application.LoadLevel(args[1]);
+		}
 		EngineHost.RunFrames(frames);
 		Debug.Log("Major Mayhem: ran " + Time.frameCount + " frames, " + Time.time.ToString("0.00") + " s of game time");
 		EngineHost.Quit();

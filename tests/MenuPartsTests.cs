@@ -1,0 +1,300 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+// The menu-side parts of the first scene, reached as the player reaches them: the pause menu's and the title's ways
+// out (J05), the store's main menu, confirm, pop-up and restore (J10, J13), the chapter button (J04), settings (J25,
+// J26), the achievements the code reports and the armory's outfit and coin magnet (J11, J12, J17, J24), the HUD (J08).
+public class MenuPartsTests : GameTest
+{
+	UIMenuManager Menus { get { return UIMenuManager.GetInstance(); } }
+
+	static PersistantLevelDataManager Levels { get { return PersistantLevelDataManager.GetInstance(); } }
+
+	GameObject Find(string path) { return GameObject.Find("UIManager").transform.Find(path).gameObject; }
+
+	// A tap on a button of an open menu once its transition is over, then time for the next.
+	void TapButton(string path) { TapButton(Find(path)); }
+
+	void TapButton(GameObject button)
+	{
+		EngineHost.RunSeconds(0.3f);
+		Tap(FirstScene.ScreenPosition(button));
+		EngineHost.RunSeconds(0.5f);
+	}
+
+	// What the console shows while the action runs.
+	static string Console(Action action)
+	{
+		StringWriter console = new StringWriter();
+		TextWriter previous = System.Console.Out;
+		System.Console.SetOut(console);
+		try { action(); }
+		finally { System.Console.SetOut(previous); }
+		return console.ToString();
+	}
+
+	static bool Complete(string achievementID) { return InGameAchievementManager.GetAchievement(achievementID).IsComplete(); }
+
+	// J05: the pause menu restarts the level or goes to base camp, with time running again; the title quits the game.
+	[Fact]
+	public void PauseRestartsOrGoesToBaseCampAndTheTitleQuits()
+	{
+		StartGame();
+		LoadLevel(FirstScene.FirstLevelScene);
+		GameObject hero = GameObject.FindWithTag("Player");
+		TapButton("HUD/PauseButton");
+		TapButton("PauseMenu/RestartButton");
+		EngineHost.RunSeconds(2f);
+		Assert.Equal(FirstScene.FirstLevelScene, Application.loadedLevel);
+		Assert.True(hero == null && GameObject.FindWithTag("Player") != null);
+		Assert.Equal(1f, Time.timeScale);
+
+		TapButton("HUD/PauseButton");
+		TapButton("PauseMenu/BaseCampButton");
+		EngineHost.RunSeconds(2f);
+		Assert.Equal("BaseCamp", Application.loadedLevelName);
+		Assert.Equal("TitleMenu", Menus.GetCurrentMenu().name);
+		Assert.Equal(1f, Time.timeScale);
+
+		TapButton("TitleMenu/QuitButton");
+		Assert.True(EngineHost.QuitRequested);
+	}
+
+	// J04, J10: a locked level leads to its unlock item: a tap shows the confirm, a tap while it stays up buys; with too
+	// few coins the store says so and nothing is bought. Back goes to the store's main menu in one tap.
+	[Fact]
+	public void TheUnlockItemAsksForCoinsThenBuysOnTheSecondTapOfTheConfirm()
+	{
+		StartGame();
+		GameModeManager.SetGameMode(GameModes.Story);
+		TapButton("TitleMenu/PlayButton");
+		LevelLauncher locked = Find("LevelSelectMenu/Levels").GetComponentsInChildren<LevelLauncher>()[1];
+		TapButton(locked.lockedUIElement.gameObject);
+		TapButton("LockedMessageMenu/ProceedButton");
+		StoreItem unlock = Levels.GetUnlockItemForChapter(0);
+		GameObject item = Find("StoreMenu").GetComponentsInChildren<StoreMenuItem>().First(i => i.StoreItem == unlock).uiElement.gameObject;
+
+		TapButton(item);
+		Assert.Equal("StoreMenu", Menus.GetCurrentMenu().name);
+		TapButton(item);
+		Assert.Equal("NotEnoughCoins", Menus.GetCurrentMenu().name);
+		Assert.Equal(0, unlock.GetQuantity());
+		TapButton("NotEnoughCoins/OKButton");
+
+		Wallet.AddCoins(unlock.GetCost());
+		TapButton(item);
+		TapButton(item);
+		Assert.Equal(1, unlock.GetQuantity());
+		Assert.True(Levels.LevelUnlocked(locked.levelIndex));
+
+		TapButton("StoreMenu/BackButton");
+		Assert.Equal("StoreMainMenu", Menus.GetCurrentMenu().name);
+	}
+
+	// J13: a dismissed pop-up goes at once; the pop-up of an item the coins now buy opens the store at it, on top of
+	// the store's main menu.
+	[Fact]
+	public void TheStorePopUpIsDismissedOrOpensItsItem()
+	{
+		StartGame();
+		GameObject popup = Find("Notifications/StoreItemNotification");
+		Wallet.AddCoins(2000);
+		EngineHost.RunSeconds(0.5f);
+		Assert.True(popup.animation.isPlaying);
+		Tap(FirstScene.ScreenPosition(popup.transform.Find("DismissButton").gameObject));
+		EngineHost.RunSeconds(0.5f);
+		Assert.False(popup.animation.isPlaying);
+
+		Wallet.AddCoins(2000);
+		EngineHost.RunSeconds(0.5f);
+		Tap(FirstScene.ScreenPosition(popup.transform.Find("OpenButton").gameObject));
+		EngineHost.RunSeconds(0.5f);
+		Assert.Equal("StoreMenu", Menus.GetCurrentMenu().name);
+		Assert.Contains(Find("StoreMenu").GetComponentsInChildren<StoreMenuItem>(), i => i.StoreItem == Store.GetStoreItem("machine_gun"));
+		TapButton("StoreMenu/BackButton");
+		Assert.Equal("StoreMainMenu", Menus.GetCurrentMenu().name);
+	}
+
+	// J10, J22: the store's main menu leads to the items and restores earlier purchases through the vendor, the tap
+	// counted by its analytics trigger (which logs that it may be out of date).
+	[Fact]
+	public void TheStoreMainMenuRestoresPurchasesAndLeadsToTheItems()
+	{
+		StartGame();
+		TapButton("TitleMenu/StoreButton");
+		Assert.Equal("StoreMainMenu", Menus.GetCurrentMenu().name);
+		string log = Console(() => TapButton("StoreMainMenu/RestorePurchasesButton"));
+		Assert.Contains("InAppVendorStub.RestoreTransactions()", log);
+		Assert.Contains("TriggerAnalyticsEvent this could be out of date", EngineHost.Errors);
+
+		TapButton("StoreMainMenu/ArmoryButton");
+		Assert.Equal("StoreMenu", Menus.GetCurrentMenu().name);
+	}
+
+	// J04: the level data found at start reaches the level list before it opens (LevelDataLoadedListener); the
+	// chapter's button shows open and its locked way to the store does not.
+	[Fact]
+	public void LevelSelectHasTheLoadedLevelsAndTheOpenChapter()
+	{
+		StartGame();
+		Levels.UnlockLevel(FirstScene.FirstLevelScene);
+		SaveGameManager.Trigger(SaveGameManager.onLevelEndedEvent, true);
+		RestartGame();
+		Assert.Equal(Levels.GetFullLevelName(FirstScene.FirstLevelScene + 1), Find("LevelSelectMenu/Levels").GetComponentsInChildren<TextMesh>(true).Where(t => t.name == "LevelButtonText").ElementAt(1).text);
+
+		TapButton("TitleMenu/PlayButton");
+		Assert.Equal(UIElement.UIElementState.Normal, Find("LevelSelectMenu/ChapterButton").GetComponent<UIElement>().State);
+		Assert.Equal(UIElement.UIElementState.Disabled, Find("LevelSelectMenu/ChapterLockedButton").GetComponent<UIElement>().State);
+	}
+
+	// J25, J08: the volume and the crosshair toggle are kept for the next run; the frame rate is set to 60.
+	[Fact]
+	public void VolumeAndCrosshairToggleAreKeptNextRun()
+	{
+		StartGame();
+		Assert.Equal(60, Application.targetFrameRate);
+		TapButton("TitleMenu/SettingsButton");
+		TapButton("SettingsMenu/VolumeHalfButton");
+		Assert.Equal(0.5f, AudioListener.volume);
+		TapButton("SettingsMenu/CrosshairToggle");
+		PCCustomCursor cursor = GameObject.Find("CustomCursor").GetComponent<PCCustomCursor>();
+		Assert.False(cursor.useCustomCursor);
+		Assert.Equal(1, Find("SettingsMenu/CrosshairToggle").GetComponent<UIToggle>().CurrentToggleStateIndex);
+
+		RestartGame();
+		Assert.Equal(0.5f, AudioListener.volume);
+		Assert.Equal(1, Find("SettingsMenu/CrosshairToggle").GetComponent<UIToggle>().CurrentToggleStateIndex);
+		TapButton("TitleMenu/SettingsButton");
+		TapButton("SettingsMenu/CrosshairToggle");
+		Assert.True(GameObject.Find("CustomCursor").GetComponent<PCCustomCursor>().useCustomCursor);
+	}
+
+	// J25, J07: after 300 slow frames on the title the low-frame-rate prompt comes up once ever; its button takes taps
+	// only after a second.
+	[Fact]
+	public void ASlowTitleBringsUpTheFrameRatePromptOnce()
+	{
+		StartGame();
+		EngineHost.RunFrames(301, 0.05f);
+		Assert.Equal("LowFrameRatePrompt", Menus.GetCurrentMenu().name);
+		EngineHost.RunSeconds(0.3f);
+		Tap(FirstScene.ScreenPosition(Find("LowFrameRatePrompt/OKButton")));
+		Assert.Equal("LowFrameRatePrompt", Menus.GetCurrentMenu().name);
+		EngineHost.RunSeconds(1f);
+		TapButton("LowFrameRatePrompt/OKButton");
+		Assert.Equal("TitleMenu", Menus.GetCurrentMenu().name);
+
+		RestartGame();
+		EngineHost.RunFrames(301, 0.05f);
+		Assert.Equal("TitleMenu", Menus.GetCurrentMenu().name);
+	}
+
+	// J26: the settings' reset brings back the help pop-ups a run has shown.
+	[Fact]
+	public void ResetTutorialsForgetsTheShownPopUps()
+	{
+		StartGame();
+		PersistentShowOncePopupData shown = GameObject.FindWithTag("SceneTransferData").GetComponent<PersistentShowOncePopupData>();
+		shown.MarkPopupAsShown("HelpFirstHit");
+		TapButton("TitleMenu/SettingsButton");
+		TapButton("SettingsMenu/ResetTutorialsButton");
+		Assert.False(shown.HasShownPopup("HelpFirstHit"));
+		Assert.Equal("ID_POPUPS_SHOWN,0,", PlayerPrefs.GetString("SHOW_ONCE"));
+	}
+
+	// J08, J07, J25: when a level starts the HUD shows the level's high score as its target, switches the cursor to the
+	// crosshair (AutomaticInvoke) and keeps the screen awake for 10 minutes, 2 once it goes.
+	[Fact]
+	public void TheHUDShowsTheTargetScoreTheCrosshairAndKeepsTheScreenAwake()
+	{
+		StartGame();
+		Levels.SetHighscore(FirstScene.FirstLevelScene, 6000, GameModes.Story);
+		GameModeManager.SetGameMode(GameModes.Story);
+		LoadLevel(FirstScene.FirstLevelScene);
+		EngineHost.RunSeconds(0.5f);
+		Assert.Equal("6000", Find("HUD/TargetScore/TargetScoreText").GetComponent<TextMesh>().text);
+		Assert.True(Find("CustomCursor/Crosshair").renderer.enabled);
+		Assert.False(Find("CustomCursor/Pointer").renderer.enabled);
+		Assert.Equal(600, Screen.sleepTimeout);
+
+		TapButton("HUD/PauseButton");
+		Assert.Equal(120, Screen.sleepTimeout);
+	}
+
+	// J17: every achievement ID that a ReportAchievement call of the game names is in the list.
+	[Fact]
+	public void EveryReportedAchievementIsInTheList()
+	{
+		StartGame();
+		string src = Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", "src");
+		string[] ids = Directory.GetFiles(src, "*.cs", SearchOption.AllDirectories)
+			.SelectMany(file => Regex.Matches(File.ReadAllText(file), "ReportAchievement\\s*\\(\\s*\"([a-z_]+)\"").Select(m => m.Groups[1].Value))
+			.Distinct().ToArray();
+		Assert.Contains("share", ids);
+		Assert.All(ids, id => Assert.NotNull(InGameAchievementManager.GetAchievement(id)));
+	}
+
+	// J24, J17: the title's more-games and Greenlight pages count towards their achievements.
+	[Fact]
+	public void TheTitlesWebPagesCompleteTheirAchievements()
+	{
+		StartGame();
+		string log = Console(() =>
+		{
+			TapButton("TitleMenu/MoreGamesButton");
+			TapButton("TitleMenu/GreenlightButton");
+		});
+		Assert.Contains("OpenURL: http://community.example/sharedfiles/filedetails/?id=0", log);
+		Assert.True(Complete("avid_gamer") && Complete("greenlight"));
+	}
+
+	// J17: a day played counts once towards playing three days in a row.
+	[Fact]
+	public void ADayPlayedCountsOnceTowardsRepeatOffender()
+	{
+		StartGame();
+		EngineHost.RunSeconds(0.5f);
+		Assert.Equal(33f, InGameAchievementManager.GetAchievement("repeating_offender").GetCompletionPercentage(), 0);
+		SaveGameManager.Trigger(SaveGameManager.onLevelEndedEvent, true);
+
+		RestartGame();
+		EngineHost.RunSeconds(0.5f);
+		Assert.Equal(33f, InGameAchievementManager.GetAchievement("repeating_offender").GetCompletionPercentage(), 0);
+	}
+
+	// J11, J17: the outfit achievement completes only while helmet, kevlar and machine gun are all worn.
+	[Fact]
+	public void TheOutfitAchievementNeedsTheWholeOutfit()
+	{
+		StartGame();
+		Wallet.AddCoins(5750);
+		Store.GetStoreItem("helmet").Selected();
+		Store.GetStoreItem("machine_gun").Selected();
+		EngineHost.RunSeconds(1.5f);
+		Assert.False(Complete("commando"));
+
+		Store.GetStoreItem("kevlar").Selected();
+		EngineHost.RunSeconds(1.5f);
+		Assert.True(Complete("commando"));
+	}
+
+	// J11, J12: the helmet collects coins once its coin magnet is bought, and after a restart.
+	[Fact]
+	public void TheCoinMagnetMakesTheHelmetCollectCoins()
+	{
+		StartGame();
+		EquipmentAutoCoinCollector collector = Store.GetStoreItem("helmet").GetComponent<EquipmentAutoCoinCollector>();
+		Wallet.AddCoins(2750);
+		Store.GetStoreItem("helmet").Selected();
+		Assert.False(collector.AutoCollects());
+		Store.GetStoreItem("coin_magnet").Selected();
+		Assert.True(collector.AutoCollects());
+
+		RestartGame();
+		Assert.True(Store.GetStoreItem("helmet").GetComponent<EquipmentAutoCoinCollector>().AutoCollects());
+	}
+}
