@@ -118,7 +118,6 @@ public static partial class FirstScene
 		chapter.storeMainMenu = storeMain;
 		chapter.lockedMessage = lockedMessage;
 		chapter.lockedMessageCallBack = lockedCallback;
-		chapter.storeUnlockMenu = store;
 		chapter.storeMenuGenerator = storeMenu;
 		Button(levelSelect, "BackButton", new Vector3(-3f, -3f, 0f), Call(menuManager, "PopTransitionMenu"));
 		levelButtons.gameObject.AddComponent<LevelDataLoadedListener>();

@@ -329,7 +329,7 @@ public static partial class FirstScene
 		Achievement(manager, "repeating_offender", "Repeat Offender", "Play on 3 days in a row", big, silver, gameMode, InGameAchievement.CompletionType.CollectionConsecutiveRecordProgress, 3);
 		Achievement(manager, "rolly_poley", "Rolly Poley", "Roll 20 times", big, bronze, gameMode, counter, 20);
 		Achievement(manager, "running_man", "Running Man", "Run 100 m without stopping", big, bronze, gameMode, overLimit, 100);
-		Achievement(manager, "share", "Sharer", "Share 3 scores", big, bronze, InGameAchievement.AchievementCategory.All, counter, 3);
+		Achievement(manager, "share", "Sharer", "Share 5 scores", big, bronze, InGameAchievement.AchievementCategory.All, counter, 5);
 		Achievement(manager, "splash_around", "Splash Around", "Splash through water 10 times", big, bronze, gameMode, counter, 10);
 		manager.gameObject.AddComponent<RepeatOffenderAchievement>();
 

@@ -16,7 +16,7 @@ public static class Program
 			Application.LoadLevel(args[1]);
 		}
 		EngineHost.RunFrames(frames);
-		Debug.Log("Major Mayhem: ran " + Time.frameCount + " frames, " + Time.time.ToString("0.00") + " s of game time");
+		Debug.Log("Major Mayhem: ran " + Time.frameCount + " frames, " + Time.time.ToString("0.00") + " s of game time, in scene " + Application.loadedLevelName);
 		EngineHost.Quit();
 		return EngineHost.Errors.Count == 0 ? 0 : 1;
 	}

@@ -252,7 +252,8 @@ public class MenuPartsTests : GameTest
 		Assert.True(Complete("avid_gamer") && Complete("greenlight"));
 	}
 
-	// J17: a day played counts once towards playing three days in a row.
+	// J17, J07: a day played counts once towards playing three days in a row, on a restart or a regained focus (which
+	// the old auto pause only logs).
 	[Fact]
 	public void ADayPlayedCountsOnceTowardsRepeatOffender()
 	{
@@ -262,8 +263,13 @@ public class MenuPartsTests : GameTest
 		SaveGameManager.Trigger(SaveGameManager.onLevelEndedEvent, true);
 
 		RestartGame();
-		EngineHost.RunSeconds(0.5f);
+		string log = Console(() =>
+		{
+			EngineHost.SendToAll("OnApplicationFocus", true);
+			EngineHost.RunSeconds(0.5f);
+		});
 		Assert.Equal(33f, InGameAchievementManager.GetAchievement("repeating_offender").GetCompletionPercentage(), 0);
+		Assert.Contains("AutoPauseOnFocusLost.OnApplicationFocus() is obsolete", log);
 	}
 
 	// J11, J17: the outfit achievement completes only while helmet, kevlar and machine gun are all worn.

@@ -42,29 +42,46 @@ public class PersistentCoreTests : GameTest
 		Assert.False(CRCCheckManager.CheckCRCValid(ref reader, saved, ref readCrc));
 	}
 
-	// J38: the developer's asset viewer shows one model at a time and steps through them with the arrow keys.
+	// J38: the start's developer scene, loaded by name: the asset viewer shows one model at a time and steps through
+	// them with the arrow keys; the scene's name label shows only in debug builds.
 	[Fact]
 	public void TheAssetViewerStepsThroughItsModelsWithTheArrowKeys()
 	{
-		GameObject[] models = new GameObject[3];
-		EngineHost.BuildScene(() =>
-		{
-			GameObject viewer = new GameObject("AssetViewer", typeof(AssetViewer));
-			for(int i = 0; i < models.Length; i++)
-			{
-				models[i] = FirstScene.Child<Transform>(viewer, "Model" + i).gameObject;
-				models[i].SetActive(i == 1);
-			}
-		});
-		EngineHost.RunFrames(1);
-		Assert.Equal(new bool[] { false, true, false }, System.Array.ConvertAll(models, m => m.activeSelf));
+		LoadDevScene();
+		Transform viewer = GameObject.Find("AssetViewer").transform;
+		GameObject[] models = { viewer.GetChild(0).gameObject, viewer.GetChild(1).gameObject, viewer.GetChild(2).gameObject };
+		Assert.Equal(new bool[] { true, false, false }, System.Array.ConvertAll(models, m => m.activeSelf));
+		Assert.False(GameObject.Find("LevelName").transform.Find("Text").renderer.enabled);
 
 		Press(KeyCode.RightArrow);
-		Assert.Equal(new bool[] { false, false, true }, System.Array.ConvertAll(models, m => m.activeSelf));
-		Press(KeyCode.RightArrow);
-		Press(KeyCode.LeftArrow);
-		Press(KeyCode.LeftArrow);
 		Assert.Equal(new bool[] { false, true, false }, System.Array.ConvertAll(models, m => m.activeSelf));
+		Press(KeyCode.LeftArrow);
+		Press(KeyCode.LeftArrow);
+		Assert.Equal(new bool[] { false, false, true }, System.Array.ConvertAll(models, m => m.activeSelf));
+	}
+
+	// J38: the developer scene's camera orbits the models, at the same distance, under a right-drag; a plain move does not turn it.
+	[Fact]
+	public void TheOrbitCameraTurnsUnderARightDrag()
+	{
+		LoadDevScene();
+		Transform camera = Camera.main.transform;
+		Vector3 start = camera.position;
+		Input.SetAxis("Mouse X", 30f);
+		EngineHost.RunFrames(1);
+		Assert.Equal(start, camera.position);
+
+		Input.SetKey(KeyCode.Mouse1, true);
+		EngineHost.RunFrames(1);
+		Assert.NotEqual(start.x, camera.position.x, 2);
+		Assert.Equal(start.magnitude, camera.position.magnitude, 3);
+	}
+
+	void LoadDevScene()
+	{
+		StartGame();
+		Application.LoadLevel(DevScene.Name);
+		EngineHost.RunFrames(2);
 	}
 
 	static void Press(KeyCode key)
