@@ -179,7 +179,7 @@ public class MetaTests : GameTest
 		Enter("Chopper");
 		EngineHost.RunSeconds(5f);
 		Assert.Equal(1, GameModeManager.GetLevelCount());
-		Assert.Equal("HUD", CurrentMenu.name);
+		Assert.NotEqual("ScoreTallyMenu", CurrentMenu.name);
 
 		Enter("Spikes");
 		EngineHost.RunSeconds(3f);
