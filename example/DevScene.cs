@@ -15,9 +15,7 @@ public static class DevScene
 		camera.AddComponent<Camera>();
 		CameraControlOrbit orbit = camera.AddComponent<CameraControlOrbit>();
 		orbit.yaw.activate = true;
-		orbit.yaw.modifiers = new CameraControlOrbit.Modifiers();
 		orbit.pitch.activate = true;
-		orbit.pitch.modifiers = new CameraControlOrbit.Modifiers();
 
 		GameObject viewer = new GameObject("AssetViewer", typeof(AssetViewer));
 		foreach(string model in new string[] { "HeroModel", "CharlieModel", "ChopperModel" })

@@ -444,13 +444,17 @@ namespace UnityEngine
 			for(Type t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(object); t = t.BaseType)
 				foreach(FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if(f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(target) != null) continue;
+					if(f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) continue;
 					Type ft = f.FieldType;
+					object value = f.GetValue(target);
+					bool serializedClass = ft.IsClass && !typeof(Object).IsAssignableFrom(ft) && ft != typeof(string) && ft.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(ft);
+					// A [Serializable] object the field already holds gets its own fields filled in too.
+					if(value != null) { if(serializedClass) SerializedDefaults(value, depth + 1); continue; }
 					if(ft.IsArray) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
 					else if(ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(ft));
-					else if(ft.IsClass && !typeof(Object).IsAssignableFrom(ft) && ft != typeof(string) && ft.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(ft))
+					else if(serializedClass)
 					{
-						object value = NewSerialized(ft);
+						value = NewSerialized(ft);
 						SerializedDefaults(value, depth + 1);
 						f.SetValue(target, value);
 					}
