@@ -70,7 +70,6 @@ public class MenuPartsTests : GameTest
 	public void TheUnlockItemAsksForCoinsThenBuysOnTheSecondTapOfTheConfirm()
 	{
 		StartGame();
-		GameModeManager.SetGameMode(GameModes.Story);
 		TapButton("TitleMenu/PlayButton");
 		LevelLauncher locked = Find("LevelSelectMenu/Levels").GetComponentsInChildren<LevelLauncher>()[1];
 		TapButton(locked.lockedUIElement.gameObject);
@@ -213,7 +212,6 @@ public class MenuPartsTests : GameTest
 	{
 		StartGame();
 		Levels.SetHighscore(FirstScene.FirstLevelScene, 6000, GameModes.Story);
-		GameModeManager.SetGameMode(GameModes.Story);
 		LoadLevel(FirstScene.FirstLevelScene);
 		EngineHost.RunSeconds(0.5f);
 		Assert.Equal("6000", Find("HUD/TargetScore/TargetScoreText").GetComponent<TextMesh>().text);

@@ -39,7 +39,8 @@ public class MenuTests : GameTest
 		Tap(settingsButton + new Vector3(300f, 0f, 0f));
 		Assert.Equal("TitleMenu", Menus.GetCurrentMenu().name);
 
-		Menus.TransitionToMenu("HUD", UIMenuManager.TransitionType.Forward, UIMenuManager.StackOptions.Push);
+		LoadLevel(2);
+		Assert.True(Menus.Transitioning);
 		Tap(FirstScene.ScreenPosition(Find("HUD/PauseButton")));
 		Assert.Equal("HUD", Menus.GetCurrentMenu().name);
 		Assert.Equal(1f, Time.timeScale);
@@ -48,8 +49,7 @@ public class MenuTests : GameTest
 	[Fact]
 	public void PauseStopsGameTimeAndResumeRestartsIt()
 	{
-		StartGame();
-		Menus.TransitionToMenu("HUD", UIMenuManager.TransitionType.Forward, UIMenuManager.StackOptions.Clear);
+		StartLevel(2);
 		EngineHost.RunSeconds(FirstScene.TransitionLength + 0.1f);
 
 		Tap(FirstScene.ScreenPosition(Find("HUD/PauseButton")));
