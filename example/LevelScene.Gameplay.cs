@@ -55,12 +55,10 @@ public static partial class LevelScene
 	// shelter the enemy behind them.
 	static void BuildBarrel()
 	{
-		GameObject barrel = new GameObject("Barrel");
+		GameObject barrel = Box("Barrel", new Vector3(0f, -2f, 10f), new Vector3(1f, 1.4f, 1f), false);
 		barrel.layer = ShootableLayer;
-		barrel.transform.position = new Vector3(0f, -2f, 10f);
 		barrel.AddComponent<Rigidbody>();
 		barrel.AddComponent<SleepOnStart>();
-		barrel.AddComponent<BoxCollider>().size = new Vector3(1f, 1.4f, 1f);
 		barrel.AddComponent<Shootable>();
 		Health health = barrel.AddComponent<Health>();
 		health.deathEffect = ExplosionPrefab("BarrelExplosion", 5f, 5, PlayerGun.WeaponType.Barrel);
@@ -70,10 +68,8 @@ public static partial class LevelScene
 		awards.awardSpawnOffset = new Vector3(0f, 2f, 0f);
 
 		BuildEnemy("BarrelGuard", null, new Vector3(1.5f, -2f, 10f));
-		GameObject sandbags = new GameObject("Sandbags");
+		GameObject sandbags = Box("Sandbags", new Vector3(-3.3f, -2f, 10f), new Vector3(0.6f, 2f, 1f), false);
 		sandbags.layer = ShootableLayer;
-		sandbags.transform.position = new Vector3(-3.3f, -2f, 10f);
-		sandbags.AddComponent<BoxCollider>().size = new Vector3(0.6f, 2f, 1f);
 		sandbags.AddComponent<ExplosionBlocker>();
 		BuildEnemy("ShelteredCharlie", null, new Vector3(-5f, -2f, 10f));
 	}
@@ -82,11 +78,9 @@ public static partial class LevelScene
 	static void BuildBike()
 	{
 		Health rider = BuildEnemy("Biker", null, new Vector3(-10f, 4f, 10f));
-		GameObject bike = new GameObject("Bike");
+		GameObject bike = Box("Bike", rider.transform.position + new Vector3(0f, -1.5f, 0f), new Vector3(2f, 1f, 1f), false);
 		bike.layer = ShootableLayer;
-		bike.transform.position = rider.transform.position + new Vector3(0f, -1.5f, 0f);
 		bike.AddComponent<Rigidbody>().isKinematic = true;
-		bike.AddComponent<BoxCollider>().size = new Vector3(2f, 1f, 1f);
 		bike.AddComponent<Shootable>();
 		bike.AddComponent<Health>().deathOption = Health.DeathOptions.Deactivate;
 		FollowXYZ followPosition = bike.AddComponent<FollowXYZ>();

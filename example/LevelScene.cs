@@ -7,7 +7,7 @@ using UnityEngine;
 // action button's label and the run button that a cover's zone enables; the effects: pooled death effects and award
 // call-outs, day/night lighting, tilt-shift focus, the rescue's dramatic slow-mo camera, and the scenery (sun, clouds,
 // parrot, chopper, background kept between levels).
-// Each level's own gameplay parts are in LevelScene.Gameplay.cs.
+// Each level's own gameplay parts are in LevelScene.Gameplay.cs, its set pieces, hints and sounds in LevelScene.SetPieces.cs.
 // The HUD menu with its pause button, the score and accuracy counters live in the first scene (FirstScene.Menus/Meta).
 // Level colliders are off the Default layer, which the UI camera's taps test; the power-up buttons are on it.
 public static partial class LevelScene

@@ -74,8 +74,13 @@ public abstract class GameTest : IDisposable
 	// A tap on a button of an open menu once its transition is over (input waits for it), then time for the next.
 	protected void TapButton(string parentName, string buttonName)
 	{
+		TapButton(GameObject.Find(parentName).transform.Find(buttonName).gameObject);
+	}
+
+	protected void TapButton(GameObject button)
+	{
 		EngineHost.RunSeconds(0.3f);
-		Tap(FirstScene.ScreenPosition(GameObject.Find(parentName).transform.Find(buttonName).gameObject));
+		Tap(FirstScene.ScreenPosition(button));
 		EngineHost.RunSeconds(0.5f);
 	}
 

@@ -16,26 +16,8 @@ public class MenuPartsTests : GameTest
 
 	GameObject Find(string path) { return GameObject.Find("UIManager").transform.Find(path).gameObject; }
 
-	// A tap on a button of an open menu once its transition is over, then time for the next.
+	// A tap on a button of an open menu (its path under the UIManager) once its transition is over, then time for the next.
 	void TapButton(string path) { TapButton(Find(path)); }
-
-	void TapButton(GameObject button)
-	{
-		EngineHost.RunSeconds(0.3f);
-		Tap(FirstScene.ScreenPosition(button));
-		EngineHost.RunSeconds(0.5f);
-	}
-
-	// What the console shows while the action runs.
-	static string Console(Action action)
-	{
-		StringWriter console = new StringWriter();
-		TextWriter previous = System.Console.Out;
-		System.Console.SetOut(console);
-		try { action(); }
-		finally { System.Console.SetOut(previous); }
-		return console.ToString();
-	}
 
 	static bool Complete(string achievementID) { return InGameAchievementManager.GetAchievement(achievementID).IsComplete(); }
 
@@ -126,7 +108,7 @@ public class MenuPartsTests : GameTest
 		StartGame();
 		TapButton("TitleMenu/StoreButton");
 		Assert.Equal("StoreMainMenu", Menus.GetCurrentMenu().name);
-		string log = Console(() => TapButton("StoreMainMenu/RestorePurchasesButton"));
+		string log = ConsoleOutputOf(() => TapButton("StoreMainMenu/RestorePurchasesButton"));
 		Assert.Contains("InAppVendorStub.RestoreTransactions()", log);
 		Assert.Contains("TriggerAnalyticsEvent this could be out of date", EngineHost.Errors);
 
@@ -241,7 +223,7 @@ public class MenuPartsTests : GameTest
 	public void TheTitlesWebPagesCompleteTheirAchievements()
 	{
 		StartGame();
-		string log = Console(() =>
+		string log = ConsoleOutputOf(() =>
 		{
 			TapButton("TitleMenu/MoreGamesButton");
 			TapButton("TitleMenu/GreenlightButton");
@@ -261,7 +243,7 @@ public class MenuPartsTests : GameTest
 		SaveGameManager.Trigger(SaveGameManager.onLevelEndedEvent, true);
 
 		RestartGame();
-		string log = Console(() =>
+		string log = ConsoleOutputOf(() =>
 		{
 			EngineHost.SendToAll("OnApplicationFocus", true);
 			EngineHost.RunSeconds(0.5f);

@@ -62,9 +62,8 @@ public class MetaTests : GameTest
 		Assert.True(Locked(buttons[1]));
 		Assert.Equal(Levels.GetMaxLevelMedalCount(FirstLevel, GameModes.Story), buttons[0].GetComponent<MedalDisplay>().medalSlots.Count(s => s.enabled));
 
-		EngineHost.RunSeconds(0.3f);
-		Tap(FirstScene.ScreenPosition(buttons[0].GetComponent<LevelLauncher>().uiElement.gameObject));
-		EngineHost.RunSeconds(3f);
+		TapButton(buttons[0].GetComponent<LevelLauncher>().uiElement.gameObject);
+		EngineHost.RunSeconds(2.5f);
 
 		Assert.Equal(FirstLevel, Application.loadedLevel);
 	}
@@ -78,9 +77,7 @@ public class MetaTests : GameTest
 		GameObject locked = LevelButtons()[1];
 		int levelIndex = locked.GetComponent<LevelLauncher>().levelIndex;
 
-		EngineHost.RunSeconds(0.3f);
-		Tap(FirstScene.ScreenPosition(locked.GetComponent<LevelLauncher>().lockedUIElement.gameObject));
-		EngineHost.RunSeconds(0.5f);
+		TapButton(locked.GetComponent<LevelLauncher>().lockedUIElement.gameObject);
 		Assert.Equal("LockedMessageMenu", CurrentMenu.name);
 		TapButton("LockedMessageMenu", "ProceedButton");
 
