@@ -361,14 +361,10 @@ public static partial class FirstScene
 		title.gameObject.AddComponent<EnableScripts>().enableScripts = new MonoBehaviour[] { monitor };
 	}
 
-	// The HUD's target score (the level's high score), its float counter, the screen kept awake while it shows, and
-	// the crosshair cursor while it is up (AutomaticInvoke).
+	// The HUD's float counter, the screen kept awake while it shows, and the crosshair cursor while it is up
+	// (AutomaticInvoke). Its target score is each level's own (LevelScene.BuildHUD).
 	static void BuildHudParts(UIMenu hud, PCCustomCursor cursor)
 	{
-		StatCounter target = Child<StatCounter>(hud.gameObject, "TargetScore");
-		target.transform.localPosition = new Vector3(0f, 4f, 0f);
-		target.hudElement = Text(target.gameObject, "TargetScoreText");
-		target.gameObject.AddComponent<TargetScoreDisplay>();
 		StatCounterFloat floatCounter = Child<StatCounterFloat>(hud.gameObject, "FloatCounter");
 		floatCounter.hudElement = Text(floatCounter.gameObject, "FloatCounterText");
 		hud.gameObject.AddComponent<SleepTimeoutOff>();

@@ -510,7 +510,7 @@ public static partial class FirstScene
 		hud.slideOnOff.additionalOnTime = 2f;
 	}
 
-	// The one-time award for players of the old version (the game asks LegacyAwardPrompt.CheckShouldPrompt).
+	// The one-time award for players of the old version: LegacyAwardPrompt.CheckShouldPrompt asks as the title comes on.
 	static void BuildLegacyAward()
 	{
 		UIMenu legacy = Menu("LegacyAwardMenu");
@@ -520,6 +520,8 @@ public static partial class FirstScene
 		Text(legacy.gameObject, "Message").text = "Thanks for playing before! Have r20000.";
 		Button(legacy, "AcceptButton", new Vector3(0f, -1.5f, 0f), Call(prompt, "AwardCoins"), Call(prompt, "ReturnToMenu"));
 		menuManager.menus = Append(menuManager.menus, legacy);
+		UIMenu title = SaveMenu("TitleMenu");
+		title.transitions[0].OnTransitionOn = MetaInvoker(title.gameObject, "OnTransitionOn", Call(prompt, "CheckShouldPrompt"));
 	}
 
 	static UIMenu SaveMenu(string name)

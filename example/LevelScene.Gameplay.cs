@@ -117,7 +117,8 @@ public static partial class LevelScene
 	}
 
 	// Enemies that drop loot: a bazooka; a gun in the modes with weapon drops, else a coin; armour while the hero's is
-	// not full, else a hero-time crate. And a crate of bonus coins that fly to the wallet.
+	// not full, else a hero-time crate; coins, which fly to the wallet while the coin magnet is owned and else wait to be
+	// shot. And a crate of bonus coins that fly to the wallet.
 	static void BuildLoot()
 	{
 		GameObject bazooka = EngineHost.Prefab(() => Gun("Bazooka", PlayerGun.WeaponType.Bazooka, 1f, 1, 0f));
@@ -129,6 +130,7 @@ public static partial class LevelScene
 		{
 			pickup.coinValue = 10;
 			pickup.pickupEffect = coinEffect;
+			pickup.autoPickup = true;
 		});
 
 		Drop<DropItem>("Gunner", new Vector3(-8f, 4f, 10f)).dropObjects = new GameObject[] { bazookaGun.pickUp };
@@ -143,6 +145,12 @@ public static partial class LevelScene
 		heroTime.chance = 1f;
 		armour.powerupDrop.powerUps = new DropPowerUp.PowerUpDropChance[] { heroTime };
 		armour.powerupDrop.coin = coin;
+		DropPowerUp purse = Drop<DropPowerUp>("Purser", new Vector3(4f, 4f, 10f));
+		DropPowerUp.PowerUpDropChance coins = new DropPowerUp.PowerUpDropChance();
+		coins.powerUp = coin;
+		coins.chance = 1f;
+		purse.powerUps = new DropPowerUp.PowerUpDropChance[] { coins };
+		purse.coin = coin;
 
 		PickupBonusCoins bonus = Pickup<PickupBonusCoins>("BonusCoinsCrate", new Vector3(-10f, 8f, 10f));
 		bonus.pickupMessage = "Bonus Coins";

@@ -3,7 +3,7 @@ using UnityEngine;
 // The level scenes that Application.LoadLevel asks for: the hero (tag "Player") with his movement, animation, armour,
 // gun and health; the level's camera rig; an enemy; a hostage held by two captors; an armour pickup and a super-ammo
 // pickup; a spike hazard; ground, a checkpoint, a speed zone and the chopper at the end; and the in-level HUD: the combo
-// counter, the four power-up buttons (tags AirStrikeButton, HeroTimeButton, RoboMayhemButton, SuperAmmoButton), the
+// counter, the target score, the four power-up buttons (tags AirStrikeButton, HeroTimeButton, RoboMayhemButton, SuperAmmoButton), the
 // action button's label and the run button that a cover's zone enables; the effects: pooled death effects and award
 // call-outs, day/night lighting, tilt-shift focus, the rescue's dramatic slow-mo camera, and the scenery (sun, clouds,
 // parrot, chopper, background kept between levels).
@@ -12,7 +12,7 @@ using UnityEngine;
 // Level colliders are off the Default layer, which the UI camera's taps test; the power-up buttons are on it.
 public static partial class LevelScene
 {
-	public const int ShootableLayer = 8, HeroLayer = 9, LevelLayer = 10;
+	public const int ShootableLayer = 8, HeroLayer = 9, LevelLayer = 10, CharlieTriggerLayer = 11;
 
 	// Where things stand (the camera looks along +z from (0, 0, -10)); their screen points are clear of the first scene's buttons.
 	public static readonly Vector3 HeroPosition = new Vector3(-10f, -6f, 10f);
@@ -35,6 +35,7 @@ public static partial class LevelScene
 			LayerMask.SetLayerName(ShootableLayer, "Shootable");
 			LayerMask.SetLayerName(HeroLayer, "Hero");
 			LayerMask.SetLayerName(LevelLayer, "Level");
+			LayerMask.SetLayerName(CharlieTriggerLayer, "CharlieTrigger");
 			FollowXYZ cameraFollow = BuildCamera();
 			cameraFollow.target = BuildHero().transform;
 			BuildHUD();
@@ -104,6 +105,11 @@ public static partial class LevelScene
 		body.center = new Vector3(0f, 1f, 0f);
 		body.size = new Vector3(1f, 2f, 1f);
 		hero.AddComponent<AudioSource>();
+		// His trigger volume, which the zones he meets answer (HostageZone, BoulderRoll).
+		GameObject charlieTrigger = Box("CharlieTrigger", HeroPosition + body.center, body.size, true);
+		charlieTrigger.layer = CharlieTriggerLayer;
+		charlieTrigger.transform.parent = hero.transform;
+		charlieTrigger.AddComponent<CharlieTrigger>();
 
 		GameObject model = new GameObject("HeroModel");
 		model.tag = "HeroModel";
@@ -322,11 +328,11 @@ public static partial class LevelScene
 		return health;
 	}
 
-	// A hostage held by two captors: when both die he is freed and the hero runs on.
+	// A hostage held by two captors: when both die he is freed and the hero runs on. The hero who enters the zone is
+	// told to rescue him.
 	static void BuildHostageZone()
 	{
-		GameObject zone = new GameObject("HostageZone");
-		zone.transform.position = HostageZonePosition;
+		GameObject zone = Box("HostageZone", HostageZonePosition, new Vector3(8f, 8f, 4f), true);
 		zone.AddComponent<HostageZone>();
 		BuildEnemy("Captor1", zone.transform, HostageZonePosition + new Vector3(-1.5f, 0f, 0f));
 		BuildEnemy("Captor2", zone.transform, HostageZonePosition + new Vector3(0f, 3f, 0f));
@@ -425,11 +431,17 @@ public static partial class LevelScene
 	{
 		GameObject hud = new GameObject("LevelHUD");
 		InvokerComponent showHud = hud.AddComponent<InvokerComponent>();
-		showHud.invoker.listeners = new Invoker.Listener[] { FirstScene.showHud };
+		// The HUD takes over from the loading menu, and the mission's banner goes.
+		showHud.invoker.listeners = new Invoker.Listener[] { FirstScene.showHud, FirstScene.Call(InfoMessage.GetInstance(), "ForceHideMessage") };
 		hud.AddComponent<InvokeOnStart>().startInvoker = showHud;
 		ComboCounter combo = FirstScene.Child<ComboCounter>(hud, "ComboCounter");
 		combo.tag = "ComboCounter";
 		combo.pointsPerHit = 500;
+		// The target score: this level's high score.
+		StatCounter target = FirstScene.Child<StatCounter>(hud, "TargetScore");
+		target.transform.localPosition = new Vector3(0f, 4f, 0f);
+		target.hudElement = FirstScene.Text(target.gameObject, "TargetScoreText");
+		target.gameObject.AddComponent<TargetScoreDisplay>();
 
 		GameObject airStrike = PowerUpButton(hud, "AirStrikeButton", AirStrikeItem, -4.5f);
 		AirStrike strike = airStrike.AddComponent<AirStrike>();

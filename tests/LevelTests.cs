@@ -155,11 +155,13 @@ public class LevelTests : GameTest
 		Assert.NotNull(DynamicBin.GetInstance().GetComponentInChildren<Helmet>());
 	}
 
-	// J34: the hostage is freed when the last of his captors dies.
+	// J34, J35: the hero who enters the hostage zone is told to rescue; the hostage is freed when the last of his captors dies.
 	[Fact]
 	public void TheHostageIsFreedWhenBothCaptorsDie()
 	{
 		StartLevel(2);
+		GameObject.Find("CharlieTrigger").SendMessage("OnTriggerEnter", GameObject.Find("HostageZone").collider);
+		Assert.Equal("RESCUE", GameObject.FindWithTag("InfoMessage").GetComponent<InfoMessage>().textObject.text);
 		Animation hostage = GameObject.Find("Hostage").animation;
 		Vector3 captor1 = GameObject.Find("Captor1").transform.position, captor2 = GameObject.Find("Captor2").transform.position;
 

@@ -187,18 +187,23 @@ public class MenuPartsTests : GameTest
 		Assert.Equal("ID_POPUPS_SHOWN,0,", PlayerPrefs.GetString("SHOW_ONCE"));
 	}
 
-	// J08, J07, J25: when a level starts the HUD shows the level's high score as its target, switches the cursor to the
-	// crosshair (AutomaticInvoke) and keeps the screen awake for 10 minutes, 2 once it goes.
+	// J08, J07, J25, J16: when a level starts the HUD shows that level's high score as its target, switches the cursor to
+	// the crosshair (AutomaticInvoke), whose shoot clip each shot plays, and keeps the screen awake for 10 minutes, 2 once
+	// it goes.
 	[Fact]
 	public void TheHUDShowsTheTargetScoreTheCrosshairAndKeepsTheScreenAwake()
 	{
 		StartGame();
 		Levels.SetHighscore(FirstScene.FirstLevelScene, 6000, GameModes.Story);
+		Levels.SetHighscore(FirstScene.FirstLevelScene + 2, 7000, GameModes.Story);
 		LoadLevel(FirstScene.FirstLevelScene);
+		LoadLevel(FirstScene.FirstLevelScene + 2);
 		EngineHost.RunSeconds(0.5f);
-		Assert.Equal("6000", Find("HUD/TargetScore/TargetScoreText").GetComponent<TextMesh>().text);
+		Assert.Equal("7000", GameObject.Find("LevelHUD").transform.Find("TargetScore/TargetScoreText").GetComponent<TextMesh>().text);
 		Assert.True(Find("CustomCursor/Crosshair").renderer.enabled);
 		Assert.False(Find("CustomCursor/Pointer").renderer.enabled);
+		Tap(Camera.main.WorldToScreenPoint(LevelScene.EnemyPosition));
+		Assert.True(Find("CustomCursor/Crosshair").animation.IsPlaying("CrosshairShoot"));
 		Assert.Equal(600, Screen.sleepTimeout);
 
 		TapButton("HUD/PauseButton");
@@ -268,7 +273,8 @@ public class MenuPartsTests : GameTest
 		Assert.True(Complete("commando"));
 	}
 
-	// J11, J12: the helmet collects coins once its coin magnet is bought, and after a restart.
+	// J11, J12: the helmet collects coins once its coin magnet is bought, and after a restart: an enemy's dropped coins
+	// fly to the wallet.
 	[Fact]
 	public void TheCoinMagnetMakesTheHelmetCollectCoins()
 	{
@@ -282,5 +288,12 @@ public class MenuPartsTests : GameTest
 
 		RestartGame();
 		Assert.True(Store.GetStoreItem("helmet").GetComponent<EquipmentAutoCoinCollector>().AutoCollects());
+		LoadLevel(4);
+		int coins = Wallet.GetCoins();
+		Vector3 purser = GameObject.Find("Purser").transform.position;
+		Shoot(purser);
+		Shoot(purser);
+		EngineHost.RunSeconds(1f);
+		Assert.Equal(coins + 10 * Wallet.GetCoinMintValue(), Wallet.GetCoins());
 	}
 }

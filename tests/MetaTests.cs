@@ -48,7 +48,8 @@ public class MetaTests : GameTest
 		return display.medals.Count(m => m.enabled && m.transform.localScale.x > 0.99f);
 	}
 
-	// J04, J05: level select lists the chapter's levels by name, the first open, the next locked; tapping one loads its scene.
+	// J04, J05: level select lists the chapter's levels by name, the first open, the next locked; tapping one loads its
+	// scene, with the mission's banner up until the level's HUD comes on.
 	[Fact]
 	public void LevelSelectShowsTheLevelsAndLaunchesOne()
 	{
@@ -63,9 +64,13 @@ public class MetaTests : GameTest
 		Assert.Equal(Levels.GetMaxLevelMedalCount(FirstLevel, GameModes.Story), buttons[0].GetComponent<MedalDisplay>().medalSlots.Count(s => s.enabled));
 
 		TapButton(buttons[0].GetComponent<LevelLauncher>().uiElement.gameObject);
+		InfoMessage banner = InfoMessage.GetInstance();
+		Assert.True(banner.slideOnOff.OnScreen());
 		EngineHost.RunSeconds(2.5f);
 
 		Assert.Equal(FirstLevel, Application.loadedLevel);
+		EngineHost.RunSeconds(1f);
+		Assert.False(banner.slideOnOff.OnScreen());
 	}
 
 	// J04: a locked level's tap shows the locked message, whose button opens the store at the chapter's unlock item.

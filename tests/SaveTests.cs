@@ -177,14 +177,18 @@ public class SaveTests : GameTest
 	}
 
 	// J03, J27: each enemy shot dead adds one to the body count, which mode select counts down to a mode's unlock; the kills,
-	// shots and hits are saved when the level ends in the tally, and found next run.
+	// shots and hits are saved when the level ends in the tally, and found next run. A tap on a button is not a shot.
 	[Fact]
 	public void KillsShotsAndHitsAreCountedSavedAtLevelEndAndCountTowardsTheModes()
 	{
 		StartGame();
 		PlayFirstLevel();
+		TapButton("HUD", "PauseButton");
+		TapButton("PauseMenu", "ResumeButton");
 		ShootTheEnemiesAndReachTheChopper();
 		Assert.True(File.Exists(SaveFile("statistics.save")));
+		TapTallyButton("NextButton");
+		Assert.Equal(6, GameObject.Find("TotalShotsCounter").GetComponent<StatCounter>().Count);
 
 		RestartGame();
 		Assert.Equal(3, GameObject.FindWithTag("BodyCounter").GetComponent<StatCounter>().Count);
@@ -215,12 +219,14 @@ public class SaveTests : GameTest
 		Assert.False(Levels.LevelUnlocked(3));
 	}
 
+	// J12: the title asks for the legacy award, which a new player has not; an award pays once, also after a restart.
 	[Fact]
 	public void AnAwardPaysOnceAcrossRuns()
 	{
 		StartGame();
-		LegacyAwardPrompt legacy = Find("LegacyAwardMenu").GetComponent<LegacyAwardPrompt>();
-		Assert.False(legacy.CheckShouldPrompt());
+		Assert.Equal("TitleMenu", Menus.GetCurrentMenu().name);
+		Assert.False(Find("LegacyAwardMenu").activeSelf);
+		Assert.Equal(0, Wallet.GetCoins());
 		Wallet.AwardCoins("share", 100);
 		Wallet.AwardCoins("share", 100);
 		Assert.Equal(100, Wallet.GetCoins());

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 // The hero's shooting (on the object tagged "Player"). A touch or click that nothing else has taken is a shot:
 // a ray from the main camera through it against the gun's hit layers, and the Shootable it hits is Shot.
-// Guns with a projectile launch it (Ballistic) at the point instead.
+// Guns with a projectile launch it (Ballistic) at the point instead. Each shot plays the crosshair cursor's shoot clip.
 public class PlayerShooting : MonoBehaviour
 {
 	public GameObject defaultGun;
@@ -16,6 +16,7 @@ public class PlayerShooting : MonoBehaviour
 	private PlayerMovement playerMovement;
 	private PlayerAnimation playerAnimation;
 	private AccuracyCounter accuracyCounter;
+	private PCCustomCursor cursor;
 	private Shootable.OnShotParameters shotParameters = new Shootable.OnShotParameters();
 
 	private bool bonusBulletsActive = false;
@@ -44,6 +45,7 @@ public class PlayerShooting : MonoBehaviour
 		{
 			accuracyCounter = accuracyObject.GetComponent<AccuracyCounter>();
 		}
+		cursor = (PCCustomCursor)FindObjectOfType(typeof(PCCustomCursor));
 
 		if (currentGun == null)
 		{
@@ -161,6 +163,10 @@ public class PlayerShooting : MonoBehaviour
 		Ray ray = Camera.main.ScreenPointToRay(screenPosition);
 
 		currentGun.SendMessage("OnFire");
+		if (cursor != null)
+		{
+			cursor.Shoot();
+		}
 		if (!playerAnimation.Blocking)
 		{
 			playerAnimation.CrossFadeAnimation(PlayerAnimation.PlayerAnimationType.Shoot, false);
