@@ -3,10 +3,10 @@ using UnityEngine;
 // The level scenes that Application.LoadLevel asks for: the hero (tag "Player") with his movement, animation, armour,
 // gun and health; the level's camera rig; an enemy; a hostage held by two captors; an armour pickup and a super-ammo
 // pickup; a spike hazard; ground, a checkpoint, a speed zone and the chopper at the end; and the in-level HUD: the combo
-// counter, the target score, the four power-up buttons (tags AirStrikeButton, HeroTimeButton, RoboMayhemButton, SuperAmmoButton), the
-// action button's label and the run button that a cover's zone enables; the effects: pooled death effects and award
-// call-outs, day/night lighting, tilt-shift focus, the rescue's dramatic slow-mo camera, and the scenery (sun, clouds,
-// parrot, chopper, background kept between levels).
+// counter, the target score, the four power-up buttons (tags AirStrikeButton, HeroTimeButton, RoboMayhemButton,
+// SuperAmmoButton), the action button's label and the run button that a cover's zone enables; the effects: pooled death
+// effects and award call-outs, day/night lighting, tilt-shift focus, the rescue's dramatic slow-mo camera, and the
+// scenery (sun, clouds, parrot, chopper, background kept between levels).
 // Each level's own gameplay parts are in LevelScene.Gameplay.cs, its set pieces, hints and sounds in LevelScene.SetPieces.cs.
 // The HUD menu with its pause button, the score and accuracy counters live in the first scene (FirstScene.Menus/Meta).
 // Level colliders are off the Default layer, which the UI camera's taps test; the power-up buttons are on it.
