@@ -26,7 +26,7 @@ public class AnalyticsEventTrigger : MonoBehaviour {
 		
 		Debug.LogError ("TriggerAnalyticsEvent this could be out of date");
 		
-		AnalyticsManager.OnEventWithCustomParameters(eventName, eventValue, eventDetail, AnalyticsHelper.GetCustomParameters(customParameter1, AnalyticsGamePhase.GetGamePhaseAnalyticsString(), trackEquippedItems));
+		AnalyticsManager.OnEventWithCustomParameters(eventName, eventValue, eventDetail, AnalyticsHelper.GetCustomParameters(customParameter1, trackGamePhase ? AnalyticsGamePhase.GetGamePhaseAnalyticsString() : string.Empty, trackEquippedItems));
 	}
 	
 	public void TriggerAnalyticsPageView(){

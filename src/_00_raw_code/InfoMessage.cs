@@ -180,6 +180,8 @@ public class InfoMessage : MonoBehaviour
 	public float HideMessage(string message, string secondaryMessage1, string secondaryMessage2)
 	{
 		message = message.ToUpper();
+		secondaryMessage1 = secondaryMessage1.ToUpper();
+		secondaryMessage2 = secondaryMessage2.ToUpper();
 
 		if (slideOnOff.OnScreen() &&
 			currentTextMesh.text == message &&

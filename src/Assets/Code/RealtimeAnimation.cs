@@ -111,7 +111,7 @@ public class RealtimeAnimation : MonoBehaviour
 
 		for( int i = 0; i < animationStates.Length; ++i ) {
 			AnimationState state = animationStates[i];
-			if( !state.enabled )
+			if( state == null || !state.enabled )
 				continue;
 			float dT = cappedRealtimeAnimation ? DeltaRealtime.deltaRealtimeCapped : DeltaRealtime.deltaRealtime;
 			

@@ -121,7 +121,7 @@ public class FastDigits : MonoBehaviour{
 			int currentDisplayIndex = places.Count - 1;
 			for(int i = places.Count-1; i >= 0; --i)
 			{
-				if(places[i] == 0 && firstDigitDisplayed)
+				if(places[i] == 0 && firstDigitDisplayed && !displayLeadingZeros)
 				{
 					continue;
 				}

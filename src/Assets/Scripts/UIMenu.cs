@@ -208,9 +208,9 @@ public class UIMenu : MonoBehaviour
 		for(int i = 0; i < transitions.Length; i++)
 		{
 			UIMenuTransition transition = transitions[i];
-			hasTransition = true;
 			if(transition.transitionType == transitionType)
 			{		
+				hasTransition = true;
 				transitionTime = Mathf.Max(transitionTime, transition.Trigger(animationComponent, direction, debugTransitions));
 				
 				//Broadcast events.

@@ -14,7 +14,7 @@ public class DeltaRealtimeUpdater : MonoBehaviour
 	private void Start() 
 	{
 		this.wasLongFrame = false;
-		this.lastTime = 0;
+		this.lastTime = Time.realtimeSinceStartup;
 		DeltaRealtime.deltaRealtime = 0;
 	}
 
@@ -33,6 +33,7 @@ public class DeltaRealtimeUpdater : MonoBehaviour
 	private void OnDisable()
 	{
 		DeltaRealtime.deltaRealtime = 0;
+		DeltaRealtime.deltaRealtimeCapped = 0;
 	}
 
 	// Update is called once per frame
@@ -42,6 +43,7 @@ public class DeltaRealtimeUpdater : MonoBehaviour
 		{
 			this.wasLongFrame = false;
 			DeltaRealtime.deltaRealtime = 0;
+			DeltaRealtime.deltaRealtimeCapped = 0;
 		}
 		else
 		{

@@ -81,7 +81,7 @@ public class HelpPopup : MonoBehaviour {
 
     void DismissImediatly () {
         //clear invokes.
-        CancelInvoke("Dismiss");
+        CancelInvoke();
         gameObject.SetLayerRecursively(disabledLayer);
         slideOnOff.ResetAtEndOfOff();
 

@@ -55,11 +55,14 @@ public class MissionControl : MonoBehaviour
             levelData = PersistantLevelDataManager.GetInstance();
         }
 
-        randomArcadeLevels = levelData.GetArcadeLevels();
-        randomTimebombLevels = levelData.GetTimebombLevels();
+        if (levelData != null)
+        {
+            randomArcadeLevels = levelData.GetArcadeLevels();
+            randomTimebombLevels = levelData.GetTimebombLevels();
 
-        randomArcadeLevelsList.AddRange(randomArcadeLevels);
-        randomTimebombLevelsList.AddRange(randomTimebombLevels);
+            randomArcadeLevelsList.AddRange(randomArcadeLevels);
+            randomTimebombLevelsList.AddRange(randomTimebombLevels);
+        }
 
         if (Application.isEditor)
         {
@@ -249,13 +252,16 @@ public class MissionControl : MonoBehaviour
 
         int chosenSceneIndex = randomArcadeLevelsList[chosenLevel];
 
-        if (retainData)
+        if (persistantDataObject != null)
         {
-            persistantDataObject.SendMessage("RetainData");
-        }
-        else
-        {
-            persistantDataObject.SendMessage("RetainPowerupsOnlyData");
+            if (retainData)
+            {
+                persistantDataObject.SendMessage("RetainData");
+            }
+            else
+            {
+                persistantDataObject.SendMessage("RetainPowerupsOnlyData");
+            }
         }
 
         randomArcadeLevelsList.RemoveAt(chosenLevel);
@@ -305,13 +311,16 @@ public class MissionControl : MonoBehaviour
                     nextSceneIndex = Application.loadedLevel + 1;
                     StartCoroutine(LoadLevel(nextSceneIndex, minLoadDelay, showMessage));
 
-                    if (retainData)
+                    if (persistantDataObject != null)
                     {
-                        persistantDataObject.SendMessage("RetainData");
-                    }
-                    else
-                    {
-                        persistantDataObject.SendMessage("RetainPowerupsOnlyData");
+                        if (retainData)
+                        {
+                            persistantDataObject.SendMessage("RetainData");
+                        }
+                        else
+                        {
+                            persistantDataObject.SendMessage("RetainPowerupsOnlyData");
+                        }
                     }
                 }
             }
@@ -358,7 +367,10 @@ public class MissionControl : MonoBehaviour
     {
         AnalyticsGamePhase.SetNewPhaseStatic(AnalyticsGamePhase.GamePhase.Main_Screens);
 
-        persistantDataObject.SendMessage("DoNotRetainData");
+        if (persistantDataObject != null)
+        {
+            persistantDataObject.SendMessage("DoNotRetainData");
+        }
 
         StartCoroutine(LoadLevel(baseCamp, minLoadDelay, baseCampMenu));
     }

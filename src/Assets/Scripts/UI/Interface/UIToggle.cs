@@ -23,7 +23,8 @@ public class UIToggle : MonoBehaviour
                 this.audioNode = audioNode;
             }
             SetLayerVariables();
-            toggleStateObject.SetLayerRecursively(deactivatedLayer);
+            if (toggleStateObject != null)
+                toggleStateObject.SetLayerRecursively(deactivatedLayer);
         }
 
         void SetLayerVariables()
@@ -33,7 +34,8 @@ public class UIToggle : MonoBehaviour
 
             initialisedLayers = true;
             deactivatedLayer = deactivatedLayerMask.MaskToIndcies()[0];
-            originalLayer = toggleStateObject.layer;
+            if (toggleStateObject != null)
+                originalLayer = toggleStateObject.layer;
         }
 
         public void QuietActivate()
@@ -156,6 +158,7 @@ public class UIToggle : MonoBehaviour
         if (toggleStates == null)
         {
             Debug.LogError(GetType().Name + ".ChangeToggleState(): There are no states defined on GameObject "+gameObject.name+".");
+            return;
         }
         toggleStates[currentToggleStateIndex].Deactivate();
         ++currentToggleStateIndex;
