@@ -105,7 +105,7 @@ public abstract class GameTest : IDisposable
 	}
 
 	// The level played through: each enemy shot twice, then the chopper reached and time for what comes after.
-	protected void ShootTheEnemiesAndReachTheChopper()
+	protected void ShootTheEnemiesAndReachTheChopper(float after = 8f)
 	{
 		foreach(string enemy in new string[] { "Charlie", "Captor1", "Captor2" })
 		{
@@ -114,7 +114,7 @@ public abstract class GameTest : IDisposable
 			Shoot(position);
 		}
 		Enter("Chopper");
-		EngineHost.RunSeconds(8f);
+		EngineHost.RunSeconds(after);
 	}
 
 	// A tally button goes by way of the mini goals menu, whose Next carries on; then time for the scene to load.

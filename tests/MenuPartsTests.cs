@@ -210,6 +210,61 @@ public class MenuPartsTests : GameTest
 		Assert.Equal(120, Screen.sleepTimeout);
 	}
 
+	// J16: a tap while the tally counts up hurries it: the score and the new high score are up at once.
+	[Fact]
+	public void ATapHurriesTheTally()
+	{
+		StartGame();
+		PlayFirstLevel();
+		ShootTheEnemiesAndReachTheChopper(0.5f);
+		Tap(new Vector3(5f, 5f, 0f));
+		EngineHost.RunSeconds(2f);
+		Assert.Equal(Levels.GetHighscore(FirstScene.FirstLevelScene, GameModes.Story).ToString(), Find("ScoreTallyMenu/Highscore").GetComponent<TextMesh>().text);
+	}
+
+	// J03: each level ended at the chopper in Arcade, a mode that grows harder, adds a whole level of difficulty.
+	[Fact]
+	public void ArcadeGrowsHarderAtEachLevelEnd()
+	{
+		StartGame();
+		Wallet.AddCoins(10000);
+		Store.GetStoreItem("unlock_modes").Selected();
+		TapButton("TitleMenu/ModesButton");
+		TapButton("ModeSelectMenu/ArcadeMode/ArcadeButton");
+		LaunchFirstLevel();
+		Enter("Chopper");
+		Assert.Equal(1, GameModeManager.GetDifficultyCount());
+	}
+
+	// J28: the first scene loaded again leaves the one audio controller, which holds the music that plays.
+	[Fact]
+	public void TheFirstSceneLoadedAgainKeepsOneAudioController()
+	{
+		StartGame();
+		LoadLevel(0);
+		LoadLevel(FirstScene.FirstLevelScene);
+		Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(AudioControllerSingleton)));
+		Assert.True(AudioControllerSingleton.GetInstance().GetComponentInChildren<MusicController>().musicSource.isPlaying);
+	}
+
+	// J28: when the next level's theme takes over, the old one fades out and the new one fades in from silence (with a
+	// fade-in length of 2 seconds set on the music controller, as the editor may set it).
+	[Fact]
+	public void TheNextLevelsThemeFadesIn()
+	{
+		StartGame();
+		MusicController music = GameObject.FindWithTag("MusicController").GetComponent<MusicController>();
+		music.fadeInLength = 2f;
+		LoadLevel(FirstScene.FirstLevelScene);
+		EngineHost.RunSeconds(16f);
+		LoadLevel(FirstScene.FirstLevelScene + 1);
+		EngineHost.RunSeconds(15.5f);
+		Assert.Same(Levels.GetLevelData(FirstScene.FirstLevelScene + 1).themeMusicLoop, music.musicSource.clip);
+		Assert.InRange(music.musicSource.volume, 0.1f, 0.5f);
+		EngineHost.RunSeconds(2f);
+		Assert.Equal(1f, music.musicSource.volume);
+	}
+
 	// J17: every achievement ID that a ReportAchievement call of the game names is in the list.
 	[Fact]
 	public void EveryReportedAchievementIsInTheList()

@@ -46,6 +46,21 @@ public class MenuTests : GameTest
 		Assert.Equal(1f, Time.timeScale);
 	}
 
+	// J08: a click on the button the mouse rests on leaves it hovered, as the mouse still is.
+	[Fact]
+	public void AButtonClickedUnderTheRestingMouseStaysHovered()
+	{
+		StartGame();
+		TapButton("TitleMenu", "SettingsButton");
+		GameObject volumeButton = Find("SettingsMenu/VolumeHalfButton");
+		Input.SetMouse(FirstScene.ScreenPosition(volumeButton), false);
+		EngineHost.RunFrames(1);
+
+		Tap(FirstScene.ScreenPosition(volumeButton));
+		Assert.Equal(0.5f, AudioListener.volume);
+		Assert.Equal(UIElement.UIElementState.Hover, volumeButton.GetComponent<UIElement>().State);
+	}
+
 	[Fact]
 	public void PauseStopsGameTimeAndResumeRestartsIt()
 	{

@@ -145,7 +145,10 @@ public class UIElementManager : MonoBehaviour
 		int[] disabledIndicies = uiManager.disabledUILayer.MaskToIndcies();
         
         //Disable UIElement.
-        element.IgnoreInput(disabledIndicies[0]);	
+        if(disabledIndicies != null && disabledIndicies.Length > 0)
+        {
+        	element.IgnoreInput(disabledIndicies[0]);
+        }
 		
 		if(input != null && input.valid)
 		{
@@ -657,7 +660,10 @@ public class UIElementManager : MonoBehaviour
 					case TouchPhase.Began:
 						//Send down message immediately instead of waiting for an update.
 						//Slightly tighter response on input. 
-						hoverElements.Add(uiElement);
+						if(!hoverElements.Contains(uiElement))
+						{
+							hoverElements.Add(uiElement);
+						}
 			
 						activeElements.Add(uiElement);
 						uiElement.InputDown(uiInputData);
@@ -781,7 +787,7 @@ public class UIElementManager : MonoBehaviour
 		if(uiMenuManager != null)
 		{
 			//Check if modal should capture input.
-			if(uiMenuManager.DontDetectInputBecauseOfTransition)
+			if(dontDetectInputOnTransition && uiMenuManager.DontDetectInputBecauseOfTransition)
 			{
 				return;
 			}

@@ -313,6 +313,6 @@ public class GameModeManager : MonoBehaviour
 		//Reset all data on mode reset
 		gameModeManagerInstance.levelCount = 0; //Levels played
 		gameModeManagerInstance.difficulty = 0; //Difficulty
-		gameModeManagerInstance.continueDifficultyFactor = 0.0f; // Difficulty factor.
+		gameModeManagerInstance.continueDifficultyFactor = 1.0f; // Difficulty factor.
 	}
 }

@@ -130,7 +130,6 @@ public class RJTwitterManager : MonoBehaviour {
 
         if (IsLoggedIn())
         {
-            InGameAchievementManager.ReportAchievement("share", 1);
             twitterManager.Twitter.PostUpdate(update);
 		}
 	}
@@ -279,6 +278,7 @@ public class RJTwitterManager : MonoBehaviour {
         if(rewardOnComplete)
         {
             socialNetworSharing.AwardTwitterCoins();
+            rewardOnComplete = false;
         }
 
         InGameAchievementManager.ReportAchievement("share", 1);
@@ -298,6 +298,7 @@ public class RJTwitterManager : MonoBehaviour {
         if(rewardOnComplete)
         {
             socialNetworSharing.AwardTwitterCoins();
+            rewardOnComplete = false;
         }
         InGameAchievementManager.ReportAchievement("share", 1);
 	}

@@ -340,7 +340,7 @@ public class MusicController : MonoBehaviour
 		internalFadeInLength = nextInternalFadeInLength;
 		nextInternalFadeInLength = fadeInLength;
 		
-		if (nextTrack != null)
+		if (newTrack != null)
 		{
 		 	musicSource.clip = newTrack;
 			musicSource.loop = loopNext;
@@ -423,6 +423,7 @@ public class MusicController : MonoBehaviour
 			{
 				CutToNextTrack();
 				fadeState = FadeState.FadeIn;
+				fadeScale = 0f;
 			}
 			SetMusicVolume();
 		}

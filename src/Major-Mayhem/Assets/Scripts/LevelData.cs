@@ -88,7 +88,7 @@ public class LevelData : MonoBehaviour {
 		
 		// Exceeded current medals percentage max, Earned enough for next medal.
 		if(score > medalAwward[currentMedal]) {
-			return 100;
+			return 1;
 		}
 		
 		int max = medalAwward[currentMedal];

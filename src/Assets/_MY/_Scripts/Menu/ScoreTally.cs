@@ -374,7 +374,7 @@ public class ScoreTally : MonoBehaviour
 	
 	void Update()
 	{
-        if ((InputManager.inputData.Count >= 1) && (!tallyGoing))
+        if ((InputManager.inputData.Count >= 1) && (tallyGoing))
 		{
 			hurryTally = true;
 		}

@@ -29,6 +29,10 @@ public class AudioControllerSingleton : MonoBehaviour {
 	}
 	
 	void Awake() {
+		if (singletonInstance != null && singletonInstance != this) {
+			DestroyImmediate(this.gameObject);
+			return;
+		}
 		singletonInstance = this;
 	
 		// Don't allow this to be destroyed
