@@ -155,6 +155,8 @@ public class SharedBulletTracer : MonoBehaviour
 	{
 		lastTracerIndex++;
 		lastTracerIndex %= maxTracers;
+		
+		startAnchor[lastTracerIndex] = null;
 			
 		SpawnTracer(lastTracerIndex, _start, _end, timeSinceShot);
 	}
@@ -246,7 +248,7 @@ public class SharedBulletTracer : MonoBehaviour
 		int index = lineIndex * tracerSegments * 4 + segmentIndex * 4;
 		
 		Color currentColour = white;
-		currentColour.a = fadeCurve.Evaluate(t * fadeCurve.length);
+		currentColour.a = fadeCurve.Evaluate(t);
 		
 		vectorLine.lineColors[index] = currentColour;
 		vectorLine.lineColors[index + 1] = currentColour;

@@ -77,7 +77,7 @@ public class RoboInvicibility : MonoBehaviour , UISpawner.PostLoadMessage
     
 	void OnUseItem() 
 	{
-		if ( !roboOn ) {
+		if ( !roboOn || warnStarted ) {
 			armourController.ActivateRoboKevlar();
 			if( !playerAnimation.Blocking ) {
 				playerAnimation.PlayAnimation( PlayerAnimation.PlayerAnimationType.NewWeapon , false );

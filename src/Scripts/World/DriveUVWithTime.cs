@@ -44,8 +44,8 @@ public class DriveUVWithTime : MonoBehaviour
 		float tempx = time * this.xTimeScale % this.xWrapTime;
 		float tempy = time * this.yTimeScale % this.yWrapTime;
 		
-		this.uvs.x = Mathf.Lerp(this.xMin, this.xMax, tempx);
-		this.uvs.y = Mathf.Lerp(this.yMin, this.yMax, tempy);
+		this.uvs.x = Mathf.Lerp(this.xMin, this.xMax, tempx / this.xWrapTime);
+		this.uvs.y = Mathf.Lerp(this.yMin, this.yMax, tempy / this.yWrapTime);
 		
 		this.targetRenderer.sharedMaterial.SetTextureOffset(propertyName, this.uvs);
 	}

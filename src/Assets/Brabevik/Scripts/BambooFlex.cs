@@ -53,6 +53,10 @@ public class BambooFlex : MonoBehaviour {
 	}
 	
 	void OnCollisionExit(Collision collision) {
+		if(collision.gameObject.tag != "Player" || flexing == false) {
+			return;
+		}
+		
 		Invoke("StopFlex", collisionEnterAnimation.length);
 	}
 	

@@ -66,7 +66,7 @@ public class EmitOnce : MonoBehaviour {
 	
 	void Start () 
 	{
-		if(emitOnStart)
+		if(emitOnStart && !emitOnEnable)
 		{
 			Emit();
 		}
@@ -166,13 +166,13 @@ public class EmitOnce : MonoBehaviour {
 						}
 						if(velocity.sqrMagnitude > 0.0f)
 						{
-							if(velocity.sqrMagnitude < minSpawnVelocity)
+							if(velocity.magnitude < minSpawnVelocity)
 							{
 								velocity = velocity.normalized * minSpawnVelocity;
 							}
 							else
 							{
-								if(velocity.sqrMagnitude > maxSpawnVelocity)
+								if(velocity.magnitude > maxSpawnVelocity)
 								{
 									velocity = velocity.normalized * maxSpawnVelocity;
 								}

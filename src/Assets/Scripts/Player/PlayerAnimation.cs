@@ -22,6 +22,7 @@ public class PlayerAnimation : MonoBehaviour
 	private PlayerAnimationSet stateAnimations = null;
 	private string loopName = string.Empty;
 	private string oneShotName = string.Empty;
+	private PlayerAnimationType oneShotType = PlayerAnimationType.Idle;
 	private bool oneShotBlocking = false;
 	private bool dead = false;
 	private bool heroTime = false;
@@ -106,7 +107,8 @@ public class PlayerAnimation : MonoBehaviour
 
 	public float GetAnimationPlayTimeLeft(PlayerAnimationType type)
 	{
-		AnimationState state = animationNode[GetAnimationName(type)];
+		// the one-shot of this type that plays, not a fresh pick (cover bored picks at random)
+		AnimationState state = animationNode[(oneShotName != string.Empty && type == oneShotType) ? oneShotName : GetAnimationName(type)];
 		if (state == null || !state.enabled)
 		{
 			return 0.0f;
@@ -165,6 +167,7 @@ public class PlayerAnimation : MonoBehaviour
 		{
 			state.wrapMode = dead ? WrapMode.ClampForever : WrapMode.Once;
 			oneShotName = animationName;
+			oneShotType = type;
 			oneShotBlocking = (type == PlayerAnimationType.Jump || type == PlayerAnimationType.Roll || 
 			                   type == PlayerAnimationType.NewWeapon || type == PlayerAnimationType.Death);
 		}

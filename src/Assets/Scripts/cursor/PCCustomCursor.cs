@@ -41,12 +41,13 @@ public class PCCustomCursor : MonoBehaviour
 		if (crosshair != null)
 			crosshairRenderers = crosshair.GetComponentsInChildren<Renderer>();
 		
-		shootAnomationName = shootAnimation.name;
+		if (shootAnimation != null)
+			shootAnomationName = shootAnimation.name;
 	}
 	
 	public void Shoot ()
 	{
-		if (crosshairAnimationNode != null)
+		if (crosshairAnimationNode != null && shootAnimation != null)
 		{
 			if (crosshairAnimationNode[shootAnomationName].enabled)
 			{

@@ -84,7 +84,7 @@ public class SlideOnOff : MonoBehaviour
 	
 	public bool OnScreen()
 	{
-		return animation[slideOnName].enabled || (animation[slideOffName].enabled && animation[slideOffName].normalizedTime < 1);
+		return (animation[slideOnName] != null && animation[slideOnName].enabled) || (animation[slideOffName] != null && animation[slideOffName].enabled && animation[slideOffName].normalizedTime < 1);
 	}
 	
 	public float SlideOn()
@@ -133,7 +133,7 @@ public class SlideOnOff : MonoBehaviour
 		realTimeSlideOffTimer = 0;
 		//if the slideOn is still playing, set a timer for when we want to play the slidOff,
 		//otherwise we will be slideOff before the slideOn animation has ended.
-		if(animation[slideOnName].enabled && animation[slideOnName].normalizedTime < 1)
+		if(animation[slideOnName] != null && animation[slideOnName].enabled && animation[slideOnName].normalizedTime < 1)
 		{
 			float timeTillEndOfSlideOn = animation[slideOnName].length - animation[slideOnName].time;
 			if(realTime)
@@ -144,7 +144,7 @@ public class SlideOnOff : MonoBehaviour
 			{
 				this.Invoke("SlideOff",timeTillEndOfSlideOn);
 			}
-			return timeTillEndOfSlideOn + animation[slideOffName].length;
+			return timeTillEndOfSlideOn + GetSlideOffLength();
 		}
 		
 		if(crossfadeOff)
@@ -161,7 +161,7 @@ public class SlideOnOff : MonoBehaviour
 		if(slideOffInvoke != null)
 			slideOffInvoke.Fire();
 		
-		return animation[slideOffName].length;
+		return GetSlideOffLength();
 	}
 	
 	void OnEnable()
@@ -203,6 +203,8 @@ public class SlideOnOff : MonoBehaviour
 		
 		CancelInvoke();
 		realTimeSlideOffTimer = 0;
+		if(animation[animationName] == null)
+			return;
 		// ensure the animation is enabled so it samples, otherwise sampling is unreliable.
 		if(!animation[animationName].enabled)
 			animation.Play(animationName);

@@ -57,7 +57,7 @@ public class MultiHitCallout : MonoBehaviour {
                     if (hitMessage.awardMessage != null)
                     {
                         ObjectPoolManager.InstantiatePooled (hitMessage.awardMessage,
-                                                            spawnLocation.position + awardMessageOffset, new Quaternion ());
+                                                            spawnLocation.position + awardMessageOffset, Quaternion.identity);
                     }
                 }
             }
