@@ -65,6 +65,21 @@ public class EffectsTests : GameTest
 		Assert.True(ember.emittedCount > emitted);
 	}
 
+	// J36: a death effect with an audio source that has no sound still goes back to the pool after its time, not at once.
+	[Fact]
+	public void ADeathEffectWithASilentAudioSourceLastsItsTime()
+	{
+		SetUpLevels(() => GameObject.Find("Charlie").GetComponent<Health>().deathEffect.AddComponent<AudioSource>());
+		StartLevel(2);
+		Shoot(LevelScene.EnemyPosition);
+		Shoot(LevelScene.EnemyPosition);
+		GameObject effect = GameObject.Find("EnemyDeathEffect(Clone)");
+		Assert.NotNull(effect);
+
+		EngineHost.RunSeconds(1f);
+		Assert.False(effect.activeSelf);
+	}
+
 	// J36: the day/night clock stands still on the first level and runs from the next; its lighting is on the materials.
 	[Fact]
 	public void DayAndNightRunFromTheSecondLevelAndLightTheMaterials()

@@ -49,6 +49,12 @@ public abstract class GameTest : IDisposable
 		hero = GameObject.FindWithTag("Player");
 	}
 
+	// From now on each level is built by the start's scene code, then set up as the editor could set it, before any Awake.
+	protected static void SetUpLevels(Action setUp)
+	{
+		EngineHost.SceneBuilder = index => { FirstScene.Build(index); if(index >= 2) setUp(); };
+	}
+
 	protected void LoadLevel(int index)
 	{
 		Application.LoadLevel(index);

@@ -114,14 +114,105 @@ public class GameplayTests : GameTest
 		Assert.True(hero.GetComponent<PlayerShooting>().enabled);
 	}
 
-	// J12: a crate of bonus coins sends out coins that fly to the wallet.
-	[Fact]
-	public void ABonusCoinsCratePaysItsCoinsIntoTheWallet()
+	// J12: a crate of bonus coins sends out coins that fly to the wallet, fewer coins than its callout's five as well.
+	[Theory]
+	[InlineData(20)]
+	[InlineData(3)]
+	public void ABonusCoinsCratePaysItsCoinsIntoTheWallet(int crateCoins)
 	{
+		SetUpLevels(() => GameObject.Find("BonusCoinsCrate").GetComponent<PickupBonusCoins>().coins = crateCoins);
 		StartLevel(4);
 		int coins = Wallet.GetCoins();
 		Shoot(PositionOf("BonusCoinsCrate"));
 		EngineHost.RunSeconds(1f);
-		Assert.Equal(coins + 20 * Wallet.GetCoinMintValue(), Wallet.GetCoins());
+		Assert.Equal(coins + crateCoins * Wallet.GetCoinMintValue(), Wallet.GetCoins());
+	}
+
+	// J32: an enemy who regenerates heals a wound after his delay; once dead he stays dead.
+	[Fact]
+	public void ARegeneratingEnemyHealsAWoundAfterHisDelayButNotHisDeath()
+	{
+		SetUpLevels(() =>
+		{
+			Enemy("Charlie").regenerateHealth = true;
+			Enemy("Charlie").regenerationDelay = 1f;
+		});
+		StartLevel(2);
+		Health charlie = Enemy("Charlie");
+		Shoot(LevelScene.EnemyPosition);
+		Assert.Equal(1f, charlie.HealthPoints);
+		EngineHost.RunSeconds(1f);
+		Assert.Equal(2f, charlie.HealthPoints);
+
+		Shoot(LevelScene.EnemyPosition);
+		Shoot(LevelScene.EnemyPosition);
+		EngineHost.RunSeconds(2f);
+		Assert.False(charlie.Alive());
+	}
+
+	// J32: a barrel's blast that sets off another barrel calls out the chain reaction.
+	[Fact]
+	public void ABarrelSetOffByABlastCallsOutAChainReaction()
+	{
+		SetUpLevels(() => Object.Instantiate(GameObject.Find("Barrel"), new Vector3(-1.5f, -2f, 10f), Quaternion.identity));
+		StartLevel(3);
+		Shoot(PositionOf("Barrel"));
+		Assert.NotNull(GameObject.Find("Chain ReactionCallout(Clone)"));
+	}
+
+	// J31: the barrel's blast damage that waits on the enemy beside it lands with its own five, though a shot of one hit
+	// him meanwhile.
+	[Fact]
+	public void ABlastsDelayedDamageKeepsItsOwnValuesWhenAShotHitsFirst()
+	{
+		SetUpLevels(() => GameObject.Find("BarrelGuard").transform.Find("Body").GetComponent<Shootable>().explosionDamageDelay = 1f);
+		StartLevel(3);
+		Health guard = Enemy("BarrelGuard");
+		Shoot(PositionOf("Barrel"));
+		Shoot(guard.transform.position);
+		Assert.Equal(1f, guard.HealthPoints);
+		EngineHost.RunSeconds(1f);
+		Assert.Equal(1f - 5f, guard.HealthPoints);
+	}
+
+	// J34: the boss's tank with its tracks on a node of their own: they run with his body and stop when he dies.
+	[Fact]
+	public void TheTracksOfTheBosssTankStopWhenItDies()
+	{
+		SetUpLevels(() =>
+		{
+			GameObject tank = GameObject.Find("Boss").GetComponent<MultiPhaseBossController>().phases[1].phaseKillGoals[0].gameObject;
+			TankTracks tracks = tank.GetComponent<TankTracks>();
+			tracks.animationNodes = new Animation[] { FirstScene.Child<Animation>(tank, "Tracks") };
+			tracks.animationNodes[0].AddClip(tracks.tracksAnimation, tracks.tracksAnimation.name);
+			tank.transform.Find("CharlieRigidbody").rigidbody.velocity = Vector3.forward;
+		});
+		StartLevel(4);
+		EngineHost.RunSeconds(1.5f);
+		Kill(Enemy("BossGuard1"));
+		Kill(Enemy("BossGuard2"));
+		EngineHost.RunSeconds(1f);
+		AnimationState tracksState = GameObject.Find("Tracks").animation["TankTracks"];
+		Assert.True(tracksState.speed > 0f);
+
+		Kill(Enemy("Tank"));
+		Assert.Equal(0f, tracksState.speed);
+	}
+
+	// J33: an enemy who drops armour and has no power-up to drop instead drops nothing for the hero in full armour.
+	[Fact]
+	public void AnArmourDropWithNoPowerUpDropsNothingForFullArmour()
+	{
+		SetUpLevels(() => GameObject.Find("Quartermaster").GetComponent<DropArmour>().powerupDrop = null);
+		StartLevel(4);
+		Enter("Spikes");
+		EngineHost.RunSeconds(14f);
+		TapButton("MissionFailedMenu", "RetryButton");
+		EngineHost.RunSeconds(5f);
+		Assert.True(GameObject.FindWithTag("Player").GetComponent<PlayerArmourController>().FullArmour());
+
+		Kill(Enemy("Quartermaster"));
+		Assert.Null(GameObject.Find("ArmourDrop(Clone)"));
+		Assert.Empty(EngineHost.Errors);
 	}
 }

@@ -62,6 +62,28 @@ public class LevelTests : GameTest
 		Assert.Contains(hero.audio.oneShots, clip => clip.name == "CheckpointRadio");
 	}
 
+	// J29: a checkpoint set to another tag plays its sound on that object's audio; set to one with no audio, and not to
+	// play over a playing sound, it has none to play on and stays quiet.
+	[Fact]
+	public void ACheckpointPlaysItsSoundOnItsTaggedObject()
+	{
+		SetUpLevels(() => GameObject.Find("Checkpoint").GetComponent<PlaySoundOnEnter>().audioTag = "MusicController");
+		StartLevel(2);
+		Enter("Checkpoint");
+		Assert.Contains(GameObject.FindWithTag("MusicController").audio.oneShots, clip => clip.name == "CheckpointRadio");
+		Assert.DoesNotContain(hero.audio.oneShots, clip => clip.name == "CheckpointRadio");
+
+		SetUpLevels(() =>
+		{
+			PlaySoundOnEnter sound = GameObject.Find("Checkpoint").GetComponent<PlaySoundOnEnter>();
+			sound.audioTag = "DayNightCycle";
+			sound.playIfIsPlaying = false;
+		});
+		LoadLevel(2);
+		Enter("Checkpoint");
+		Assert.Empty(EngineHost.Errors);
+	}
+
 	// J30: the hero runs, jumps from the ground, and stops at the chopper.
 	[Fact]
 	public void TheHeroRunsJumpsOffTheGroundAndStopsAtTheChopper()

@@ -291,6 +291,7 @@ public class Shootable : MonoBehaviour
 		    explosionDamageDelay > 0.0f)
 		{
 			StartCoroutine(DelaySendDamageMessage(damageParameters, parameters));
+			damageParameters = new Health.OnDamagedParameters();
 		}
 		else
 		{

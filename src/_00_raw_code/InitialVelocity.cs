@@ -30,14 +30,14 @@ public class InitialVelocity : MonoBehaviour
 			rigidbodyNode = rigidbody;
 		}
 
-		if (setVelocityWhen == SetVelocityWhen.Start)
-		{
-			SetVelocity();
-		}
-
 		if (skewRandomAxisIntoCenter)
 		{
 			cam =  CachedUniqueTagObjectMap.GetObject("MainCamera").GetComponent<Camera>();
+		}
+
+		if (setVelocityWhen == SetVelocityWhen.Start)
+		{
+			SetVelocity();
 		}
 	}
 	
@@ -109,7 +109,7 @@ public class InitialVelocity : MonoBehaviour
 		{
 			Quaternion _rotation = Quaternion.identity;
 			_rotation.eulerAngles = initialAngle;
-			rigidbody.MoveRotation(_rotation);
+			rigidbodyNode.MoveRotation(_rotation);
 		}
 	}
 	

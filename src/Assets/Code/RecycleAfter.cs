@@ -90,7 +90,7 @@ public class RecycleAfter : MonoBehaviour
 			audioSource = GetComponentInChildren<AudioSource>();
 		}
 
-		if( onSoundEnd && audioSource != null ) {
+		if( onSoundEnd && audioSource != null && audioSource.clip != null ) {
 			longest = Mathf.Max( longest, audioSource.clip.length );
 			shortest = Mathf.Min( shortest, audioSource.clip.length );
 

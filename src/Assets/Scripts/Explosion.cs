@@ -61,7 +61,10 @@ public class Explosion : MonoBehaviour
 
 	private void Start()
 	{
+		// A first spawn hears SpawnedFromDeath before its Start: keep it.
+		bool spawnedFromDeath = chainReaction;
 		InitiateExplosion(0.01f);
+		chainReaction = spawnedFromDeath;
 	}
 	
 	public void InitiateExplosion(float delay)
@@ -101,6 +104,7 @@ public class Explosion : MonoBehaviour
 			bool containsExplosionBlocker = false;
 			Vector3 distanceVector = collider.bounds.center - transform.position;
 			RaycastHit[] hits = Physics.RaycastAll(transform.position + distanceVector.normalized * definateExplosionRadius, distanceVector.normalized, distanceVector.magnitude, hitLayers);
+			System.Array.Sort(hits, (a, b) => a.distance.CompareTo(b.distance));
 			foreach(RaycastHit hit in hits)
 			{
 				if(hit.collider == collider)
@@ -246,6 +250,8 @@ public class Explosion : MonoBehaviour
 		{
 			InGameAchievementManager.ResetAchievement("ace");
 		}
+
+		chainReaction = false;
 
 		foreach(KeyValuePair<Health, Shootable> pair in shotObjects)
 		{

@@ -341,6 +341,7 @@ public class Health : MonoBehaviour
         if (Alive() && regenerateHealth)
         {
             StopRegeneration();
+            Invoke("StartRegeneration", regenerationDelay);
         }
     }
 
@@ -356,6 +357,7 @@ public class Health : MonoBehaviour
     void StopRegeneration()
     {
         regenerating = false;
+        CancelInvoke("StartRegeneration");
     }
 
     void StartRegeneration()
@@ -380,6 +382,7 @@ public class Health : MonoBehaviour
 
             if (health > maxHealth)
             {
+                health = maxHealth;
                 StopRegeneration();
             }
         }
@@ -399,6 +402,7 @@ public class Health : MonoBehaviour
     public void Kill(AnimationClip deathAnim)
     {
         float deathAnimDuration = 0;
+        StopRegeneration();
 
         if (rigidbodyNode != null)
         {

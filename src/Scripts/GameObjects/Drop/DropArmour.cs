@@ -24,7 +24,7 @@ public class DropArmour : DropItem
 		{
 			base.Drop(this.dropObjects[0]);
 		}
-		else
+		else if(this.powerupDrop != null)
 		{
 			this.powerupDrop.Drop();
 		}

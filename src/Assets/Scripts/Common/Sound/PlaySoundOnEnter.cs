@@ -23,8 +23,8 @@ public class PlaySoundOnEnter : MonoBehaviour, UISpawner.PostLoadMessage
 	
 	public void OnPostLoad()
 	{
-		if(targetAudio == null && audioTag != null)
-			targetAudio = CachedUniqueTagObjectMap.GetObject("Player").audio;
+		if(targetAudio == null && CachedUniqueTagObjectMap.GetObject(audioTag) != null)
+			targetAudio = CachedUniqueTagObjectMap.GetObject(audioTag).audio;
 		
 		if(targetAudio == null)
 			targetAudio = audio;
@@ -34,7 +34,7 @@ public class PlaySoundOnEnter : MonoBehaviour, UISpawner.PostLoadMessage
 	{
         if (!activated) return;
 
-		if(!playIfIsPlaying && targetAudio.isPlaying)
+		if(!playIfIsPlaying && targetAudio != null && targetAudio.isPlaying)
 			return;
 		
 		if(targetAudio != null)
@@ -54,7 +54,7 @@ public class PlaySoundOnEnter : MonoBehaviour, UISpawner.PostLoadMessage
 	{
         if (!activated) return;
 
-		if(!playIfIsPlaying && targetAudio.isPlaying)
+		if(!playIfIsPlaying && targetAudio != null && targetAudio.isPlaying)
 			return;
 		
 		if(targetAudio != null)
