@@ -17,6 +17,16 @@ public class SaveTests : GameTest
 	// What ScoreTally does when its tally ends.
 	static void EndLevel() { SaveGameManager.Trigger(SaveGameManager.onLevelEndedEvent, true); }
 
+	// A save file as an earlier version of the game left it: its fields after their CRC.
+	void WriteEarlierSave(string name, System.Action<BinaryWriter> write)
+	{
+		MemoryStream data = new MemoryStream();
+		write(new BinaryWriter(data));
+		ulong crc = 0;
+		Directory.CreateDirectory(dataFolder);
+		File.WriteAllBytes(SaveFile(name), CRCCheckManager.CRCData(data.ToArray(), ref crc));
+	}
+
 	[Fact]
 	public void ALevelsUnlockAndHighScoreAreSavedAtLevelEndAndFoundNextRun()
 	{
@@ -54,6 +64,7 @@ public class SaveTests : GameTest
 		Assert.True(InGameAchievementManager.GetAchievement("armory_purchase").IsComplete());
 	}
 
+	// J11: what is equipped is kept next run, with the prefabs the level loads, also for what was equipped by default.
 	[Fact]
 	public void EquipmentChosenInTheArmoryIsKeptNextRun()
 	{
@@ -73,6 +84,8 @@ public class SaveTests : GameTest
 		Assert.True(Store.GetStoreItem("kevlar").IsEquipped());
 		Assert.Equal("Kevlar", Equipment.GetEquippedEquipment(Equipment.EquipmentType.Kevlar).prefabName);
 		Assert.True(Store.GetStoreItem("pistol").IsEquipped());
+		Assert.NotNull(Equipment.GetEquippedPrefab(Equipment.EquipmentType.Weapon));
+		Assert.NotNull(Equipment.GetEquippedPrefab(Equipment.EquipmentType.Kevlar));
 	}
 
 	[Fact]
@@ -159,6 +172,38 @@ public class SaveTests : GameTest
 		review = (ReviewApp)Object.FindObjectOfType(typeof(ReviewApp));
 		for(int i = 0; i < 30; i++) review.LevelCompleted();
 		Assert.False(review.CheckShouldPrompt());
+	}
+
+	// J23: a rating of the version before an update does not rate the new one, which is asked for again.
+	[Fact]
+	public void AfterAnUpdateTheNewVersionIsAskedToBeRated()
+	{
+		WriteEarlierSave("review.save", save =>
+		{
+			foreach(string field in new string[] { "ID_LAST_VERSION", "0.9", "ID_RATED_VERSIONS", "0.9", "ID_RATE_STATE", "RatedThisVersion", "ID_REVIEW_APP_END" })
+				save.Write(field);
+		});
+		Platforms.platform = Platform.Android;
+		StartGame();
+		ReviewApp review = (ReviewApp)Object.FindObjectOfType(typeof(ReviewApp));
+		for(int i = 0; i < 30; i++) review.LevelCompleted();
+
+		Assert.True(review.CheckShouldPrompt());
+	}
+
+	// J27: a stat that an update took out of the game is passed over in its save; the others load.
+	[Fact]
+	public void AStatNoLongerInTheGameIsPassedOverInItsSave()
+	{
+		WriteEarlierSave("statistics.save", save =>
+		{
+			save.Write("ID_COUNTER"); save.Write("Grenades"); save.Write(4);
+			save.Write("ID_COUNTER"); save.Write("TotalShots"); save.Write(9);
+			save.Write("ID_STATS_MANAGER_END");
+		});
+		StartGame();
+
+		Assert.Equal(9, GameObject.Find("TotalShotsCounter").GetComponent<StatCounter>().Count);
 	}
 
 	[Fact]

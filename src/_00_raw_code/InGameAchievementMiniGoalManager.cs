@@ -82,6 +82,7 @@ public class InGameAchievementMiniGoalManager : MonoBehaviour
 			}
 		}
 
+		int randomOrder = Random.Range(0, int.MaxValue);
 		miniGoalsByDifficulty.Sort((InGameAchievement achievement1, InGameAchievement achievement2) =>
 		{
 			int value = achievement1.miniGoalOrder.CompareTo(achievement2.miniGoalOrder);
@@ -89,7 +90,7 @@ public class InGameAchievementMiniGoalManager : MonoBehaviour
 			//Pick one at random if they are equal in order
 			if (value == 0)
 			{
-				return Random.Range(-1, 1);
+				return (achievement1.GetHashCode() ^ randomOrder).CompareTo(achievement2.GetHashCode() ^ randomOrder);
 			}
 
 			return value;

@@ -73,11 +73,12 @@ public class ReviewApp : MonoBehaviour
 			lastPromptedHour = GetCurrentHour();
 			if( ratedVersions.Contains( version ) ) {
 				rateState = RateState.RatedThisVersion;
-			} else if( rateState == RateState.RemindMeLater ) {
+			} else if( rateState == RateState.RemindMeLater || rateState == RateState.RatedThisVersion ) {
 				rateState = RateState.VersionNotYetRated;
 			}
 		}
-		SaveGameManager.Trigger( Save, false );
+		if( loaded )
+			SaveGameManager.Trigger( Save, false );
 
 		if( testRate ) {
 			minRunsToPrompt = 3;
@@ -177,7 +178,7 @@ public class ReviewApp : MonoBehaviour
 			}
 		}
 
-		AnalyticsManager.OnEventWithCustomParameter( eventName , string.Empty , eventName , analyticsDetailString );
+		AnalyticsManager.OnEventWithCustomParameter( eventName , string.Empty , eventDetail , analyticsDetailString );
 	}
 	
 	public void RemindMeLater() 
@@ -356,6 +357,6 @@ public class ReviewApp : MonoBehaviour
 
 	public void DeleteSaveData( string playerID , string deviceID , bool playerIDAuthenticed )
 	{
-		PlayerPrefs.DeleteKey( "REVIEW" );
+		P31CloudFile.delete( saveFileName );
 	}
 }

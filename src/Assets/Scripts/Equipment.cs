@@ -124,7 +124,7 @@ public class Equipment : MonoBehaviour
 		}
 		
 		Equipment equipmentToDequip = null;
-		if(equippedPrefab.ContainsKey(equipementType) && equippedPrefab[equipementType] != null)
+		if(equippedPrefab.ContainsKey(equipementType) && equippedPrefab[equipementType] != null && equippedPrefab[equipementType] != this)
 		{
 			equipmentToDequip = equippedPrefab[equipementType];
 		}

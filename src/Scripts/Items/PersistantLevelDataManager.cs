@@ -433,7 +433,10 @@ public class PersistantLevelDataManager : MonoBehaviour
 
         for(int i = firstSceneIndexOfChapter; i < firstSceneIndexOfChapter + chapterLevelCount; i++)
         {
-            scores[i].SetHighscore(newScore, GameModes.Survival);
+            if(scores[i].GetHighscore(GameModes.Survival) < newScore || !scores[i].GetHighscoreSet(GameModes.Survival))
+            {
+                scores[i].SetHighscore(newScore, GameModes.Survival);
+            }
         }
     }
 
@@ -610,7 +613,7 @@ public class PersistantLevelDataManager : MonoBehaviour
 		{
 			if(gameMode == GameModes.Timebomb || gameMode == GameModes.Arcade)
 			{
-				SetHighscore(0,	onlineModeScore, gameMode);
+				SetHighscore(firstLevelSceneIndex,	onlineModeScore, gameMode);
 			}
 
 			return onlineModeScore;
@@ -703,6 +706,7 @@ public class PersistantLevelDataManager : MonoBehaviour
 
 	void OnDestroy()
 	{
+		SaveGameManager.onPlayerIDChangedEvent             -= PlayerIDChanged;
 		SaveGameManager.onAuthenticationChangedEvent       -= LoadScores;
 		SaveGameManager.onAwakeEvent                       -= LoadUnlocked;
 		SaveGameManager.onLevelEndedEvent                  -= Save;
@@ -1060,7 +1064,7 @@ public class PersistantLevelDataManager : MonoBehaviour
 	
 	public int FirstLevelSceneIndex()
 	{
-		return levelData[0].SceneIndex;
+		return firstLevelSceneIndex;
 	}
 	
     void Update()

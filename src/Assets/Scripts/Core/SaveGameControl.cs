@@ -81,7 +81,10 @@ public class PersistentShowOncePopupData : MonoBehaviour
                             for (int j = 0; j < popupsShownArray; j++)
                             {
                                 i++;
-                                popupsShown.Add(loadedData[i]);
+                                if (!popupsShown.Contains(loadedData[i]))
+                                {
+                                    popupsShown.Add(loadedData[i]);
+                                }
                             }
                             break;
                         }

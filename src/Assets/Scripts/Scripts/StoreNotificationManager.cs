@@ -95,7 +95,7 @@ public class StoreNotificationManager : MonoBehaviour {
         if (scratchItems.Count == 0) {
             for (int i = 0; i < items.Count; i++) {
                 if (items[i].GetOwned()) {continue;}
-                if (items[i].currencyType == StoreItem.CurrencyType.InGame && items[i].GetCost() < coins && items[i].GetCost() >= minCoins && items[i].sharedQuantity == null) {
+                if (items[i].currencyType == StoreItem.CurrencyType.InGame && items[i].GetCost() <= coins && items[i].GetCost() >= minCoins && items[i].sharedQuantity == null) {
                     scratchItems.Add(items[i]);
                 } else if (items[i].currencyType == StoreItem.CurrencyType.RealWorld) {
                     scratchItems2.Add(items[i]);

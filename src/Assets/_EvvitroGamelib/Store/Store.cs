@@ -289,9 +289,8 @@ public class Store : MonoBehaviour
 	public void DeleteSaveData(string playerID, string deviceID, bool playerIDAuthenticed)
 	{
 		if (debugSave == true)
-			Debug.LogError("Store.DeleteSaveData(): deleting key STORE and crc key STORE_CRC");
-		PlayerPrefs.DeleteKey("STORE");
-		PlayerPrefs.DeleteKey("STORE_CRC");
+			Debug.LogError("Store.DeleteSaveData(): deleting " + saveFileName);
+		P31CloudFile.delete(saveFileName);
 	}
 	
 	bool debugSave;
@@ -477,16 +476,20 @@ public class Store : MonoBehaviour
 	
 	public void VendorPurchaseStarted()
 	{
-        blockInput.gameObject.layer = uiLayerIndex;
+        if (blockInput != null)
+            blockInput.gameObject.layer = uiLayerIndex;
 
-		iAPDarken.SlideOn();
+		if (iAPDarken != null)
+			iAPDarken.SlideOn();
 	}
 	
 	public void VendorPurchaseOver()
 	{
-		blockInput.gameObject.layer = uiDisabledLayerIndex;
+		if (blockInput != null)
+			blockInput.gameObject.layer = uiDisabledLayerIndex;
 		
-		iAPDarken.SlideOff();
+		if (iAPDarken != null)
+			iAPDarken.SlideOff();
 	}
 	
 	public void VendorInAppPurchasesAvailable(bool available)

@@ -130,7 +130,7 @@ public class StoreMenuItem : MonoBehaviour
             else
             {
                 costText.text = storeItem.GetCostText();
-                costText.renderer.sharedMaterial = canAffordMaterial;
+                costText.renderer.sharedMaterial = (totalCoins >= storeItem.GetCost()) ? canAffordMaterial : cantAffordMaterial;
             }
         }
         else if ((storeItem.equipment != null) && (storeItem.equipment.IsEquipped()))
@@ -194,7 +194,10 @@ public class StoreMenuItem : MonoBehaviour
         {
             confirmOnOff.SlideOn();
             SetConfirmRenderers(true);
-            HideCurrentConfirm();
+            if (currentConfirmItem != this)
+            {
+                HideCurrentConfirm();
+            }
             currentConfirmItem = this;
         }
         else

@@ -185,7 +185,8 @@ public class StatisticsManager : MonoBehaviour {
 						switch (saveID)
 						{
 						case ID_COUNTER:
-							StatID statID = ((StatID)System.Enum.Parse(typeof(StatID), br.ReadString()));
+							string statName = br.ReadString();
+							StatID statID = System.Enum.IsDefined(typeof(StatID), statName) ? ((StatID)System.Enum.Parse(typeof(StatID), statName)) : StatID.None;
 							int count = br.ReadInt32();
 							if (intStatMap.ContainsKey(statID) == true)
 							{

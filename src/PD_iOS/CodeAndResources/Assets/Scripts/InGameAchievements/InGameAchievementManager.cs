@@ -503,6 +503,7 @@ public class InGameAchievementManager : MonoBehaviour
 	
 	void OnDestroy()
 	{
+		SaveGameManager.onPlayerIDChangedEvent -= PlayerIDChanged;
 		SaveGameManager.onAuthenticationChangedEvent -= Load;
 			
 		if ( authenticatedFileName != string.Empty && SaveGameManager.onCloudSyncDocumentEvent.ContainsKey( authenticatedFileName ) )
@@ -679,12 +680,13 @@ public class InGameAchievementManager : MonoBehaviour
 			bool saveWallet = false;
 			if ( achievements[i].IsComplete() )
 			{
-				if ( xp != null && achievements[i].achievementType == InGameAchievement.AchievementType.MiniGoal )
+				if ( achievements[i].achievementType == InGameAchievement.AchievementType.MiniGoal )
 				{
 					++miniCompleted;
 					ReportAchievement( "accomplished", miniCompleted );
 					
-					xp.Count += achievements[i].XPGain;
+					if ( xp != null )
+						xp.Count += achievements[i].XPGain;
 				}
 				// Special case: Completionist tracking.
 				else
