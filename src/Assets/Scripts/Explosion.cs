@@ -61,10 +61,7 @@ public class Explosion : MonoBehaviour
 
 	private void Start()
 	{
-		// A first spawn hears SpawnedFromDeath before its Start: keep it.
-		bool spawnedFromDeath = chainReaction;
 		InitiateExplosion(0.01f);
-		chainReaction = spawnedFromDeath;
 	}
 	
 	public void InitiateExplosion(float delay)
@@ -73,7 +70,6 @@ public class Explosion : MonoBehaviour
 		weaponType = defaultWeaponType;
 		countTowardAccuracy = defaultCountTowardsAccuracy;
 		jumping = false;
-		chainReaction = false;
 		bonusBulletsActive = false;
 		if(delay > 0.0f)
 		{
