@@ -52,7 +52,7 @@ public abstract class GameTest : IDisposable
 	// From now on each level is built by the start's scene code, then set up as the editor could set it, before any Awake.
 	protected static void SetUpLevels(Action setUp)
 	{
-		EngineHost.SceneBuilder = index => { FirstScene.Build(index); if(index >= 2) setUp(); };
+		EngineHost.SceneBuilder = index => { FirstScene.Build(index); if(index >= FirstScene.FirstLevelScene) setUp(); };
 	}
 
 	protected void LoadLevel(int index)
