@@ -137,7 +137,7 @@ public class Explosion : MonoBehaviour
 		{
 			Collider collider = colliders[i];
 			Health health = collider.gameObject.GetComponentInParents<Health>();
-			Shootable shootable = collider.gameObject.GetComponent<Shootable>() as Shootable;
+			Shootable shootable = collider.gameObject.GetComponent<Shootable>();
 			CharlieHatShot hatShot = shootable as CharlieHatShot;
 			if(shootable != null)
 			{
