@@ -10,7 +10,7 @@ public class Equipment : MonoBehaviour
 		Kevlar
 	}
 	
-	private static Dictionary<EquipmentType, Equipment> equippedPrefab = new Dictionary<EquipmentType, Equipment>();
+	private static Dictionary<EquipmentType, Equipment> equippedEquipment = new Dictionary<EquipmentType, Equipment>();
 	private static List<GameObject> equipListener = new List<GameObject>(5);
 	private GameObject equipmentPrefab;
 	private bool freeArmour = false;
@@ -37,18 +37,18 @@ public class Equipment : MonoBehaviour
 
 	public static GameObject GetEquippedPrefab(EquipmentType equippedType)
 	{
-		if(equippedPrefab.ContainsKey(equippedType))
+		if(equippedEquipment.ContainsKey(equippedType))
 		{
-			return equippedPrefab[equippedType].equipmentPrefab;
+			return equippedEquipment[equippedType].equipmentPrefab;
 		}
 		return null;
 	}
 
 	public static Equipment GetEquippedEquipment(Equipment.EquipmentType equippedType)
 	{
-		if(equippedPrefab.ContainsKey(equippedType))
+		if(equippedEquipment.ContainsKey(equippedType))
 		{
-			return equippedPrefab[equippedType];
+			return equippedEquipment[equippedType];
 		}
 		return null;
 	}
@@ -124,11 +124,11 @@ public class Equipment : MonoBehaviour
 		}
 		
 		Equipment equipmentToDequip = null;
-		if(equippedPrefab.ContainsKey(equipementType) && equippedPrefab[equipementType] != null && equippedPrefab[equipementType] != this)
+		if(equippedEquipment.ContainsKey(equipementType) && equippedEquipment[equipementType] != null && equippedEquipment[equipementType] != this)
 		{
-			equipmentToDequip = equippedPrefab[equipementType];
+			equipmentToDequip = equippedEquipment[equipementType];
 		}
-		equippedPrefab[equipementType] = this;
+		equippedEquipment[equipementType] = this;
 		SendEquippedChangedMessage(this);
 		
 		if(equipmentToDequip != null)
@@ -155,9 +155,9 @@ public class Equipment : MonoBehaviour
 
 	public bool IsEquipped()
 	{
-		if(equippedPrefab.ContainsKey(equipementType))
+		if(equippedEquipment.ContainsKey(equipementType))
 		{
-			return equippedPrefab[equipementType] == this;
+			return equippedEquipment[equipementType] == this;
 		}
 		return false;
 	}
