@@ -22,7 +22,7 @@ public class AirStrike : MonoBehaviour, UISpawner.PostLoadMessage {
 	float dropStepX;
 	int droppedCount;
 
-	Transform playerPosition;
+	Transform playerTransform;
 	public ConsumableItemHUDButton hudButton;
 
 	float dropTimer;
@@ -44,7 +44,7 @@ public class AirStrike : MonoBehaviour, UISpawner.PostLoadMessage {
 	}
 
 	public void OnPostLoad(){
-		playerPosition = CachedUniqueTagObjectMap.GetObject("Player").transform;
+		playerTransform = CachedUniqueTagObjectMap.GetObject("Player").transform;
 	}
 
 	public void ResetPowerUp(){
@@ -76,7 +76,7 @@ public class AirStrike : MonoBehaviour, UISpawner.PostLoadMessage {
 	void OnUseItem(){
 		InGameAchievementManager.ReportAchievement("air_strike", 1);
 		activeCharlies = CharlieSet.GetActiveCharlies();
-		initialPlayerPosition = playerPosition.position;
+		initialPlayerPosition = playerTransform.position;
 		min = max = initialPlayerPosition + new Vector3(10, 0, 20);
 		for(int i = 0; i < activeCharlies.Count; i++){
 			Vector3 pos = activeCharlies[i].transform.position;
@@ -117,9 +117,9 @@ public class AirStrike : MonoBehaviour, UISpawner.PostLoadMessage {
 
 	void DropBomb(){
 		Vector3 dropPosition = Vector3.zero;
-		dropPosition.x = playerPosition.position.x - initialPlayerPosition.x + dropPositionXOffset + dropPositionX + Random.Range(-halfMinScatter.x, halfMinScatter.x);
+		dropPosition.x = playerTransform.position.x - initialPlayerPosition.x + dropPositionXOffset + dropPositionX + Random.Range(-halfMinScatter.x, halfMinScatter.x);
 		dropPosition.z = Random.Range(min.z, max.z) + Random.Range(-halfMinScatter.z, halfMinScatter.z);
-		dropPosition.y = dropHeight + playerPosition.position.y;
+		dropPosition.y = dropHeight + playerTransform.position.y;
 		GameObject bomb = ObjectPoolManager.InstantiatePooled(bombPrefab, dropPosition, Quaternion.identity);
 		bomb.rigidbody.velocity = initialVelocity;
 		dropPositionX += dropStepX;
