@@ -62,7 +62,7 @@ public class AnalyticsHelper {
 
 		GameModes gameMode = GameModeManager.GetGameMode();
 		string modeName = GameModeManager.GetModeName(gameMode);
-		string customParameter1 = string.Empty;
+		string eventValue = string.Empty;
 		string eventDetail = "Mission " + condition.ToString();
 		string eventName = "Error: Event Name Not Set";
 		
@@ -82,13 +82,13 @@ public class AnalyticsHelper {
 		}
 
 		
-		string customParameter2 = GetFullMissionName(sceneIndex, gameMode);
+		string missionName = GetFullMissionName(sceneIndex, gameMode);
 
 		
 		customParameters.Clear();
-		customParameters = GetCustomParameters(modeName, customParameter2, true);
+		customParameters = GetCustomParameters(modeName, missionName, true);
 		
-		AnalyticsManager.OnEventWithCustomParameters(eventName, customParameter1, eventDetail, customParameters);
+		AnalyticsManager.OnEventWithCustomParameters(eventName, eventValue, eventDetail, customParameters);
 	}
 	
 	public static Dictionary<string, string> GetCustomParameters(string customParameter1, string customParameter2, bool includeEquippedItems){
