@@ -18,7 +18,7 @@ void OnEquippedPrefabChanged(Equipment equipment) {
 	}
 	
 	if (requiredHelmet != string.Empty){
-		Equipment helmet = Equipment.GetEquippedEquipment(Equipment.EquipmentType.Helmet) as Equipment;
+		Equipment helmet = Equipment.GetEquippedEquipment(Equipment.EquipmentType.Helmet);
 		if (helmet == null){
 			gold = false;
 		}
@@ -28,7 +28,7 @@ void OnEquippedPrefabChanged(Equipment equipment) {
 	}
 	
 	if (requiredKevlar != string.Empty){
-		Equipment kevlar = Equipment.GetEquippedEquipment(Equipment.EquipmentType.Kevlar) as Equipment;
+		Equipment kevlar = Equipment.GetEquippedEquipment(Equipment.EquipmentType.Kevlar);
 		if (kevlar == null){
 			gold = false;
 		}
@@ -38,7 +38,7 @@ void OnEquippedPrefabChanged(Equipment equipment) {
 	}
 	
 	if (requireWeapon != string.Empty){
-		Equipment weapon = Equipment.GetEquippedEquipment(Equipment.EquipmentType.Weapon) as Equipment;
+		Equipment weapon = Equipment.GetEquippedEquipment(Equipment.EquipmentType.Weapon);
 		if (weapon == null){
 			gold = false;
 		}

@@ -80,7 +80,7 @@ public class SharedBulletTracer : MonoBehaviour
 		}
 		else
 		{
-			inverseSegments = 1.0f / (float)tracerSegments;
+			inverseSegments = 1.0f / tracerSegments;
 		}
 
 		if (lineMaterial == null)

@@ -216,7 +216,7 @@ public class PlayerArmourController : MonoBehaviour
 			return;
 		}
 
-		GameObject helmetObject = Instantiate(helmetPrefab) as GameObject;
+		GameObject helmetObject = Instantiate(helmetPrefab);
 		helmet = helmetObject.GetComponent<Helmet>();
 		helmetObject.transform.parent = transform.FindChildRecursive(helmet.attachNodeName);
 		helmetObject.transform.localPosition = Vector3.zero;

@@ -476,7 +476,7 @@ public class InGameAchievement : MonoBehaviour
 				//Completed achievements are at 100%, uncompleted are relative to the count, between 0 to 100.
 				if (this.collected != null)
 				{
-					float	percPerCollection = (float)this.collected.Count;
+					float	percPerCollection = this.collected.Count;
 
 					return 100.0f * Mathf.Min(1.0f, percPerCollection / this.countLimit);
 				}
