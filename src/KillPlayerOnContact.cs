@@ -46,7 +46,7 @@ public class KillPlayerOnContact : MonoBehaviour
 
 		if (collisionEffect != null)
 		{
-			ObjectPoolManager.InstantiatePooled(collisionEffect, collisionPoint, default(Quaternion));
+			ObjectPoolManager.InstantiatePooled(collisionEffect, collisionPoint, new Quaternion());
 		}
 
 		playerBeingKilled = true;
