@@ -223,8 +223,7 @@ public class LeaderboardManager : MonoBehaviour {
 	}
 	
 	private string GetCurrentPlayerID() {
-		string playerIDService = GameCenter.GetPlayerID();
-		return playerIDService;
+		return GameCenter.GetPlayerID();
 	}
 	
 	//Parameter list is not notneccesarily cleared by the Service before it is called.

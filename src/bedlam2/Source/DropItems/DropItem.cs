@@ -56,8 +56,7 @@ public class DropItem : MonoBehaviour
 
             return null;
         }
-        GameObject newObject = ObjectPoolManager.InstantiatePooled(dropObject, transform.position + dropOffset, transform.rotation);
-        return newObject;
+        return ObjectPoolManager.InstantiatePooled(dropObject, transform.position + dropOffset, transform.rotation);
     }	
 
     void OnPickedUp()
