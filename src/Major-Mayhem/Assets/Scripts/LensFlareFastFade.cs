@@ -28,9 +28,9 @@ public class LensFlareFastFade : MonoBehaviour, UISpawner.PostLoadMessage {
 	}
 	
 	public void OnPostLoad() {
-		GameObject obj = CachedUniqueTagObjectMap.GetObject("MainCamera");
-		if(obj != null) {
-			gameCam = obj.GetComponent<Camera>();
+		GameObject mainCameraObject = CachedUniqueTagObjectMap.GetObject("MainCamera");
+		if(mainCameraObject != null) {
+			gameCam = mainCameraObject.GetComponent<Camera>();
 		}
 	}
 	

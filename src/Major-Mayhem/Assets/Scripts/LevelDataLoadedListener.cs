@@ -8,9 +8,9 @@ public class LevelDataLoadedListener : MonoBehaviour {
 		
 		List<GameObject> listeners = new List<GameObject>();
 		
-		GameObject[] temp = dataManager.levelDataLoadedListeners;
-		if(temp != null && temp.Length > 0) {
-			listeners.AddRange(temp);
+		GameObject[] existingListeners = dataManager.levelDataLoadedListeners;
+		if(existingListeners != null && existingListeners.Length > 0) {
+			listeners.AddRange(existingListeners);
 		}
 		
 		listeners.Add(gameObject);

@@ -36,11 +36,11 @@ public class DropGun : DropItem
         scratchObjects2.AddRange(weaponList);
         for (int i=0;i<scratchObjects2.Count;i++)
         {
-            GameObject obj = scratchObjects2[i];
-            string storeID = obj.GetComponent<PickupGun>().storeID;
+            GameObject weaponPickup = scratchObjects2[i];
+            string storeID = weaponPickup.GetComponent<PickupGun>().storeID;
             if (!Store.GetItemOwned(storeID))
             {
-                scratchObjects.Remove(obj);
+                scratchObjects.Remove(weaponPickup);
             }
         }
         // If the player already has the best available gun from a given category, don't allow it to drop.

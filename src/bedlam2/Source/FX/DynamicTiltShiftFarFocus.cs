@@ -59,12 +59,12 @@ public class DynamicTiltShiftFarFocus : MonoBehaviour
                continue;
             if (focusObjects[i].gameObject.tag == "Player")
                 continue;
-            Transform obj = focusObjects[i].transform;
+            Transform focusTransform = focusObjects[i].transform;
             if (focusObjects[i].rigidbodyNode != null)
             {
-                obj = focusObjects[i].rigidbodyNode.transform;
+                focusTransform = focusObjects[i].rigidbodyNode.transform;
             }
-            Vector3 viewPoint = cam.WorldToViewportPoint(obj.position);
+            Vector3 viewPoint = cam.WorldToViewportPoint(focusTransform.position);
             if (viewPoint.x < -0.1f ||
                 viewPoint.x > 1.1f ||
                 viewPoint.y < -0.1f ||

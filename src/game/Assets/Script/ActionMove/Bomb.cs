@@ -34,9 +34,9 @@ public class Bomb : MonoBehaviour
         if (explosionEffect != null)
         {
             GameObject go = ObjectPoolManager.InstantiatePooled(explosionEffect, impact, Quaternion.identity);
-            Explosion ex = go.GetComponent<Explosion>();
-            ex.weaponType = PlayerGun.WeaponType.AirStrikeBomb;
-            ex.CountTowardsAccuracy = false;
+            Explosion explosion = go.GetComponent<Explosion>();
+            explosion.weaponType = PlayerGun.WeaponType.AirStrikeBomb;
+            explosion.CountTowardsAccuracy = false;
         }
         ObjectPoolManager.DestroyPooled(gameObject);
         canExplode = false;

@@ -58,9 +58,9 @@ public class BonusCoinsRewardCallout : SpawnObject
 
     public override GameObject Spawn()
     {
-        GameObject vfx = base.Spawn();
+        GameObject coinObject = base.Spawn();
 
-        PickupBonusCoinSingle coin = vfx.GetComponent<PickupBonusCoinSingle>();
+        PickupBonusCoinSingle coin = coinObject.GetComponent<PickupBonusCoinSingle>();
         if (coin != null)
         {
             if (first == true)
@@ -74,9 +74,9 @@ public class BonusCoinsRewardCallout : SpawnObject
             }
         }
 
-        vfx.SendMessage("AutoPickup", coinCount, SendMessageOptions.DontRequireReceiver);        
+        coinObject.SendMessage("AutoPickup", coinCount, SendMessageOptions.DontRequireReceiver);        
         coinCount++;
-        return vfx;
+        return coinObject;
     }
 
 }
