@@ -36,12 +36,6 @@ public class UISpawner : MonoBehaviour
 		postLoadMessageObjects.Remove(postLoadMessageObject);
 	}
 
-	// For an object that never wants OnPostLoad: it is not queued.
-	public static void UnregisterPostLoadMessageObject2(PostLoadMessage postLoadMessageObject)
-	{
-		UnregisterPostLoadMessageObject(postLoadMessageObject);
-	}
-
 	void Awake()
 	{
 		for(int i = 0; i < uiPrefabs.Length; i++)

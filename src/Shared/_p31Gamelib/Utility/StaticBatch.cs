@@ -12,12 +12,12 @@ public class StaticBatch : MonoBehaviour, UISpawner.PostLoadMessage
 	// Do this in Awake so the UISpawner doesn't bother queueing this item on releases
 	void Awake()
 	{
-		UISpawner.UnregisterPostLoadMessageObject2(this);
+		UISpawner.UnregisterPostLoadMessageObject(this);
 	}
 	
 	void OnDestroy()
 	{
-		UISpawner.UnregisterPostLoadMessageObject2(this);
+		UISpawner.UnregisterPostLoadMessageObject(this);
 	}
 	
 	public void OnPostLoad()
