@@ -7,7 +7,7 @@ public class Health : MonoBehaviour
 {
     // Constant Settings
     private const float MIN_HEALTH_DISTANCE = 80.0f;
-    private const float DEFAULT_DISTANCE = 3.402823466e+38F; // MAX FLOAT VALUE
+    private const float DEFAULT_DISTANCE = float.MaxValue;
     
     public enum DamageType
     {
@@ -209,11 +209,11 @@ public class Health : MonoBehaviour
     private ComboCounter comboCounter;
     void Start()
     {
-        GameObject obj = CachedUniqueTagObjectMap.GetObject("ComboCounter");
+        GameObject comboCounterObject = CachedUniqueTagObjectMap.GetObject("ComboCounter");
             
-        if(obj)
+        if(comboCounterObject)
         {
-            comboCounter = obj.GetComponent<ComboCounter>();
+            comboCounter = comboCounterObject.GetComponent<ComboCounter>();
         }
     }
 
