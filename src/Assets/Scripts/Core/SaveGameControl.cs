@@ -76,9 +76,9 @@ public class PersistentShowOncePopupData : MonoBehaviour
                         {
                             i++;
 
-                            int popupsShownArray = int.Parse(loadedData[i]);
+                            int popupsShownCount = int.Parse(loadedData[i]);
 
-                            for (int j = 0; j < popupsShownArray; j++)
+                            for (int j = 0; j < popupsShownCount; j++)
                             {
                                 i++;
                                 if (!popupsShown.Contains(loadedData[i]))
