@@ -17,7 +17,7 @@ public class StoreNotificationManager : MonoBehaviour {
     private int checkCount = 0;
 
     private List<StoreItem> scratchItems = new List<StoreItem>(10);
-    private List<StoreItem> scratchItems2 = new List<StoreItem>(10);
+    private List<StoreItem> scratchRealWorldItems = new List<StoreItem>(10);
     
     // Use this for initialization
     void Awake () {
@@ -91,23 +91,23 @@ public class StoreNotificationManager : MonoBehaviour {
             return;
         }
         scratchItems.Clear();
-        scratchItems2.Clear();
+        scratchRealWorldItems.Clear();
         if (scratchItems.Count == 0) {
             for (int i = 0; i < items.Count; i++) {
                 if (items[i].GetOwned()) {continue;}
                 if (items[i].currencyType == StoreItem.CurrencyType.InGame && items[i].GetCost() <= coins && items[i].GetCost() >= minCoins && items[i].sharedQuantity == null) {
                     scratchItems.Add(items[i]);
                 } else if (items[i].currencyType == StoreItem.CurrencyType.RealWorld) {
-                    scratchItems2.Add(items[i]);
+                    scratchRealWorldItems.Add(items[i]);
                 }
             }
         }
-        if (scratchItems2.Count > 0 && scratchItems.Count == 0 && Random.value < 0.2f) {
-            scratchItems.AddRange(scratchItems2);
+        if (scratchRealWorldItems.Count > 0 && scratchItems.Count == 0 && Random.value < 0.2f) {
+            scratchItems.AddRange(scratchRealWorldItems);
         }
         if (scratchItems.Count > 0) {
-            int randomGunItem = Random.Range(0, scratchItems.Count);
-            notificationManager.ShowNotification(scratchItems[randomGunItem]);
+            int randomIndex = Random.Range(0, scratchItems.Count);
+            notificationManager.ShowNotification(scratchItems[randomIndex]);
         }
 
         lastCheckedCoins = coins;
