@@ -55,7 +55,7 @@ public class EmitOnce : MonoBehaviour {
 		}
 		if(emitter == null)
 		{
-			emitter = this.GetComponentInChildren<ParticleEmitter>();
+			emitter = GetComponentInChildren<ParticleEmitter>();
 		}
 		if(emitter != null)
 		{
@@ -139,7 +139,7 @@ public class EmitOnce : MonoBehaviour {
 				int emissions = UnityEngine.Random.Range((int)emitter.minEmission, (int)emitter.maxEmission);
 				if(emissions > 0 && uniformRotationDistribution && overrideEmitterVelocity)
 				{
-					float eachRotation = 1.0f / (float)emissions;
+					float eachRotation = 1.0f / emissions;
 					for(int i = 0; i < emissions; ++i)
 					{
 						Vector3 direction = Quaternion.Euler(0.0f, 0.0f, 360.0f * eachRotation * i) * Vector3.up;
