@@ -279,7 +279,7 @@ public class PlayerMovement : MonoBehaviour
 		switch (state)
 		{
 		case MovementState.Cover:
-			if (willRun && this.AliveAndAble()) {
+			if (willRun && AliveAndAble()) {
 				hitCover = false;
 				currentCover = null;
 				ChangeState(MovementState.Run);

@@ -208,7 +208,7 @@ public class PickupItem : MonoBehaviour, UISpawner.PostLoadMessage
 	
 	public void OnShot (Shootable.OnShotParameters shotParameters)
     {
-		this.PickedUp();
+		PickedUp();
 	}
 	
 	public void AutoPickup(int dropIndex)
