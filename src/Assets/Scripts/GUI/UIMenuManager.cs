@@ -214,7 +214,7 @@ public class UIMenuManager : MonoBehaviour, UISpawner.PostLoadMessage
 		// Pop last menu from menu stack and transition if there is already a menu on the stack
 		if (menuStack.Count > 0)
 		{
-			UIMenu lastMenu = menuStack[menuStack.Count - 1] as UIMenu;
+			UIMenu lastMenu = menuStack[menuStack.Count - 1];
 
 			if (lastMenu != null)
 			{
@@ -348,7 +348,7 @@ public class UIMenuManager : MonoBehaviour, UISpawner.PostLoadMessage
 			Debug.LogWarning(this.GetType().Name + ".PopMenu(): Trying to Pop to a menu when the menu stack is empty.");
 			return;
 		}
-		UIMenu lastMenu = menuStack[menuStack.Count - 1] as UIMenu;
+		UIMenu lastMenu = menuStack[menuStack.Count - 1];
 		if(lastMenu != null)
 		{
 			lastMenu.Deactivate();
@@ -357,7 +357,7 @@ public class UIMenuManager : MonoBehaviour, UISpawner.PostLoadMessage
 		// Pop the last menu
 		menuStack.RemoveAt(menuStack.Count-1);
 
-		lastMenu = menuStack.Count > 0 ? menuStack[menuStack.Count-1] as UIMenu : null;
+		lastMenu = menuStack.Count > 0 ? menuStack[menuStack.Count-1] : null;
 
 		// If there is a menu to pushed to.
 		if(menuStack.Count > 0 && lastMenu != null)
@@ -404,8 +404,8 @@ public class UIMenuManager : MonoBehaviour, UISpawner.PostLoadMessage
 			return 0.0f;
 		}
 
-		UIMenu lastMenu = menuStack[menuStack.Count - 1] as UIMenu;
-		UIMenu firstMenu = menuStack[0] as UIMenu;
+		UIMenu lastMenu = menuStack[menuStack.Count - 1];
+		UIMenu firstMenu = menuStack[0];
 		menuStack.Clear();
 		menuStack.Add(firstMenu);
 		menuStack.Add(lastMenu);
@@ -424,7 +424,7 @@ public class UIMenuManager : MonoBehaviour, UISpawner.PostLoadMessage
 
 		float transitionTime = 0.0f;
 
-		UIMenu lastMenu = menuStack[menuStack.Count - 1] as UIMenu;
+		UIMenu lastMenu = menuStack[menuStack.Count - 1];
 		if(lastMenu != null)
 		{
 			transitionTime = lastMenu.Transition(transitionType, UIMenu.UIMenuTransition.Direction.Off);
@@ -436,7 +436,7 @@ public class UIMenuManager : MonoBehaviour, UISpawner.PostLoadMessage
 			menuStack.RemoveAt(menuStack.Count-1);
 		}
 
-		lastMenu = menuStack.Count > 0 ? menuStack[menuStack.Count-1] as UIMenu : null;
+		lastMenu = menuStack.Count > 0 ? menuStack[menuStack.Count-1] : null;
 		// If there is a menu to pushed to.
 		if(menuStack.Count > 0 && lastMenu != null)
 		{
@@ -491,7 +491,7 @@ public class UIMenuManager : MonoBehaviour, UISpawner.PostLoadMessage
 		}
 		else
 		{
-			UIMenu lastMenu = menuStack[menuStack.Count - 1] as UIMenu;
+			UIMenu lastMenu = menuStack[menuStack.Count - 1];
 			if(lastMenu != null)
 			{
 				lastMenu.Deactivate();
