@@ -24,7 +24,7 @@ public class PCFrameRateMonitor : MonoBehaviour
 		
 		if (PlayerPrefs.HasKey("FRAME_RATE_PROMPTED"))
 		{
-			hasPromptedFrameRate = PlayerPrefs.GetInt("FRAME_RATE_PROMPTED") == 1 ? true : false;
+			hasPromptedFrameRate = PlayerPrefs.GetInt("FRAME_RATE_PROMPTED") == 1;
 		}
 	}
 	
