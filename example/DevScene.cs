@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// The developer scene (J38), which the start loads by name (`dotnet run --project example -- 300 DevScene`): the asset
+// The developer scene, which the start loads by name (`dotnet run --project example -- 300 DevScene`): the asset
 // viewer with a few models (arrow keys step through them), a camera that orbits them under a right-drag, and a label
 // that faces the camera and shows the scene's name in debug builds.
 public static class DevScene
