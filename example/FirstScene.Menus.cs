@@ -86,6 +86,8 @@ public static partial class FirstScene
 		{
 			new UIMenu.UIMenuTransition(UIMenuManager.TransitionType.Forward, new AnimationClip[] { on }, new AnimationClip[] { off }),
 			new UIMenu.UIMenuTransition(UIMenuManager.TransitionType.Back, new AnimationClip[] { on }, new AnimationClip[] { off }),
+			// The ForwardAlternative transition (the in-game mini goals, the way to base camp and to the store use it), with the
+			// menu's forward clips: UIMenu sends OnTransitionOn only for a transition it has.
 			new UIMenu.UIMenuTransition(UIMenuManager.TransitionType.ForwardAlternative, new AnimationClip[] { on }, new AnimationClip[] { off })
 		};
 		menu.analyticsEventDetailString = name;

@@ -547,8 +547,6 @@ public static partial class FirstScene
 		return blink;
 	}
 
-	// The ForwardAlternative transition (the in-game mini goals, the way to base camp and to the store use it), with the
-	// menu's forward clips: UIMenu sends OnTransitionOn only for a transition it has.
 	// A scrolling list under a menu.
 	static UIDragScroll MetaList(GameObject menu, string name)
 	{
