@@ -15,7 +15,7 @@ public static partial class FirstScene
 		NotificationManager notifications = MetaFind<NotificationManager>();
 		ReviewApp reviewApp = MetaFind<ReviewApp>();
 		PauseGameControl pause = menuManager.GetComponent<PauseGameControl>();
-		UIMenu title = MetaMenu("TitleMenu"), settings = MetaMenu("SettingsMenu"), hud = MetaMenu("HUD");
+		UIMenu title = FindMenu("TitleMenu"), settings = FindMenu("SettingsMenu"), hud = FindMenu("HUD");
 
 		UIMenu background = Menu("StartScreenBackground");
 		UIMenu loading = Menu("LoadingMenu");
@@ -58,7 +58,7 @@ public static partial class FirstScene
 		transition.loadingMenu = loading;
 		transition.missionControl = missionControl;
 		transition.scoreCounterController = scoreController;
-		UIMenu pauseMenu = MetaMenu("PauseMenu");
+		UIMenu pauseMenu = FindMenu("PauseMenu");
 		Button(pauseMenu, "RestartButton", new Vector3(0f, -1.5f, 0f), Call(pause, "Unpause"), CallWith(transition, "StartTransitionToRestart", loading));
 		Button(pauseMenu, "BaseCampButton", new Vector3(0f, -3f, 0f), Call(pause, "Unpause"), Call(transition, "StartTransitionToBaseCamp"));
 		AutoPauseOnFocusLost autoPause = menuManager.gameObject.AddComponent<AutoPauseOnFocusLost>();
@@ -609,7 +609,7 @@ public static partial class FirstScene
 		return material;
 	}
 
-	static UIMenu MetaMenu(string name)
+	static UIMenu FindMenu(string name)
 	{
 		return Array.Find(menuManager.menus, m => m.name == name);
 	}

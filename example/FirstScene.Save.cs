@@ -192,7 +192,7 @@ public static partial class FirstScene
 		StoreNotificationManager storeNotifications = root.AddComponent<StoreNotificationManager>();
 		root.AddComponent<StoreItemDataLoadedListener>();
 		storeNotifications.notificationManager = notifications;
-		storeNotifications.notificationMenus = new UIMenu[] { SaveMenu("TitleMenu"), SaveMenu("HUD") };
+		storeNotifications.notificationMenus = new UIMenu[] { FindMenu("TitleMenu"), FindMenu("HUD") };
 
 		InGameAchievementNotificationUI achievement = Popup<InGameAchievementNotificationUI>(root, "AchievementNotification", 3f);
 		achievement.animationNode = achievement.animation;
@@ -245,8 +245,8 @@ public static partial class FirstScene
 			StoreDescription(StoreItem.Category.Supplies, "SUPPLIES", "Stock up on", "power-ups!"),
 			StoreDescription(StoreItem.Category.Coins, "COINS", "Get more coins", "for the armory!")
 		};
-		storeItem.pauseMenu = SaveMenu("PauseMenu");
-		storeItem.pushPauseMenus = new UIMenu[] { SaveMenu("HUD") };
+		storeItem.pauseMenu = FindMenu("PauseMenu");
+		storeItem.pushPauseMenus = new UIMenu[] { FindMenu("HUD") };
 		storeItem.menuMapDef = new StoreItemNotificationUI.CategoryMenuMap[0];
 		storeItemNotification = storeItem;
 		notifications.storeItemNotification = storeItem;
@@ -458,7 +458,7 @@ public static partial class FirstScene
 		Button(modeSelect, "BackButton", new Vector3(-3f, -3f, 0f), Call(menuManager, "PopTransitionMenu"));
 		menuManager.menus = Append(menuManager.menus, modeSelect);
 
-		Button(SaveMenu("TitleMenu"), "ModesButton", new Vector3(0f, -0.75f, 0f), Show("ModeSelectMenu", UIMenuManager.StackOptions.Push));
+		Button(FindMenu("TitleMenu"), "ModesButton", new Vector3(0f, -0.75f, 0f), Show("ModeSelectMenu", UIMenuManager.StackOptions.Push));
 	}
 
 	static ModeSelectUnlockItem ModeUnlock(UIMenu menu, string mode, ModeSelectUnlockItem.UnlockModeKills kills, int achievementValue, Vector3 position, StatCounter bodyCounter, GameModeManager modes)
@@ -495,11 +495,11 @@ public static partial class FirstScene
 	// The coins the player has: on the title menu, and on the HUD where it slides on when coins come in.
 	static void BuildWalletDisplays()
 	{
-		WalletDisplay title = Child<WalletDisplay>(SaveMenu("TitleMenu").gameObject, "Coins");
+		WalletDisplay title = Child<WalletDisplay>(FindMenu("TitleMenu").gameObject, "Coins");
 		title.transform.localPosition = new Vector3(3.5f, 3.5f, 0f);
 		title.text = Text(title.gameObject, "CoinsText");
 
-		WalletDisplay hud = Child<WalletDisplay>(SaveMenu("HUD").gameObject, "Coins");
+		WalletDisplay hud = Child<WalletDisplay>(FindMenu("HUD").gameObject, "Coins");
 		hud.transform.localPosition = new Vector3(-3.5f, 3.5f, 0f);
 		hud.text = Text(hud.gameObject, "CoinsText");
 		Animation animation = hud.gameObject.AddComponent<Animation>();
@@ -520,12 +520,7 @@ public static partial class FirstScene
 		Text(legacy.gameObject, "Message").text = "Thanks for playing before! Have r20000.";
 		Button(legacy, "AcceptButton", new Vector3(0f, -1.5f, 0f), Call(prompt, "AwardCoins"), Call(prompt, "ReturnToMenu"));
 		menuManager.menus = Append(menuManager.menus, legacy);
-		UIMenu title = SaveMenu("TitleMenu");
+		UIMenu title = FindMenu("TitleMenu");
 		title.transitions[0].OnTransitionOn = MetaInvoker(title.gameObject, "OnTransitionOn", Call(prompt, "CheckShouldPrompt"));
-	}
-
-	static UIMenu SaveMenu(string name)
-	{
-		return Array.Find(menuManager.menus, m => m.name == name);
 	}
 }
