@@ -154,7 +154,7 @@ public static partial class FirstScene
 		social.AddComponent<RJTwitterManager>();
 
 		// Score tally, shown when a level ends.
-		ScoreTally scoreTally = BuildScoreTally(tally, score, accuracy, scoreController, notifications, sharing, reviewApp, transition);
+		BuildScoreTally(tally, score, accuracy, scoreController, notifications, sharing, reviewApp, transition);
 
 		// Mission failed: the medal modes' screen after the continue screen runs out.
 		Button(failed, "RetryButton", new Vector3(1.5f, -2f, 0f), Call(transition, "StartTransitionToRetryResetAll"));
