@@ -30,7 +30,7 @@ public static partial class LevelScene
 
 	public static void Build(int sceneIndex)
 	{
-		if(sceneIndex >= 2)
+		if(sceneIndex >= FirstScene.FirstLevelScene)
 		{
 			LayerMask.SetLayerName(ShootableLayer, "Shootable");
 			LayerMask.SetLayerName(HeroLayer, "Hero");
@@ -318,7 +318,7 @@ public static partial class LevelScene
 		GameObject body = new GameObject("Body");
 		body.layer = ShootableLayer;
 		body.transform.parent = enemy.transform;
-		body.transform.localPosition = new Vector3(0f, 0f, 0f);
+		body.transform.localPosition = Vector3.zero;
 		body.AddComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
 		Shootable shootable = body.AddComponent<Shootable>();
 		shootable.countInCombo = true;
