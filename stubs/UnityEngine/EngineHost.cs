@@ -383,7 +383,7 @@ namespace UnityEngine
 			foreach(Component c in source.components)
 				if(!(c is Transform) && !c.destroyed) map[c] = copy.AddComponent(c.GetType());
 			foreach(Transform child in source.transform.children)
-				((GameObject)CloneTree(child.gameObject, map)).transform.SetParentKeepLocal(copy.transform);
+				CloneTree(child.gameObject, map).transform.SetParentKeepLocal(copy.transform);
 			return copy;
 		}
 
