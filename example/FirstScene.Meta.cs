@@ -15,7 +15,7 @@ public static partial class FirstScene
 		NotificationManager notifications = MetaFind<NotificationManager>();
 		ReviewApp reviewApp = MetaFind<ReviewApp>();
 		PauseGameControl pause = menuManager.GetComponent<PauseGameControl>();
-		UIMenu title = MetaMenu("TitleMenu"), settings = MetaMenu("SettingsMenu"), hud = MetaMenu("HUD");
+		UIMenu title = FindMenu("TitleMenu"), settings = FindMenu("SettingsMenu"), hud = FindMenu("HUD");
 
 		UIMenu background = Menu("StartScreenBackground");
 		UIMenu loading = Menu("LoadingMenu");
@@ -58,7 +58,7 @@ public static partial class FirstScene
 		transition.loadingMenu = loading;
 		transition.missionControl = missionControl;
 		transition.scoreCounterController = scoreController;
-		UIMenu pauseMenu = MetaMenu("PauseMenu");
+		UIMenu pauseMenu = FindMenu("PauseMenu");
 		Button(pauseMenu, "RestartButton", new Vector3(0f, -1.5f, 0f), Call(pause, "Unpause"), CallWith(transition, "StartTransitionToRestart", loading));
 		Button(pauseMenu, "BaseCampButton", new Vector3(0f, -3f, 0f), Call(pause, "Unpause"), Call(transition, "StartTransitionToBaseCamp"));
 		AutoPauseOnFocusLost autoPause = menuManager.gameObject.AddComponent<AutoPauseOnFocusLost>();
@@ -154,7 +154,7 @@ public static partial class FirstScene
 		social.AddComponent<RJTwitterManager>();
 
 		// Score tally, shown when a level ends.
-		ScoreTally scoreTally = BuildScoreTally(tally, score, accuracy, scoreController, notifications, sharing, reviewApp, transition);
+		BuildScoreTally(tally, score, accuracy, scoreController, notifications, sharing, reviewApp, transition);
 
 		// Mission failed: the medal modes' screen after the continue screen runs out.
 		Button(failed, "RetryButton", new Vector3(1.5f, -2f, 0f), Call(transition, "StartTransitionToRetryResetAll"));
@@ -547,8 +547,6 @@ public static partial class FirstScene
 		return blink;
 	}
 
-	// The ForwardAlternative transition (the in-game mini goals, the way to base camp and to the store use it), with the
-	// menu's forward clips: UIMenu sends OnTransitionOn only for a transition it has.
 	// A scrolling list under a menu.
 	static UIDragScroll MetaList(GameObject menu, string name)
 	{
@@ -611,7 +609,7 @@ public static partial class FirstScene
 		return material;
 	}
 
-	static UIMenu MetaMenu(string name)
+	static UIMenu FindMenu(string name)
 	{
 		return Array.Find(menuManager.menus, m => m.name == name);
 	}
