@@ -530,7 +530,6 @@ public class PersistantLevelDataManager : MonoBehaviour
 		int localModeScore				= 0;
 		if(gameMode == GameModes.Story)
 		{
-            int firstLevelSceneIndex                = this.firstLevelSceneIndex;
             int lastLevelSceneIndex				    = firstLevelSceneIndex + chapterCount * chapterLevelCount - 1;
 
 			for(int i = firstLevelSceneIndex; i <= lastLevelSceneIndex; i++)
@@ -540,8 +539,7 @@ public class PersistantLevelDataManager : MonoBehaviour
 		}
         else if(gameMode == GameModes.Arcade || gameMode == GameModes.Timebomb)
         {
-            int levelScene                      = this.firstLevelSceneIndex;
-            localModeScore                      = GetHighscore(levelScene, gameMode);
+            localModeScore                      = GetHighscore(firstLevelSceneIndex, gameMode);
         }
 		else if(gameMode == GameModes.Survival)
 		{
@@ -558,7 +556,7 @@ public class PersistantLevelDataManager : MonoBehaviour
 	{
 		int totalLocalScore				= 0;
 		
-		int gameModes					= 6;
+		int gameModes					= GameModeManager.GameModesCount;
 		
 		for(int i = 0; i < gameModes; i++)
 		{
@@ -882,7 +880,7 @@ public class PersistantLevelDataManager : MonoBehaviour
                         string theToken = reader.ReadString();
                         switch(theToken)
                         {
-                        case "ID_LEVEL_ID":
+                        case ID_LEVEL_ID:
                             string levelID        =  reader.ReadString();
 
                             if(levelIDLevelSaveDataMap.ContainsKey(levelID))
@@ -890,7 +888,7 @@ public class PersistantLevelDataManager : MonoBehaviour
                                 LevelSaveData.Read(levelIDLevelSaveDataMap[levelID], ref reader);
                             }
                             break;
-                        case "ID_LEVEL_DATA_END":
+                        case ID_LEVEL_DATA_END:
                         case "":
                             done = true;
                             break;
@@ -971,7 +969,7 @@ public class PersistantLevelDataManager : MonoBehaviour
 						string theToken = reader.ReadString();
 						switch(theToken)
 						{
-						    case "ID_LEVEL_ID":
+						    case ID_LEVEL_ID:
 						    	string levelID        =  reader.ReadString();
 
 						    	if(levelIDLevelSaveDataMap.ContainsKey(levelID))
@@ -980,7 +978,7 @@ public class PersistantLevelDataManager : MonoBehaviour
 						    	}
 
 						    	break;
-						    case "ID_LEVEL_DATA_END":
+						    case ID_LEVEL_DATA_END:
 						    case "":
 						    	done = true;
 						    	break;
@@ -1090,11 +1088,11 @@ public class PersistantLevelDataManager : MonoBehaviour
     public int GetChapterMaxMedals(int chapterNumber, GameModes gameMode)
     {
         int maxMedalsChapterCount	= 0;
-        int lastibi					= (chapterNumber + 1) * chapterLevelCount  + firstLevelSceneIndex;
-        int firstibi				= (chapterNumber) * chapterLevelCount + firstLevelSceneIndex;
-        for(int ibi = firstibi; ibi < lastibi; ibi++)
+        int lastLevelIndex			= (chapterNumber + 1) * chapterLevelCount  + firstLevelSceneIndex;
+        int firstLevelIndex			= (chapterNumber) * chapterLevelCount + firstLevelSceneIndex;
+        for(int levelIndex = firstLevelIndex; levelIndex < lastLevelIndex; levelIndex++)
         {
-            maxMedalsChapterCount	+= GetMaxLevelMedalCount(ibi, gameMode);
+            maxMedalsChapterCount	+= GetMaxLevelMedalCount(levelIndex, gameMode);
         }
         return maxMedalsChapterCount;
     }
@@ -1140,11 +1138,11 @@ public class PersistantLevelDataManager : MonoBehaviour
     public int GetChapterMedalEarnedCount(int chapterNumber, GameModes gameMode)
     {
         int chapterMedalCount		= 0;
-        int lastibi					= (chapterNumber + 1) * chapterLevelCount + firstLevelSceneIndex;
-        int firstibi				= (chapterNumber) * chapterLevelCount + firstLevelSceneIndex;
-        for(int ibi = firstibi; ibi < lastibi; ibi++)
+        int lastLevelIndex			= (chapterNumber + 1) * chapterLevelCount + firstLevelSceneIndex;
+        int firstLevelIndex			= (chapterNumber) * chapterLevelCount + firstLevelSceneIndex;
+        for(int levelIndex = firstLevelIndex; levelIndex < lastLevelIndex; levelIndex++)
         {
-			chapterMedalCount		+= GetMedalEarnedCount(ibi, gameMode);
+			chapterMedalCount		+= GetMedalEarnedCount(levelIndex, gameMode);
         }
         return chapterMedalCount;
     }
