@@ -323,7 +323,7 @@ public class ScoreTally : MonoBehaviour
         {
             yield return new WaitForSeconds(0.3f);
             coinsSpawned = true;
-            GameObject coinsRewardInstance = (GameObject)ObjectPoolManager.InstantiatePooled(mayhemCoinsBonus, mayhenCoinBonusSpawn.position, mayhenCoinBonusSpawn.rotation);
+            GameObject coinsRewardInstance = ObjectPoolManager.InstantiatePooled(mayhemCoinsBonus, mayhenCoinBonusSpawn.position, mayhenCoinBonusSpawn.rotation);
             BonusCoinsRewardCallout bonusCoins = coinsRewardInstance.GetComponent<BonusCoinsRewardCallout>();
             bonusCoins.Initialise(10 * (totalScore / 10000), false);
             yield return new WaitForSeconds(0.5f);
