@@ -4,7 +4,7 @@ using UnityEngine;
 // statistics.save; InGameAchievementManager recounts it from the completed mini goals on load).
 public static class RankManager
 {
-	// Nothing in the game's data gives the rank thresholds: a plain one rank per xpPerRank XP, rank 1 at 0 XP.
+	// One rank per xpPerRank XP, rank 1 at 0 XP.
 	public static int xpPerRank = 1000;
 
 	private static StatCounter GetXPCounter()
