@@ -61,7 +61,7 @@ public class Ballistic : MonoBehaviour {
 		this.weaponType = newWeaponType;
 		
 		this.sprayId = newSprayId;
-		base.gameObject.layer = launchCollisionLayer;
+		gameObject.layer = launchCollisionLayer;
 		fullCollisionOn = false;
 		canExplode = true;
 	
