@@ -246,7 +246,7 @@ public class CameraControlOrbit : MonoBehaviour
             float horizontalMovement = 0.0f;
             if (yawTouch.gesture == GestureType.Swipe)
             {
-                horizontalMovement = Vector4.Dot((Vector3)deltaSwipePosition, Vector3.right) * yawTouch.sensitivity; //Get movement in a given direction
+                horizontalMovement = Vector4.Dot(deltaSwipePosition, Vector3.right) * yawTouch.sensitivity; //Get movement in a given direction
             }
             else if (yawTouch.gesture == GestureType.Pinch)
             {
@@ -260,7 +260,7 @@ public class CameraControlOrbit : MonoBehaviour
             float verticalMovement = 0.0f;
             if (pitchTouch.gesture == GestureType.Swipe)
             {
-                verticalMovement = Vector4.Dot((Vector3)deltaSwipePosition, Vector3.up) * pitchTouch.sensitivity;
+                verticalMovement = Vector4.Dot(deltaSwipePosition, Vector3.up) * pitchTouch.sensitivity;
             }
             else if (pitchTouch.gesture == GestureType.Pinch)
             {
@@ -275,7 +275,7 @@ public class CameraControlOrbit : MonoBehaviour
             float distanceIncrement = 0.0f;
             if (depthTranslationTouch.gesture == GestureType.Swipe)
             {
-                distanceIncrement =  Vector4.Dot((Vector3)deltaSwipePosition, Vector3.up) * depthTranslationTouch.sensitivity * transform.position.magnitude;
+                distanceIncrement =  Vector4.Dot(deltaSwipePosition, Vector3.up) * depthTranslationTouch.sensitivity * transform.position.magnitude;
             }
             else if (depthTranslationTouch.gesture == GestureType.Pinch)
             {
