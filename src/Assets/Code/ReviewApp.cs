@@ -211,7 +211,7 @@ public class ReviewApp : MonoBehaviour
 	
 	public void RateItNow() 
 	{
-		string rateMessageCached = GetVersion();
+		string versionCached = GetVersion();
 		string rateURLCached = GetRateURL();
 		
 		rateState = RateState.RatedThisVersion;
@@ -220,9 +220,9 @@ public class ReviewApp : MonoBehaviour
 			Application.OpenURL( rateURLCached );
 		}
 
-		if( !string.IsNullOrEmpty( rateMessageCached ) ) {
-			if( !ratedVersions.Contains( rateMessageCached ) ) 
-				ratedVersions.Add( rateMessageCached );
+		if( !string.IsNullOrEmpty( versionCached ) ) {
+			if( !ratedVersions.Contains( versionCached ) ) 
+				ratedVersions.Add( versionCached );
 		}
 
 		TriggerAnalyticsEvent( "Click" , "Rate Now" );
