@@ -71,7 +71,7 @@ public class StoreMenuItem : MonoBehaviour
 	{
         storeItem.SendMessage("OnUpdateStoreItem", SendMessageOptions.DontRequireReceiver);
         
-        bool hasEnoughCoins = false;
+        bool alreadyOwned = false;
         bool isEnabled = true;
         int quantity = storeItem.GetQuantity();
 
@@ -82,7 +82,7 @@ public class StoreMenuItem : MonoBehaviour
         {
             if (quantity > 0)
             {
-                hasEnoughCoins = true;
+                alreadyOwned = true;
                 purchasedIcon.enabled = true;
                 if (currentConfirmItem == this)
                 {
@@ -117,7 +117,7 @@ public class StoreMenuItem : MonoBehaviour
         appStoreCostText.text = storeItem.GetStoreCostText();
         heading.renderer.sharedMaterial = canAffordMaterial;
         
-        if ((storeItem.GetCost() > 0) && (!hasEnoughCoins))
+        if ((storeItem.GetCost() > 0) && (!alreadyOwned))
         {
             costText.renderer.enabled = true;
             if (!prereqsSatisified)
