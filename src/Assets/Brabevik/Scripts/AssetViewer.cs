@@ -12,24 +12,24 @@ public class AssetViewer : MonoBehaviour {
 	private bool newTouch = true;
 	
 	void Start () {
-		bool defaultFound = true;
+		bool lookForDefault = true;
 		
 		// Check if a default asset was set if so find it and use it
 		if (defaultAsset != null) {
-			defaultFound = false;
+			lookForDefault = false;
 		}
 		
 		for (int i = 0; i < transform.childCount; i++) {
 			Transform child = transform.GetChild(i);
-			if (defaultFound && child.gameObject.active == true) {
-				defaultFound = false;
+			if (lookForDefault && child.gameObject.active == true) {
+				lookForDefault = false;
 				currentIndex = i;
 			} else {
 				child.gameObject.SetActiveRecursivelyNoAlloc(false);
 			}
 		}
 		
-		if (defaultFound && transform.childCount > 0) {
+		if (lookForDefault && transform.childCount > 0) {
 			transform.GetChild(0).gameObject.SetActiveRecursivelyNoAlloc(true);
 		}
 		
