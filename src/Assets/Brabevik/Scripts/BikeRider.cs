@@ -35,15 +35,15 @@ public class BikeRider : MonoBehaviour {
 		Health potentialRiderHealth = rider.GetComponent<Health>();
 		if(potentialRiderHealth != null) {
 			// Add ourselves to the rider as a listener
-			List<GameObject> temp = new List<GameObject>();
+			List<GameObject> listeners = new List<GameObject>();
 			
 			GameObject[] original = potentialRiderHealth.killListeners;
 			if(original != null && original.Length > 0) {
-				temp.AddRange(original);
+				listeners.AddRange(original);
 			}
-			temp.Add(gameObject);
+			listeners.Add(gameObject);
 			
-			potentialRiderHealth.killListeners = temp.ToArray();
+			potentialRiderHealth.killListeners = listeners.ToArray();
 		}
 		
 		health = GetComponent<Health>();
