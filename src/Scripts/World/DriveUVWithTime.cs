@@ -41,11 +41,11 @@ public class DriveUVWithTime : MonoBehaviour
 			time = Time.realtimeSinceStartup;
 		}
 		
-		float tempx = time * this.xTimeScale % this.xWrapTime;
-		float tempy = time * this.yTimeScale % this.yWrapTime;
+		float xWrappedTime = time * this.xTimeScale % this.xWrapTime;
+		float yWrappedTime = time * this.yTimeScale % this.yWrapTime;
 		
-		this.uvs.x = Mathf.Lerp(this.xMin, this.xMax, tempx / this.xWrapTime);
-		this.uvs.y = Mathf.Lerp(this.yMin, this.yMax, tempy / this.yWrapTime);
+		this.uvs.x = Mathf.Lerp(this.xMin, this.xMax, xWrappedTime / this.xWrapTime);
+		this.uvs.y = Mathf.Lerp(this.yMin, this.yMax, yWrappedTime / this.yWrapTime);
 		
 		this.targetRenderer.sharedMaterial.SetTextureOffset(propertyName, this.uvs);
 	}
