@@ -83,7 +83,7 @@ public class InGameAchievementMenu : MonoBehaviour
 				newItem.transform.parent = achievementItemParent;
 				InGameAchievementMenuItem newItemScript = newItem.GetComponent<InGameAchievementMenuItem>();
 				newItemScript.Initialise (achievement, localPosition);
-				GameObjectExtensions.SetActiveRecursivelyNoAlloc (newItem, active);
+				newItem.SetActiveRecursivelyNoAlloc (active);
 				achievementItems.Add (newItemScript);
 		}
 
